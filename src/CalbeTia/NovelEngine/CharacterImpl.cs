@@ -1,0 +1,5 @@
+using UnityEngine;
+using CalbeTia.Object;
+namespace CalbeTia.NovelEngine {
+	public class CharacterImpl : AssetLoader {};
+}

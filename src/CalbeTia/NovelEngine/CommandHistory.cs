@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+namespace CalbeTia.NovelEngine
+{
+	/// <summary>
+	/// CommandHistory
+	/// </summary>
+	public class CommandHistory
+	{
+		protected Stack<string[]> command = new Stack<string[]>();
+
+		public CommandHistory()
+		{
+		}
+
+		public void Push(int line, string[] command)
+		{
+			// Each entry stores the script line first, then the command fields, so tag and
+			// parameters shift by one index.
+			string[] param = new string[command.Length + 1];
+
+			param[0] = line.ToString();
+			Array.Copy(command, 0, param, 1, command.Length);
+
+			this.command.Push(param);
+		}
+
+		public string[] Pop()
+		{
+			// Throws InvalidOperationException when the history is empty.
+			return command.Pop();
+		}
+
+		public string[] Peek()
+		{
+			return command.Peek();
+		}
+
+		public Array ToArray()
+		{
+			return command.ToArray();
+		}
+
+		public void Dump()
+		{
+			// Rebuilding from ToArray reverses the order, so the dump prints the oldest entry
+			// first.
+			Stack<string[]> stack = new Stack<string[]>(command.ToArray());
+
+			Debug.Log("dump command history stack");
+
+			foreach(string[] com in stack)
+			{
+				Debug.Log("  " + string.Join(" ", com));
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace CalbeTia {
+
+    /// <summary>
+    /// Empty view for screens that need no view.
+    /// </summary>
+    public class NullView : ViewBase {
+    }
+}

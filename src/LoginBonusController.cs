@@ -1,0 +1,56 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using CalbeTia;
+using CalbeTia.NovelEngine;
+using CalbeTia.Net;
+using CalbeTia.Object;
+using CJson;
+using LitJson;
+
+public class LoginBonusController : ControllerBase<NullModel, LoginBonusView>
+{
+    private Ads ads;
+
+    public override void Initialize()
+    {
+        Find("BtnBackMain").GetComponent<Button>().onClick.AddListener(OnClickBackButton);
+        Find("BtnBackMovie").GetComponent<Button>().onClick.AddListener(OnClickBackButton);
+        Find("BtnBackResult").GetComponent<Button>().onClick.AddListener(OnClickBackButton);
+        Find("BtnGetMore").GetComponent<Button>().onClick.AddListener(OnClickGetMoreButton);
+        Find("BtnShowMovie").GetComponent<Button>().onClick.AddListener(OnClickShowMovieButton);
+        // Only the main canvas is visible at start; the movie and result canvases open in order.
+        view.HideMovieCanvas();
+        view.HideResultCanvas();
+    }
+
+    private void OnClickBackButton()
+    {
+        // ヘッダー更新
+        HeaderMenuView.Refresh();
+
+        // 画面削除
+        SceneManager.UnloadScene("LoginBonus", false);
+    }
+
+    private void OnClickGetMoreButton()
+    {
+        view.ShowMovieCanvas();
+    }
+
+    private void OnClickShowMovieButton()
+    {
+        AudioManager.StopBGM(0);
+        // The result appears only when a reward is granted. Handlers are added on each tap and not
+        // removed here.
+        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterRewarded += (object sender, EventArgs e) => {
+            view.ShowResultCanvas();
+        };
+        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterClosed += (object sender, EventArgs e) => {
+            AudioManager.PlayBGM(AppConfig.homeMusicName, true, 0);
+        };
+        // The return value is ignored; if the ad fails to play, the background music stays
+        // stopped.
+        SingletonMonoBehaviour<AppLovinManager>.I.PlayAds();
+    }
+}
