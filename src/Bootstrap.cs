@@ -3,6 +3,8 @@ using System.Text.RegularExpressions;
 using CalbeTia;
 using CalbeTia.Object;
 using CalbeTia.NovelEngine;
+using CalbeTia.NovelEngine.Util;
+using MasterEx = CalbeTia.NovelEngine.MasterEx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -144,7 +144,34 @@ public class CharacterEx
 		LayerManager.SetData( layerIndex, data );
 	}
 
+	/// <summary>
+	/// 保存されたキャラクター更新を、アニメーションなしで反映する
+	/// </summary>
+	/// <param name="command">キャラクター更新コマンド (1: レイヤ番号, 2～: 更新情報)</param>
 	public static void Update( string[] command )
 	{
+		var layerId = Layer.CHARACTER + int.Parse( command[ 1 ] );
+		if( !LayerManager.Contains( layerId ) )
+		{
+			return;
+		}
+
+		var go = LayerManager.Get( layerId );
+		var images = go.GetComponentsInChildren<Image>();
+		for( int i = 2; i < command.Length; i++ )
+		{
+			var values = command[ i ].Split( '/' );
+			var type = int.Parse( values[ 0 ] );
+			if( type == (int)CharacterUpdateType.FADE )
+			{
+				Utility.SetImageAlpha( images, float.Parse( values[ 1 ] ) );
+			}
+			else
+			{
+				go.transform.localPosition = Character.GetUpdateToPos( go.transform.localPosition, type, values );
+			}
+		}
+		// Kept on the layer, as CharacterUpdate does, so a later restore applies it again.
+		LayerManager.SetEffect( layerId, string.Join( "\t", command ) );
 	}
 }

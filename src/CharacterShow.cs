@@ -77,7 +77,7 @@ public class CharacterShow : AbstractCommand
 			return;
 		}
 
-		GameObject gameObject = CharacterEx.LoadLayer(this.layerId, imgCode, positionCode, faceCode);
+		GameObject gameObject = CharacterEx.LoadLayer(this.layerId, imgCode, positionCode, faceCode, 0f);
 		LayerManager.SetData(this.layerId, state);
 		LayerManager.UpdateSort();
         // ロード完了イベントはアニメーションが終わった時に呼ぶ
@@ -96,7 +96,7 @@ public class CharacterShow : AbstractCommand
 	/// <param name="screenUpdate"></param>
 	public override void CommandForward(bool screenUpdate) {
 		if (!screenUpdate) {
-			Image image = LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
+			GameObject image = LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
 			LayerManager.SetData(this.layerId, string.Join("\t", parameters));
 		}
 	}

@@ -101,7 +101,7 @@ public class CharacterUpdate : AbstractCommand
 			var values = effect.Value;
 			switch(effect.Key)
 			{
-				case (int)CharacterUpdateType.ALPHA:
+				case (int)CharacterUpdateType.FADE:
 					float alpha = float.Parse(values[1]);
 					float alphaspeed = float.Parse(values[2])/playSpeed;
 					// The fade starts from the first child image's current alpha and UpdateValue
@@ -148,7 +148,7 @@ public class CharacterUpdate : AbstractCommand
 			var values = effect.Value;
 			switch(effect.Key)
 			{
-				case (int)CharacterUpdateType.ALPHA:
+				case (int)CharacterUpdateType.FADE:
 					Utility.SetImageAlpha(layerImages, float.Parse(values[1]));
 					break;
 				default:
@@ -182,8 +182,8 @@ public class CharacterUpdate : AbstractCommand
         {
 			switch(effect.Key)
             {
-				case (int)CharacterUpdateType.ALPHA:
-					cmd.Add(string.Format("{0}/{1}/{2}", (int)CharacterUpdateType.ALPHA, layerImages[0].color.a, effect.Value[2]));
+				case (int)CharacterUpdateType.FADE:
+					cmd.Add(string.Format("{0}/{1}/{2}", (int)CharacterUpdateType.FADE, layerImages[0].color.a, effect.Value[2]));
 					break;
         		case (int)CharacterUpdateType.MOVE:
 					cmd.Add(string.Format("{0}/{1}/{2}/{3}", (int)CharacterUpdateType.MOVE, layerTransform.localPosition.x, layerTransform.localPosition.y, effect.Value[3]));

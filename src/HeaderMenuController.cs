@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using CalbeTia;
 using CalbeTia.NovelEngine;
-using CJson;
 using LitJson;
 using CalbeTia.Net;
 

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using CalbeTia;
+using CalbeTia.Object;
 using CalbeTia.NovelEngine;
-using CJson;
 using LitJson;
 
 /// <summary>

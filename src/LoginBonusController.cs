@@ -5,7 +5,6 @@ using CalbeTia;
 using CalbeTia.NovelEngine;
 using CalbeTia.Net;
 using CalbeTia.Object;
-using CJson;
 using LitJson;
 
 public class LoginBonusController : ControllerBase<NullModel, LoginBonusView>

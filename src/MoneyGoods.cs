@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using CalbeTia;
+using CalbeTia.Object;
 
 public class MoneyGoodsInfo
 {

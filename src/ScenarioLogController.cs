@@ -117,7 +117,7 @@ public class ScenarioLogController : ControllerBase<ScenarioLogModel, ScenarioLo
 	private void OnClickBackButton()
 	{
 		unloadHandler += OnAdditiveClose;
-		SceneManager.UnloadScene("ScenarioLog", close: true);
+		SceneManager.UnloadScene("ScenarioLog", fade: true);
 	}
 
 	private void OnAdditiveClose(object sender, EventArgs e)

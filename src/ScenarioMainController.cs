@@ -8,9 +8,9 @@ using System.Collections.Generic;
 
 using CalbeTia;
 using CalbeTia.NovelEngine;
+using MasterEx = CalbeTia.NovelEngine.MasterEx;
 using CalbeTia.NovelEngine.Data;
 using CalbeTia.Net;
-using CalbeTia.Net.Json;
 
 /// <summary>
 /// Plays one scenario section and, when it ends, chooses which result screen follows and when the
@@ -232,7 +232,7 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 		var isQualification = ScenarioMainModel.charId == 1 && ScenarioMainModel.storyId == 1 && ScenarioMainModel.chapterId == 1 && ScenarioMainModel.sectionId == 2001;
 		if (isQualification)
 		{
-			if(UserData.global.reviewStatus == ReviewStatuses.INITIAL)
+			if(UserData.global.reviewStatus == ReviewStatuses.INIT)
 			{
 				UserData.global.reviewTime = NTP.utcTime.Ticks;
 				UserData.global.reviewVersion = AppConfig.version;

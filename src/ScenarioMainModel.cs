@@ -61,7 +61,7 @@ public class ScenarioMainModel : ModelBase {
 			var res = Resources.Load<TextAsset>("scenario_test");
 			return Util.ParseTSV(res.text);
 		}
-		return Scenario.Load(charId, storyId, chapterId, sectionId);
+		return CalbeTia.NovelEngine.MasterEx.Scenario.Load(charId, storyId, chapterId, sectionId);
 	}
 
 	/// <summary>

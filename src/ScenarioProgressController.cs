@@ -23,8 +23,8 @@ public class ScenarioProgressController : ControllerBase<ScenarioProgressModel, 
 		OnBarChanged(1.0f);
 		CalbeTia.Object.SingletonObject<ScreenHistory>.I.Push("ScenarioProgress");
 		Find("BtnBack").GetComponent<Button>().onClick.AddListener(OnClickBackBtn);
-		CalbeTia.SceneManager.LoadScene("FooterMenu", close: false, mode: LoadSceneMode.Additive);
-		CalbeTia.SceneManager.LoadScene("HeaderMenu", close: false, mode: LoadSceneMode.Additive);
+		CalbeTia.SceneManager.LoadScene("FooterMenu", fade: false, mode: LoadSceneMode.Additive);
+		CalbeTia.SceneManager.LoadScene("HeaderMenu", fade: false, mode: LoadSceneMode.Additive);
 	}
 
 	private void OnClickBackBtn()

@@ -1,6 +1,7 @@
 using System;
 using CalbeTia;
 using CalbeTia.NovelEngine;
+using MasterEx = CalbeTia.NovelEngine.MasterEx;
 using UnityEngine.SceneManagement;
 using CalbeTia.NovelEngine.Data;
 

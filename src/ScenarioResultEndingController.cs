@@ -3,6 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine;
 using CalbeTia;
 using CalbeTia.NovelEngine;
+using MasterEx = CalbeTia.NovelEngine.MasterEx;
 using CalbeTia.NovelEngine.Data;
 using System;
 
@@ -23,8 +24,8 @@ public class ScenarioResultEndingController : ScenarioResultBaseController<Scena
 		Find("AddStoryMoneySuperButton").GetComponent<Button>().onClick.AddListener(OnClickAddFavorExchangeButton);
 		Find("AddMoneyRewardSuperButton").GetComponent<Button>().onClick.AddListener(OnClickAddMoneyRewardButton);
 
-		CalbeTia.SceneManager.LoadScene("FooterMenu", close: false, mode: LoadSceneMode.Additive);
-		CalbeTia.SceneManager.LoadScene("HeaderMenu", close: false, mode: LoadSceneMode.Additive);
+		CalbeTia.SceneManager.LoadScene("FooterMenu", fade: false, mode: LoadSceneMode.Additive);
+		CalbeTia.SceneManager.LoadScene("HeaderMenu", fade: false, mode: LoadSceneMode.Additive);
 		view.GetFriendlyDelegate = model.GetFriendly;
 		view.GetEndingFriendlyDelegate = model.GetNextEndingFriendly;
 		view.SetFriendlyText();
@@ -58,7 +59,7 @@ public class ScenarioResultEndingController : ScenarioResultBaseController<Scena
 	{
 		Debug.logger.Log("ScenarioResultController.OnClickAddMoneyRewardButton");
 
-		CommonDialogView.ShowYesNoDialog("Do you really going to\nshow ADS for currency?", callback: () =>
+		CommonDialogView.ShowYesNoDialog("Do you really going to\nshow ADS for currency?", callbackOnYes: () =>
 		{
 
 			ads = new Ads();

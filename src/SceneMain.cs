@@ -5,7 +5,6 @@ using System.Reflection;
 using CalbeTia;
 using CalbeTia.Net;
 using CalbeTia.Object;
-using CalbeTia.Response;
 using CalbeTia.Input;
 using CalbeTia.NovelEngine;
 using CalbeTia.NovelEngine.MasterEx;

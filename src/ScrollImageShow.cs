@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CalbeTia;
 using CalbeTia.NovelEngine;
+using CalbeTia.NovelEngine.Util;
 
 //新しいスクロール画像を表示するコマンド
 public class ScrollImageShow : AbstractCommand

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using CalbeTia;
-using CalbeTia.Extension;
 
 public class TitleView : ViewBase
 {

@@ -71,7 +71,7 @@ namespace CalbeTia
 			return Load<T>( new string[]{ id } );
 		}
 
-		public T Load<T>( string[] ids ) where T : UnityEngine.Object
+		public T Load<T>( params string[] ids ) where T : UnityEngine.Object
 		{
 			var name = AssetBundleName( ids );
 			// Records each bundle used so Unload() can release all of them later.

@@ -18,7 +18,7 @@ namespace CalbeTia
         public ControllerBase()
         {
             // シーンの破棄イベント検知
-            SceneManager.sceneUnloaded += UnloadScene;
+            UnityEngine.SceneManagement.SceneManager.sceneUnloaded += UnloadScene;
         }
 
         public ControllerBase(UnityEngine.SceneManagement.Scene scene, T1 model, T2 view)
@@ -62,7 +62,7 @@ namespace CalbeTia
                 return;
             }
             // Unsubscribes before the handlers run, so this cleanup runs only once.
-            SceneManager.sceneUnloaded -= UnloadScene;
+            UnityEngine.SceneManagement.SceneManager.sceneUnloaded -= UnloadScene;
 
             // イベント
             if (unloadHandler != null)

@@ -39,7 +39,7 @@ namespace CalbeTia
 
         public static GameObject Find(string sceneName, string objectName)
         {
-            var scene = SceneManager.GetSceneByName(sceneName);
+            var scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(sceneName);
             return Find(scene, objectName);
         }
 
@@ -76,7 +76,7 @@ namespace CalbeTia
 
         public static GameObject[] Finds(string sceneName, string objectName)
         {
-            var scene = SceneManager.GetSceneByName(sceneName);
+            var scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(sceneName);
             return Finds(scene, objectName);
         }
 

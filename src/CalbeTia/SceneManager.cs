@@ -173,9 +173,9 @@ namespace CalbeTia
 
         private void Update()
         {
-            if (Application.platform == RuntimePlatform.Android)
+            if (UnityEngine.Application.platform == RuntimePlatform.Android)
             {
-                if (Input.GetKeyUp(KeyCode.Escape))
+                if (UnityEngine.Input.GetKeyUp(KeyCode.Escape))
                 {
                     if(KeyUpEvent != null)
                         KeyUpEvent(this, new EventArgs());

@@ -113,7 +113,7 @@ namespace CalbeTia
 	    {
 			string text = Localization.GetText(textId, lang);
 	        foreach (var gameObject in gameObjects) {
-	            Text textComponent = gameObject.GetComponent<Text>();
+	            UnityEngine.UI.Text textComponent = gameObject.GetComponent<UnityEngine.UI.Text>();
 	            if (textComponent == null) {
 					throw new System.Exception(string.Format("not found Text component in {0}. textId={1},lang={2}", 
 						gameObject.name, textId, lang));

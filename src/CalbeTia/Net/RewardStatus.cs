@@ -8,5 +8,6 @@ namespace CalbeTia.Net {
 		/// </summary>
 		SUCCESS,	// 成功
 		FAILED,		// 失敗
+		NONE,		// 未取得
 	}
 }

@@ -8,7 +8,7 @@ namespace CalbeTia.NovelEngine {
 		/// The image is centred at its native pixel size; alpha sets the image colour's alpha.
 		/// </summary>
 		public static GameObject LoadLayer(string id, float alpha) {
-			Sprite sprite = BackgroundImpl.I.Load<Sprite>(id);
+			Sprite sprite = I.Load<Sprite>(id);
 			GameObject obj = LayerManager.Get<UnityEngine.UI.Image>(LayerItem.BACKGROUND, Layer.BACKGROUND);
 			var rt = obj.GetComponent<RectTransform> ();
 			obj.GetComponent<UnityEngine.UI.Image>().sprite = sprite;
@@ -22,7 +22,7 @@ namespace CalbeTia.NovelEngine {
 		}
 
 		public static Sprite LoadImage(string id) {
-			return BackgroundImpl.I.Load<Sprite>(id);
+			return I.Load<Sprite>(id);
 		}
 
 		/// <summary>

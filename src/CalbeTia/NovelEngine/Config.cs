@@ -1,6 +1,5 @@
 using UnityEngine;
 using CalbeTia.Object;
-using CalbeTia.Setting;
 using CalbeTia.Text;
 
 namespace CalbeTia.NovelEngine

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalbeTia.Setting;
 using CalbeTia.NovelEngine.Data;
 
 namespace CalbeTia.NovelEngine

@@ -4,7 +4,7 @@ using UnityEngine;
 using CalbeTia.Object;
 using CalbeTia.NovelEngine;
 
-namespace CalbeTia.NovelEngine
+namespace CalbeTia.NovelEngine.Util
 {
     public class CutinImpl : AssetLoader
     {

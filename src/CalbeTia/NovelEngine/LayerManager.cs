@@ -113,6 +113,20 @@ namespace CalbeTia.NovelEngine
 				return I.layers [index].obj;
 			}
 		}
+
+		/// <summary>
+		/// 指定インデックスのレイヤーを取得する
+		/// 無ければ RectTransform と T を持つレイヤーを作成して登録する
+		/// </summary>
+		public static GameObject Get<T> (LayerItem item, float index) where T : Component
+		{
+			ValidateIndex (index);
+
+			if (!Layers.ContainsKey (index)) {
+				Set (index, item, new GameObject (string.Empty, typeof(RectTransform), typeof(T)));
+			}
+			return I.layers [index].obj;
+		}
 		
 		/// <summary>
 		/// 背景レイヤーを挿入する

@@ -7,7 +7,6 @@ using CalbeTia;
 using CalbeTia.Object;
 using CalbeTia.Text;
 using CalbeTia.UI;
-using CalbeTia.Character;
 
 namespace CalbeTia.NovelEngine{
 	public class Name

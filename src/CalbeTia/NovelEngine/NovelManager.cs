@@ -5,8 +5,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CalbeTia.Extension;
 using CalbeTia.NovelEngine.Command;
+using CalbeTia.NovelEngine.Util;
 using CalbeTia.Text;
 
 namespace CalbeTia.NovelEngine

@@ -98,12 +98,12 @@ namespace CalbeTia.NovelEngine {
 		/// <summary>
 		/// 名前テキスト
 		/// </summary>
-		public Text					namePlate;
+		public UnityEngine.UI.Text					namePlate;
 
 		/// <summary>
 		/// メッセージテキスト
 		/// </summary>
-		public Text					messageBox;
+		public UnityEngine.UI.Text					messageBox;
 
 		/// <summary>
 		/// 未定義命令に対応するデリゲード

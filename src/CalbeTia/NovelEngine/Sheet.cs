@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace CalbeTia.NovelEngine {
+namespace CalbeTia.NovelEngine.Util {
 
     /// <summary>
     /// Full-screen single-colour layer built from a 1x1 white sprite that the Image colour tints.
@@ -49,7 +49,7 @@ namespace CalbeTia.NovelEngine {
             var color = command[2].Split('/');
             var c = new Color(float.Parse(color[0]), float.Parse(color[1]), float.Parse(color[2]), float.Parse(color[3]));
             float layer = Layer.CHARACTER + int.Parse(command[1]);
-            NovelEngine.Sheet.LoadLayer(layer, c);
+            Sheet.LoadLayer(layer, c);
             // The whole command is stored tab-joined so the layer can be rebuilt by Restore later.
             LayerManager.SetData(layer, string.Join("\t", command));
         }

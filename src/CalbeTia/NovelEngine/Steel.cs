@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CalbeTia.Object;
 
-namespace CalbeTia.NovelEngine {
+namespace CalbeTia.NovelEngine.Util {
 
     public class SteelImpl : AssetLoader {
     }

@@ -226,9 +226,9 @@ namespace CalbeTia.UI
         {
             // Text requires a RectTransform, so adding Text alone is enough to give the object
             // one.
-            GameObject gameObject = new GameObject(name, typeof(Text));
+            GameObject gameObject = new GameObject(name, typeof(UnityEngine.UI.Text));
             gameObject.transform.SetParent(parent);
-            Text text = gameObject.GetComponent<Text>();
+            UnityEngine.UI.Text text = gameObject.GetComponent<UnityEngine.UI.Text>();
             text.font = GetFont();
             text.fontSize = size;
             text.alignment = anchor;
@@ -289,7 +289,7 @@ namespace CalbeTia.UI
         /// <param name="message">ダイアログ上に表示する文字列</param>
         /// <param name="buttons">DialogButtonの配列の数だけボタンを表示（DialogButton.textがボタンの文字列となる）</param>
         /// <param name="title">ダイアログ上に表示するタイトル文字列</param>
-        public void Show(string message, string title, DialogButton[] buttons)
+        public void Show(string message, string title, params DialogButton[] buttons)
         {
             Create(message, title, buttons);
             Show();
@@ -325,8 +325,8 @@ namespace CalbeTia.UI
             Initialize(buttons.Length);
             PostInitialize();
 
-            this.title.GetComponent<Text>().text = title;
-            this.message.GetComponent<Text>().text = message;
+            this.title.GetComponent<UnityEngine.UI.Text>().text = title;
+            this.message.GetComponent<UnityEngine.UI.Text>().text = message;
 
             // This indexes button from 0, so it lines up with buttons only while the list holds
             // just this call's buttons.
@@ -336,7 +336,7 @@ namespace CalbeTia.UI
                 // close the dialog by itself; the action has to call Close() if the dialog should
                 // go away.
                 button[i].GetComponent<Button>().onClick.AddListener(buttons[i].action);
-                button[i].GetComponentInChildren<Text>().text = buttons[i].text;
+                button[i].GetComponentInChildren<UnityEngine.UI.Text>(true).text = buttons[i].text;
                 // A null sprite keeps setting.buttonImage.
                 if (buttons[i].sprite != null)
                 {

@@ -1,0 +1,27 @@
+// Stand-in of the parts of the Google Mobile Ads plugin that the copied files name and do not hold:
+// the request, size and position types, the custom native ad, and the client factory that
+// MobileAds finds by name. No ad service is reached: the client only records that it was initialized.
+using GoogleMobileAds.Common;
+
+namespace GoogleMobileAds.Api
+{
+	public class AdRequest { }
+	public class AdSize { }
+	public enum AdPosition { Top, Bottom }
+	public class CustomNativeTemplateAd { }
+}
+
+namespace GoogleMobileAds
+{
+	public class GoogleMobileAdsClientFactory
+	{
+		public static IMobileAdsClient MobileAdsInstance() { return new MobileAdsClient(); }
+
+		/// <summary>Records the app id it was initialized with.</summary>
+		public class MobileAdsClient : IMobileAdsClient
+		{
+			public static string initializedAppId;
+			public void Initialize(string appId) { initializedAppId = appId; }
+		}
+	}
+}
