@@ -1,6 +1,7 @@
 // Stand-in of the game's outside servers, on 127.0.0.1 only. Requests arrive as /<host>/<path>
 // (the engine stand-in rewrites every http(s) URL so): the network-time service answers
-// /ntp-a1.nict.go.jp/cgi-bin/json from the clock; every other path is a plain file under the root
+// /ntp-a1.nict.go.jp/cgi-bin/json from the clock; a path ending in /echo answers with the request
+// itself (a server for APIManager, which names none); every other path is a plain file under the root
 // folder (the asset CDN).
 using System;
 using System.Globalization;
@@ -57,12 +58,22 @@ namespace StandIn
 			Interlocked.Increment(ref requests);
 			var path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
 			byte[] body;
+			int status = 200;
 			if (path == TimePath)
 			{
 				var now = DateTime.UtcNow + clockOffset;
 				double st = (now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds / 1000.0;
 				body = Encoding.UTF8.GetBytes(string.Format(CultureInfo.InvariantCulture, "{{\"id\":\"ntp-a1.nict.go.jp\",\"it\":0.000,\"st\":{0:F3},\"leap\":36,\"next\":1483228800,\"step\":1}}", st));
 				ctx.Response.ContentType = "application/json";
+			}
+			else if (path.EndsWith("/echo"))
+			{
+				// The method, the headers as "Name: value" lines, a blank line and the body; the status from ?status=.
+				var text = new StringBuilder(ctx.Request.HttpMethod + "\n");
+				foreach (string key in ctx.Request.Headers) text.Append(key + ": " + ctx.Request.Headers[key] + "\n");
+				using (var reader = new StreamReader(ctx.Request.InputStream)) text.Append("\n" + reader.ReadToEnd());
+				body = Encoding.UTF8.GetBytes(text.ToString());
+				if (ctx.Request.QueryString["status"] != null) status = int.Parse(ctx.Request.QueryString["status"]);
 			}
 			else
 			{
@@ -74,7 +85,7 @@ namespace StandIn
 				}
 				body = File.ReadAllBytes(file);
 			}
-			ctx.Response.StatusCode = 200;
+			ctx.Response.StatusCode = status;
 			ctx.Response.ContentLength64 = body.Length;
 			ctx.Response.OutputStream.Write(body, 0, body.Length);
 		}

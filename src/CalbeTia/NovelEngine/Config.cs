@@ -28,7 +28,8 @@ namespace CalbeTia.NovelEngine
 
         public Config() : base()
         {
-            // Goes through the static setters, which write to Instance rather than this object.
+            // Becomes Instance first, so the static setters write to this object.
+            instance = this;
             bgmVolume = 1.0f;
             seVolume = 1.0f;
             userName = string.Empty;
