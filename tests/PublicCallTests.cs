@@ -128,7 +128,7 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
-	public void AccordionPlatesCoverTheWidthAndFadeOnEachUpdate()
+	public void AccordionLaysOutPlatesAcrossTheWidthAndFadesThemOnEachUpdate()
 	{
 		game.Start();
 		var accordion = new Accordion();
