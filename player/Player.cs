@@ -29,6 +29,8 @@ public static class Program
 		string data = Option(args, "--data") ?? Path.Combine(Path.GetDirectoryName(UnityEngine.Application.dataPath), "run", "data");
 		string clock = Option(args, "--clock");
 		Debug.output = args.Contains("--log") ? Console.Error : null;
+		foreach (var price in File.ReadAllLines(Path.Combine(Path.GetDirectoryName(UnityEngine.Application.dataPath), "player", "prices.txt")).Select(l => l.Split('\t')))
+			UnityEngine.Purchasing.UnityPurchasing.prices[price[0]] = price[1];
 
 		using (var server = new StandIn.Server(Bundles.CdnRoot))
 		{

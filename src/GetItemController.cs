@@ -183,7 +183,7 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
         AudioManager.StopBGM(0);
         // Index 0 always uses the Unity Ads path. The other indexes fall back to it when AppLovin
         // is not Ready.
-        if ( index == 0 || AppLovinManager.status != AppLovinManager.Status.Ready)
+        if ( index == 0 || AppLovinManager.status != RewardStatus.READY)
         {
             ads = new Ads();
             ads.ShowRewardedAd( false, () => {

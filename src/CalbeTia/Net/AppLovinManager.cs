@@ -92,6 +92,8 @@ namespace CalbeTia.Net {
                 AppLovin.LoadRewardedInterstitial();
                 if (AppLovinManager.Instance.OnAfterClosed != null) AppLovinManager.Instance.OnAfterClosed(this, new EventArgs());
                 AppLovinManager.Instance.OnAfterClosed = null;
+            }else if (eventStr.Contains("LOADEDREWARDED")) {
+				status = RewardStatus.READY;
             }else if (eventStr.Contains("FAILED") || eventStr.Contains("TIMEOUT")) {
 				Debug.Log("case failed");
 				status = RewardStatus.FAILED;

@@ -9,5 +9,6 @@ namespace CalbeTia.Net {
 		SUCCESS,	// 成功
 		FAILED,		// 失敗
 		NONE,		// 未取得
+		READY,		// 広告読み込み済み
 	}
 }
