@@ -171,7 +171,7 @@ public static class Program
 		var text = go.GetComponent<Text>();
 		if (text != null && text.enabled) line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
 		var image = go.GetComponent<Image>();
-		if (image != null && image.sprite != null) line.Append(" [" + image.sprite.name + (image.fillAmount < 1 ? string.Format(" {0:0.##}", image.fillAmount) : "") + "]");
+		if (image != null && (image.sprite != null || image.fillAmount < 1)) line.Append(" [" + (image.sprite == null ? "" : image.sprite.name) + (image.fillAmount < 1 ? string.Format(" {0:0%}", image.fillAmount) : "") + "]");
 		var slider = go.GetComponent<Slider>();
 		if (slider != null) line.Append(string.Format(" <{0:0.##}>", slider.value));
 		var field = go.GetComponent<InputField>();

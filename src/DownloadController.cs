@@ -34,7 +34,7 @@ public class DownloadController : ControllerBase<NullModel, DownloadView>
     private void DownloadStart()
     {
 		// WebServerのURLを指定。
-		string url = "https://cdn.novelapp.example/assets/" + AppConfig.version + "/android/";
+		string url = AppConfig.assetBaseUrl + AppConfig.version + "/android/";
 
 		// Both the asset list and the bundles come from a folder for the current app version, and
 		// files are saved under AppConfig.assetBundlePath.
