@@ -24,22 +24,16 @@ public class HomeTests : IDisposable
 	}
 
 	/// <summary>
-	/// A start with the terms agreed and every bundle on the device, then Home (until the title's download
-	/// leads there); the first start of a day shows the login bonus, which is closed unless asked.
+	/// A start with the terms agreed and a save in slot 0, then the title's download, which leads to Home; the
+	/// first start of a day shows the login bonus, which is closed unless asked.
 	/// </summary>
 	void Home(DateTime? clock = null, bool keepBonus = false)
 	{
 		if (clock != null) game.Server.clockOffset = clock.Value - DateTime.Now;
 		game.Start();
 		if (game.Scene == "Eula") game.Click("AgreeButton");
-		foreach (var f in Directory.GetFiles(Bundles.CdnFolder, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".json")))
-		{
-			var to = Path.Combine(game.data, "AssetBundles", f.Substring(Bundles.CdnFolder.Length + 1));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to, true);
-		}
-		CalbeTia.SceneManager.LoadScene("Home");
-		game.Run(3);
+		UserData.Save(0);
+		game.Click("StartButton", 3);
 		if (!keepBonus && game.Scenes.Contains("LoginBonus")) game.Click("BtnBackMain");
 	}
 
