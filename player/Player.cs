@@ -157,6 +157,8 @@ public static class Program
 			Console.WriteLine("web view: " + web.url + " margins " + string.Join(",", web.margins ?? new int[0]));
 		var sounds = All<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name + (a.loop ? " (loop)" : "")).ToArray();
 		if (sounds.Length > 0) Console.WriteLine("playing: " + string.Join(", ", sounds));
+		var effects = All<ParticleSystem>().Where(p => p.isPlaying).Select(p => p.gameObject.name).ToArray();
+		if (effects.Length > 0) Console.WriteLine("effects: " + string.Join(", ", effects));
 	}
 
 	static bool Visible(GameObject go)
@@ -169,7 +171,7 @@ public static class Program
 		if (!go.activeInHierarchy || !Visible(go)) return;
 		var line = new StringBuilder(new string(' ', depth * 2) + go.name);
 		var text = go.GetComponent<Text>();
-		if (text != null && text.enabled) line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
+		if (text != null && text.enabled && text.color.a > 0) line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
 		var image = go.GetComponent<Image>();
 		if (image != null && image.sprite != null) line.Append(" [" + image.sprite.name + (image.fillAmount < 1 ? string.Format(" {0:0.##}", image.fillAmount) : "") + "]");
 		var slider = go.GetComponent<Slider>();

@@ -150,12 +150,9 @@ public class CharacterEx
 	/// <param name="command">キャラクター更新コマンド (1: レイヤ番号, 2～: 更新情報)</param>
 	public static void Update( string[] command )
 	{
-		var layerId = Layer.CHARACTER + int.Parse( command[ 1 ] );
-		if( !LayerManager.Contains( layerId ) )
-		{
-			return;
-		}
-
+		// Restore calls this right after Restore above, which has put that character on the last
+		// character layer; the layer number in the command is the one it had when it was updated.
+		var layerId = LayerManager.Fetch( LayerItem.CHARACTER ).Keys.Max();
 		var go = LayerManager.Get( layerId );
 		var images = go.GetComponentsInChildren<Image>();
 		for( int i = 2; i < command.Length; i++ )

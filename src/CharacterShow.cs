@@ -96,6 +96,9 @@ public class CharacterShow : AbstractCommand
 	/// <param name="screenUpdate"></param>
 	public override void CommandForward(bool screenUpdate) {
 		if (!screenUpdate) {
+			// The layer is packed as in CommandExecute, so each character keeps its own layer.
+			this.layerId = CharacterEx.RefreshLayer(string.Join("\t", parameters), true);
+			if (layerId == -1) return;
 			GameObject image = LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
 			LayerManager.SetData(this.layerId, string.Join("\t", parameters));
 		}

@@ -202,9 +202,9 @@ public class CharacterUpdate : AbstractCommand
 	///<summary>更新完了のリスナー</summary>
 	private void OnCompleteTween()
 	{
-		// Fires only when no LeanTween tween is running at all, so with several effects the event
+		// Fires once none of this command's tweens is running, so with several effects the event
 		// is raised once, after the last one ends.
-		if(LeanTween.tweensRunning == 0)
+		if(!tweenIds.Exists(LeanTween.isTweening))
 		{
 			InvokeCompleteEvent();
 		}

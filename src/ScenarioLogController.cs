@@ -46,8 +46,7 @@ public class ScenarioLogController : ControllerBase<ScenarioLogModel, ScenarioLo
 
 		var history = NovelManager.Context.history.ToArray();
 		int language = Localization.LangToIndex(UserData.global.currentLanguage);
-		// History is stored oldest first; reversing it puts the latest line at the top.
-		Array.Reverse(history);
+		// History is stored newest first, so the latest line is at the top.
 		foreach(string[] data in history) {
 
 			string command = data[IDX_COMMAND];

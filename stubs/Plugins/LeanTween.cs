@@ -37,9 +37,6 @@ public class LeanTween : MonoBehaviour
 	static int lastId;
 	static LeanTween runner;
 
-	/// <summary>The tweens that have not ended.</summary>
-	public static int tweensRunning { get { return tweens.Count; } }
-
 	static LTDescr Add(GameObject owner, float from, float to, float time, Action<float> apply)
 	{
 		if (runner == null)
@@ -98,6 +95,7 @@ public class LeanTween : MonoBehaviour
 		return Add(gameObject, 0, 1, time, r => tr.localPosition = start + (to - start) * r);
 	}
 
+	public static bool isTweening(int uniqueId) { return tweens.Exists(d => d.id == uniqueId); }
 	public static void cancel(int uniqueId) { tweens.RemoveAll(d => d.id == uniqueId); }
 	public static void cancelAll() { tweens.Clear(); }
 	public static void reset() { tweens.Clear(); }

@@ -134,11 +134,13 @@ namespace UnityEngine
 					var line = raw.Trim();
 					int colon = line.IndexOf(':');
 					var head = colon < 0 ? line : line.Substring(0, colon);
-					var types = colon < 0 ? new Type[0] : line.Substring(colon + 1).Split(',').Select(t => t.Trim()).Where(t => t.Length > 0).Select(ResolveType).ToArray();
+					var specs = colon < 0 ? new string[0] : line.Substring(colon + 1).Split(',').Select(t => t.Trim()).Where(t => t.Length > 0).ToArray();
+					var types = specs.Select(t => ResolveType(t.Split('(')[0].Trim())).ToArray();
 					bool inactive = head.EndsWith(" (inactive)");
 					if (inactive) head = head.Substring(0, head.Length - " (inactive)".Length);
 					var go = new GameObject(head.Trim(), types);
 					go.selfActive = !inactive;
+					for (int i = 0; i < specs.Length; i++) if (specs[i].Contains("(")) SetValues(go.GetComponent(types[i]), specs[i]);
 					if (depth == 0) roots.Add(go);
 					else go.transform.SetParent(stack[depth - 1].transform, false);
 					if (stack.Count > depth) stack.RemoveRange(depth, stack.Count - depth);
@@ -147,6 +149,18 @@ namespace UnityEngine
 			}
 			finally { Player.creatingScene = null; Player.building = false; }
 			return roots;
+		}
+
+		/// <summary>Numbers a scene stores on a component: "Slider(maxValue=40)", "RectTransform(sizeDelta=600 160)".</summary>
+		static void SetValues(Component c, string spec)
+		{
+			foreach (var pair in spec.Substring(spec.IndexOf('(') + 1).TrimEnd(')').Split(';'))
+			{
+				var kv = pair.Split('=');
+				var p = c.GetType().GetProperty(kv[0].Trim());
+				var v = kv[1].Trim().Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+				p.SetValue(c, p.PropertyType == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : Convert.ChangeType(v[0], p.PropertyType));
+			}
 		}
 
 		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();

@@ -92,7 +92,8 @@ namespace CalbeTia.NovelEngine {
 				}
 			}
 
-			NovelManager.MessageBox.text = string.Empty;
+			// A "テキスト2" line joins the text on screen, so the box is kept for it.
+			if (parameters[0] != CommandTag.TEXT2) NovelManager.MessageBox.text = string.Empty;
 
 			NamePlate.FadeEffect (mode, context);
 

@@ -33,13 +33,13 @@ namespace CalbeTia.NovelEngine{
 				return textId;
 			}
 			var index = Localization.LangToIndex(lang);
-			if (masterData [textId].Length < index) {
+			if (masterData [textId].Length <= index) {
 				DebugUtil.LogError (string.Format("unsupported language. textId={0},lang={1}", textId, lang));
 				// Falls back to the first language column when the row has fewer columns than the
 				// requested language index.
 				index = 1;
 			}
-			return masterData [textId] [index - 1];
+			return masterData [textId] [index];
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace CalbeTia.NovelEngine {
         public static string ReplaceUserName(string s) {
             var result = s.Replace("#name#", UserData.global.userName);
             result = result.Replace("#surname#", UserData.global.surName);
-            result = result.Replace("#nickname", UserData.global.nickName);
+            result = result.Replace("#nickname#", UserData.global.nickName);
 
             return result;
         }

@@ -62,6 +62,8 @@ namespace CalbeTia.NovelEngine.Command
 
         public override void CommandForward(bool screenUpdate)
         {
+            // The new colour is kept as the sheet's show data, which Restore rebuilds it from.
+            LayerManager.SetData(this.layerId, string.Join("\t", new string[] { CommandTag.SHEETSHOW, this.parameters[1], this.parameters[2] }));
             if (screenUpdate)
             {
                 // The fade is shortened by playSpeed. At speed 4, a 2s fade takes 0.5s.
