@@ -98,11 +98,12 @@ public static class Program
 		UnityEngine.Player.Step();
 	}
 
-	/// <summary>The active object of that name; of several, the one drawn last (on top).</summary>
+	/// <summary>The active object of that name, else the tappable one whose text it is; of several, the one drawn last (on top).</summary>
 	public static GameObject Find(string name)
 	{
 		var found = Scenes().SelectMany(s => s.GetRootGameObjects()).Where(r => r.activeInHierarchy)
 			.SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name).Select(t => t.gameObject).ToList();
+		if (found.Count == 0) found = All<Text>().Where(t => t.text == name && t.gameObject.activeInHierarchy).Select(t => t.GetComponentInParent<Selectable>()).Where(b => b != null && Clickable(b.gameObject)).Select(b => b.gameObject).ToList();
 		if (found.Count == 0) throw new Exception("no active object named " + name);
 		return found.LastOrDefault(Clickable) ?? found.Last();
 	}

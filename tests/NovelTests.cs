@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CalbeTia.NovelEngine;
+using CalbeTia.NovelEngine.Command;
 using CalbeTia.NovelEngine.Data;
+using CalbeTia.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -41,6 +43,13 @@ public class NovelTests : IDisposable
 	/// <summary>Plays rows of its own as a caller of the engine would, on the objects of the loaded ScenarioMain.</summary>
 	void Run(List<string[]> rows, EventHandler onStopAutoPlay = null)
 	{
+		Init(rows, onStopAutoPlay);
+		NovelManager.Play();
+		game.Run(1);
+	}
+
+	void Init(List<string[]> rows, EventHandler onStopAutoPlay = null)
+	{
 		NovelManager.Initialize(new NovelManagerArgs
 		{
 			charId = 1, storyId = 1, chapterId = 1, sectionId = 1,
@@ -54,8 +63,6 @@ public class NovelTests : IDisposable
 			messageBox = game.Get<Text>("NovelEngine.TextBox"),
 			restoreMethod = new Dictionary<string, Action<string[]>> { { "キャラクター表示", CharacterEx.Restore }, { "キャラクター更新", CharacterEx.Update } },
 		});
-		NovelManager.Play();
-		game.Run(1);
 	}
 
 	static List<string[]> Rows(params string[] lines) { return lines.Select(l => l.Split('\t')).ToList(); }
@@ -283,5 +290,96 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { "It starts to rain.", "He lives next door.", "This is Ben.", "Good morning, ." }, shown);
 		Assert.Equal(0, Line);
 		Assert.DoesNotContain(LayerManager.Layers.Keys, k => k > Layer.CHARACTER + 2);
+	}
+
+	[Fact]
+	public void BranchAndFriendlinessJumpsPickTheLabelRowOfTheSavedChoice()
+	{
+		Play(1, 2);
+		var context = NovelManager.Context;
+		string[] branchJump = context.scriptData[15], friendlyJump = context.scriptData[22];
+		Assert.Equal(16, BranchJump.GetLine(context, branchJump));
+		Assert.Equal(23, FriendlyJump.GetLine(context, friendlyJump));
+		context.Story.SetBranchResult("b01", 1);
+		Assert.Equal(17, BranchJump.GetLine(context, branchJump));
+		Assert.Equal(23, FriendlyJump.GetLine(context, friendlyJump));
+		context.Story.SetBranchResult("b01", 2);
+		Assert.Equal(20, BranchJump.GetLine(context, branchJump));
+		Assert.Equal(26, FriendlyJump.GetLine(context, friendlyJump));
+
+		context.Story.SetBranchStatus("b01", false);
+		Assert.Equal(16, BranchJump.GetLine(context, branchJump));
+		context.Story.AddPurchaseFriendly(5);
+		Assert.Equal(26, FriendlyJump.GetLine(context, friendlyJump));
+		context.Story.AddPurchaseFriendly(1000);
+		Assert.ThrowsAny<Exception>(() => FriendlyJump.GetLine(context, friendlyJump));
+
+		BranchMenu.Jump(context, "banana");
+		Assert.Equal(7, context.currentLine);
+		var menu = CommandFactory.Create(context, "分岐", new[] { "分岐", "b01", "nowhere", "Pears" }, null);
+		Assert.Throws<UnityException>(() => menu.Validate());
+	}
+
+	[Fact]
+	public void OnlyLinesShownInNormalPlayAreMarkedRead()
+	{
+		Play(1, 1);
+		Tap();
+		Tap();
+		Assert.Equal(new[] { 5, 7, 8 }, UserDataManager.LoadGame(0).Character(1).Story(1).Chapter(1).Section(1).readLines.lines);
+
+		Play(1, 1, 17);
+		Assert.Equal(new[] { 5, 7, 8, 17 }, Section(1, 1).readLines.lines);
+		Play(1, 1, start: false);
+		Assert.True(NovelManager.ValidateAutoPlay());
+	}
+
+	[Fact]
+	public void SkippingLeavesTheDataThatRestoreRebuildsTheScreenFrom()
+	{
+		Play(1, 1);
+		Init(ScenarioMainModel.scenarioData);
+		NovelManager.Skip(17);
+
+		Assert.Equal("キャラクター表示\tzb_01_a\tl\t\t0.3", LayerManager.GetData(301));
+		Assert.Equal("キャラクター更新\t1\t1/0.5/0.3\t2/-100/20/0.3", LayerManager.GetEffect(301));
+		Assert.Equal("キャラクター表示\tzb_01_b\tr\tzb_01_b_smile\t0.3", LayerManager.GetData(302));
+		Assert.Equal("シート表示\t50\t1/0/0/0.3", LayerManager.GetData(350));
+		Assert.Equal("カットイン表示\t60\tcut01\t10\t20\t0.3", LayerManager.GetData(360));
+		Assert.Equal("スチル表示\t1\tst01\t0.3", LayerManager.GetData(Layer.STEEL));
+		var current = NovelManager.Context.current;
+		Assert.Equal("bgm01", current.bgmId);
+		Assert.Equal(new[] { "雨表示", "10", "5" }, current.effectRain);
+		Assert.True(current.effectFire && current.effectSnow && current.showUI);
+		Assert.Equal(new[] { 7, 8 }, NovelManager.Context.messageList);
+	}
+
+	[Fact]
+	public void ACharacterUpdateEndsAlthoughTheNamePlateStillFades()
+	{
+		Play(1, 1);
+		Run(Rows("UI表示", "キャラクター表示\tzb_01_a\tl\t\t0", "テキスト\tchara01\tHi.", "キャラクター更新\t1\t1/0.5/0.05", "テキスト\tchara02\tHello."));
+		Tap(0.5f);
+		Assert.Equal(0.5f, LayerManager.Get(301).GetComponentInChildren<Image>().color.a);
+		Assert.Equal("Hello.", Message);
+	}
+
+	[Fact]
+	public void TheTableParsersSkipCommentsAndRefuseBrokenTables()
+	{
+		game.Start();
+		Assert.Equal(new[] { new[] { "テキスト", "", "One\nTwo" } }, MasterEx.Util.ParseTSV("# note\r\n\r\nテキスト\t\tOne\\nTwo \r\n"));
+		Assert.Throws<Exception>(() => Loader.TSVToDictonary(new[] { "b01\t1", "b01\t2" }));
+		Assert.Empty(Loader.IndexedTab("data", "missing"));
+		Assert.Equal("Alice", Name.GetText("chara01", SystemLanguage.English));
+		Assert.Equal("nobody", Name.GetText("nobody", SystemLanguage.English));
+		Assert.Equal(new[] { "1", "0/0/0", "0/0/0", "Chapter1|Neighbours" }, Master.LoadStory(1, 1)[0]);
+		Assert.Equal(2, MasterEx.Chapter.Get(1, 1, 1, 1).Next());
+		Assert.Throws<UnityException>(() => MasterEx.Chapter.Get(1, 1, 1, 9));
+
+		var context = new Context(1, 1, 1, 1, Rows("NULL"), UserData.game.character[1]);
+		Assert.IsType<Null>(CommandFactory.Create(context, "雷表示", new[] { "雷表示" }, null));
+		Assert.Throws<UnityException>(() => CommandFactory.Create(context, "テキスト", new[] { "テキスト", "chara01" }, null).Validate());
+		Assert.Throws<UnityException>(() => new Context(1, 1, 1, 1, Rows("ラベル\ta", "ラベル\ta"), UserData.game.character[1]));
 	}
 }
