@@ -100,11 +100,12 @@ public static class Program
 		UnityEngine.Player.Step();
 	}
 
-	/// <summary>The active object of that name; of several, the one drawn last (on top).</summary>
+	/// <summary>The active object of that name, else the tappable one whose text it is; of several, the one drawn last (on top).</summary>
 	public static GameObject Find(string name)
 	{
 		var found = Scenes().SelectMany(s => s.GetRootGameObjects()).Where(r => r.activeInHierarchy)
 			.SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name).Select(t => t.gameObject).ToList();
+		if (found.Count == 0) found = All<Text>().Where(t => t.text == name && t.gameObject.activeInHierarchy).Select(t => t.GetComponentInParent<Selectable>()).Where(b => b != null && Clickable(b.gameObject)).Select(b => b.gameObject).ToList();
 		if (found.Count == 0) throw new Exception("no active object named " + name);
 		return found.LastOrDefault(Clickable) ?? found.Last();
 	}
@@ -159,6 +160,8 @@ public static class Program
 			Console.WriteLine("web view: " + web.url + " margins " + string.Join(",", web.margins ?? new int[0]));
 		var sounds = All<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name + (a.loop ? " (loop)" : "")).ToArray();
 		if (sounds.Length > 0) Console.WriteLine("playing: " + string.Join(", ", sounds));
+		var effects = All<ParticleSystem>().Where(p => p.isPlaying).Select(p => p.gameObject.name).ToArray();
+		if (effects.Length > 0) Console.WriteLine("effects: " + string.Join(", ", effects));
 	}
 
 	static bool Visible(GameObject go)
@@ -171,7 +174,7 @@ public static class Program
 		if (!go.activeInHierarchy || !Visible(go)) return;
 		var line = new StringBuilder(new string(' ', depth * 2) + go.name);
 		var text = go.GetComponent<Text>();
-		if (text != null && text.enabled) line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
+		if (text != null && text.enabled && text.color.a > 0) line.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
 		var image = go.GetComponent<Image>();
 		if (image != null && (image.sprite != null || image.fillAmount < 1)) line.Append(" [" + (image.sprite == null ? "" : image.sprite.name) + (image.fillAmount < 1 ? string.Format(" {0:0%}", image.fillAmount) : "") + "]");
 		var slider = go.GetComponent<Slider>();
