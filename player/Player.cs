@@ -83,7 +83,7 @@ public static class Program
 			case "wait": UnityEngine.Player.Run(float.Parse(parts[1])); return true;
 			case "network": UnityEngine.Application.internetReachability = parts[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; return true;
 			case "back": Back(); break;
-			case "click": Click(Find(parts[1])); break;
+			case "click": Click(Find(line.Substring(6))); break;
 			case "type": Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
 			case "slide": Slide(Find(parts[1]), float.Parse(parts[2])); break;
 			default: Console.WriteLine(Help); return true;
@@ -105,7 +105,7 @@ public static class Program
 	{
 		var found = Scenes().SelectMany(s => s.GetRootGameObjects()).Where(r => r.activeInHierarchy)
 			.SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.name == name).Select(t => t.gameObject).ToList();
-		if (found.Count == 0) found = All<Text>().Where(t => t.text == name && t.gameObject.activeInHierarchy).Select(t => t.GetComponentInParent<Selectable>()).Where(b => b != null && Clickable(b.gameObject)).Select(b => b.gameObject).ToList();
+		if (found.Count == 0) found = All<Text>().Where(t => string.Join(" ", t.text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == name && t.gameObject.activeInHierarchy).Select(t => t.GetComponentInParent<Selectable>()).Where(b => b != null && Clickable(b.gameObject)).Select(b => b.gameObject).ToList();
 		if (found.Count == 0) throw new Exception("no active object named " + name);
 		return found.LastOrDefault(Clickable) ?? found.Last();
 	}

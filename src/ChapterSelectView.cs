@@ -113,7 +113,7 @@ public class ChapterSelectView : ViewBase
             targetSectionId = no;
             ChapterInfo ci = Chapter.Get(ChapterSelectModel.charId, ChapterSelectModel.storyId, ChapterSelectModel.chapterId, targetSectionId);
 
-            exchangeView.GetComponentInChildren<Text>().text = string.Format(Localization.GetText(ChapterSelect.ID_CONFIRM), ci.needCurrency);
+            exchangeView.GetComponentInChildren<Text>(true).text = string.Format(Localization.GetText(ChapterSelect.ID_CONFIRM), ci.needCurrency);
             exchangeView.SetActive(true);
         }
         else
@@ -153,9 +153,8 @@ public class ChapterSelectView : ViewBase
         }
         else
         {
-            // This looks up targetSectionId in the story's chapter table, while the unlock below
-            // writes into the section table.
-            var chapters = UserData.game.character[ChapterSelectModel.charId].story[ChapterSelectModel.storyId].chapter;
+            // The section table of this chapter, where the unlock below writes.
+            var chapters = UserData.game.Character(ChapterSelectModel.charId).Story(ChapterSelectModel.storyId).Chapter(ChapterSelectModel.chapterId).section;
             if (chapters.ContainsKey(targetSectionId) 
                 && chapters[targetSectionId].GetProgressStatus() == ScenarioProgress.COMPLETE)
             {
@@ -163,13 +162,14 @@ public class ChapterSelectView : ViewBase
             }
             else
             {
-                // Money is only lowered here; the game slot is saved, and SaveGlobal is not
-                // called.
+                // Money lives in the global data and the section in the game slot: both are
+                // saved.
                 UserData.global.money -= ci.needCurrency;
                 SectionData data = UserData.game.Character(ChapterSelectModel.charId).Story(ChapterSelectModel.storyId).Chapter(ChapterSelectModel.chapterId).Section(targetSectionId);
                 data.status = ScenarioProgress.COMPLETE;
 
                 CalbeTia.NovelEngine.UserDataManager.SaveGame(0, UserData.game);
+                UserData.SaveGlobal();
 
                 RefreshHeader();
 

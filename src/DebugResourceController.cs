@@ -37,6 +37,6 @@ public class DebugResourceController : ControllerBase<NullModel, NullView>
 
         // ヘッダ・フッターのアセットバンドルにはデフォルトで$01のフォントが参照されているため
         CalbeTia.AssetBundleManager.UnloadAssetBundle("ui/headermenu", true);
-        CalbeTia.AssetBundleManager.UnloadAssetBundle("ui/footremenu", true);
+        CalbeTia.AssetBundleManager.UnloadAssetBundle("ui/footermenu", true);
     }
 }

@@ -209,7 +209,7 @@ public class FooterMenuController : ControllerBase<NullModel, FooterMenuView>
 
         foreach (var item in buttonNamesFooter)
         {
-            if (item.Key == ScreenHistory.currentViewName)
+            if (ScreenHistory.currentViewName != null && buttonNamesFooter.ContainsKey(ScreenHistory.currentViewName) && buttonNamesFooter[ScreenHistory.currentViewName] == item.Value)
             {
                 UnityEngine.GameObject.Find(item.Value).GetComponent<UnityEngine.UI.Button>().interactable = false;
             }

@@ -259,7 +259,7 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 			ScenarioMainModel.sectionId
 		);
 
-		CalbeTia.SceneManager.LoadScene("ScenarioResultNormal", LoadSceneMode.Single);
+		CalbeTia.SceneManager.LoadScene("ScenarioResult" + new[] { "Normal", "Normal", "Select", "Ending" }[(int)ScenarioResultBaseModel.resultType], LoadSceneMode.Single);
 		return;
 	}
 

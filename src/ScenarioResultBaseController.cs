@@ -4,6 +4,7 @@ using CalbeTia.NovelEngine;
 using MasterEx = CalbeTia.NovelEngine.MasterEx;
 using UnityEngine.SceneManagement;
 using CalbeTia.NovelEngine.Data;
+using CalbeTia.Net;
 
 /// <summary>
 /// Shared base for result screens; the login bonus check runs before each subclass sets itself up.
@@ -15,6 +16,10 @@ public abstract class ScenarioResultBaseController<T1, T2> : ControllerBase<T1, 
 	{
 		CheckLoginBonus();
 		DoInitialize();
+		if (UserData.global.reviewStatus == ReviewStatuses.VIEWON)
+		{
+			CalbeTia.SceneManager.LoadScene("Review", false, LoadSceneMode.Additive);
+		}
 	}
 
 	protected abstract void DoInitialize();
@@ -46,6 +51,38 @@ public abstract class ScenarioResultBaseController<T1, T2> : ControllerBase<T1, 
 		UserData.global.ticket -= nextMaster.needTicket;
 		UserData.SaveGlobal();
 		return true;
+	}
+
+	/// <summary>
+	/// ヘッダーのダイアログを開く
+	/// </summary>
+	protected void ShowHeaderDialog(string name)
+	{
+		SceneMain scene = CalbeTia.SceneManager.GetSceneMain("HeaderMenu");
+		if (scene != null)
+		{
+			((HeaderMenuView)scene.view).ShowDialog(name);
+		}
+	}
+
+	/// <summary>
+	/// 動画広告の視聴でチケットを1枚加える（視聴回数と時刻も残す）
+	/// </summary>
+	protected void ShowRewardedAd()
+	{
+		CommonDialogView.ShowYesNoDialog("Do you really going to\nshow ADS for currency?", () =>
+		{
+			new Ads().ShowRewardedAd(false, () =>
+			{
+				UserData.global.ticket += 1;
+				UserData.global.adsViewCount++;
+				UserData.global.adsViewTime = NTP.utcTime.Ticks;
+				UserData.SaveGlobal();
+				OnDataChanged(this, EventArgs.Empty);
+				CommonDialogView.ShowOKDialog("You got currency.");
+				HeaderMenuView.Refresh();
+			});
+		});
 	}
 
 	public virtual void OnDataChanged(object sender, EventArgs e)

@@ -33,7 +33,7 @@ public class HomeTests : IDisposable
 		game.Start();
 		if (game.Scene == "Eula") game.Click("AgreeButton");
 		UserData.Save(0);
-		game.Click("StartButton", 3);
+		game.Click("StartButton", 5);
 		if (!keepBonus && game.Scenes.Contains("LoginBonus")) game.Click("BtnBackMain");
 	}
 

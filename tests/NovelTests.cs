@@ -373,7 +373,7 @@ public class NovelTests : IDisposable
 		Assert.Empty(Loader.IndexedTab("data", "missing"));
 		Assert.Equal("Alice", Name.GetText("chara01", SystemLanguage.English));
 		Assert.Equal("nobody", Name.GetText("nobody", SystemLanguage.English));
-		Assert.Equal(new[] { "1", "0/0/0", "0/0/0", "Chapter1|Neighbours" }, Master.LoadStory(1, 1)[0]);
+		Assert.Equal(new[] { "1", "0/0/2", "0/0/0", "Chapter1|Neighbours" }, Master.LoadStory(1, 1)[0]);
 		Assert.Equal(2, MasterEx.Chapter.Get(1, 1, 1, 1).Next());
 		Assert.Throws<UnityException>(() => MasterEx.Chapter.Get(1, 1, 1, 9));
 

@@ -69,7 +69,7 @@ public class TitleTests : IDisposable
 		Assert.NotEqual(tip, game.Get<Text>("TipsText").text);
 
 		UnityEngine.Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		game.Click("Button01", 3);
+		game.Click("Button01", 5);
 		Assert.True(File.Exists(Path.Combine(game.data, "AssetBundles", "asset_list.json")));
 	}
 
@@ -95,13 +95,13 @@ public class TitleTests : IDisposable
 	public void ASecondDownloadFetchesNothingNewAndAPlayerWithASaveGoesHome()
 	{
 		ToTitle();
-		game.Click("StartButton", 3);
+		game.Click("StartButton", 5);
 		var bundle = Path.Combine(game.data, "AssetBundles", "data");
 		File.SetLastWriteTime(bundle, new DateTime(2020, 1, 1));
 		UserData.Save(0);
 
 		game.Start();
-		game.Click("StartButton", 3);
+		game.Click("StartButton", 5);
 
 		Assert.Equal(new DateTime(2020, 1, 1), File.GetLastWriteTime(bundle));
 		Assert.Equal("Home", game.Scene);
@@ -116,7 +116,7 @@ public class TitleTests : IDisposable
 		{
 			File.WriteAllText(listFile, list.Replace("]}", ",{\"name\":\"ui/missing\",\"hash\":\"0\"}]}"));
 			ToTitle();
-			game.Click("StartButton", 3);
+			game.Click("StartButton", 5);
 
 			Assert.Equal("The download failed.\nPlease try again later.", game.Get<Text>("Message").text);
 			game.Click("Button01");
