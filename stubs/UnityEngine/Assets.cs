@@ -30,7 +30,6 @@ namespace UnityEngine
 	{
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 		public static RenderTexture GetTemporary(int width, int height, int depth = 0) { return new RenderTexture(width, height, depth); }
-		public static void ReleaseTemporary(RenderTexture rt) { }
 	}
 
 	public class Sprite : Object
@@ -80,8 +79,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; }
 		public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 		public bool isPlaying { get; private set; }
 		bool paused;
@@ -89,7 +86,6 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; paused = false; }
 		public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
 		public void UnPause() { if (paused) { isPlaying = true; paused = false; } }
-		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public class Renderer : Component

@@ -79,8 +79,6 @@ namespace UnityEngine.Networking
 		public long responseCode { get; private set; }
 		public string error { get; private set; }
 		public bool isError { get { return error != null; } }
-		public bool isNetworkError { get { return isError; } }
-		public bool isHttpError { get { return responseCode >= 400; } }
 		public bool isDone { get; private set; }
 
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
@@ -107,7 +105,6 @@ namespace UnityEngine.Networking
 			isDone = true;
 			return new AsyncOperation();
 		}
-		public AsyncOperation SendWebRequest() { return Send(); }
 		public void Dispose() { }
 
 		internal class Result { public string error; public int status; public string reason; public byte[] body; }

@@ -18,7 +18,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public int GetInstanceID() { return id; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b) { return IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b); }
@@ -30,7 +29,6 @@ namespace UnityEngine
 
 		/// <summary>Destroys at the end of the frame (or after t seconds of play time).</summary>
 		public static void Destroy(Object obj, float t = 0f) { if (!IsNull(obj)) Player.Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Player.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
@@ -253,7 +251,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -261,9 +258,6 @@ namespace UnityEngine
 		internal bool awoken, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { Player.StopCoroutines(this); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object

@@ -12,7 +12,6 @@ namespace UnityEngine.Advertisements
 	public class ShowOptions
 	{
 		public Action<ShowResult> resultCallback { get; set; }
-		public string gamerSid { get; set; }
 	}
 
 	/// <summary>Ready after Initialize; a shown ad reports Finished (a test may set another result).</summary>
@@ -54,7 +53,6 @@ namespace UnityEngine.Assertions
 	public static class Assert
 	{
 		public static void IsTrue(bool condition, string message = null) { if (!condition) throw new Exception(message ?? "Assertion failed"); }
-		public static void IsNotNull(object value, string message = null) { IsTrue(value != null, message); }
 	}
 }
 
@@ -90,7 +88,6 @@ namespace UnityEngine.Purchasing
 	public class ProductMetadata
 	{
 		public string localizedPriceString { get; internal set; }
-		public string localizedTitle { get; internal set; }
 	}
 
 	public class Product
@@ -154,7 +151,7 @@ namespace UnityEngine.Purchasing
 			foreach (var d in builder.products)
 			{
 				prices.TryGetValue(d.id, out var price);
-				store.products.list.Add(new Product { definition = d, availableToPurchase = price != null, metadata = new ProductMetadata { localizedPriceString = price ?? "", localizedTitle = d.id } });
+				store.products.list.Add(new Product { definition = d, availableToPurchase = price != null, metadata = new ProductMetadata { localizedPriceString = price ?? "" } });
 			}
 			if (store.products.list.Any(p => p.availableToPurchase)) listener.OnInitialized(store, store);
 			else listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);

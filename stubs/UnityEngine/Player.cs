@@ -41,7 +41,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; } = true;
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	/// <summary>
@@ -164,11 +163,6 @@ namespace UnityEngine
 			coroutines.Add(co);
 			Advance(co);
 			return co;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (var co in coroutines) if (co.owner == (object)owner) co.done = true;
 		}
 
 		static void ResumeCoroutines(bool endOfFrame)

@@ -33,9 +33,7 @@ namespace UnityEngine.SceneManagement
 		static Scene() { ResetAll(); }
 
 		public string name { get { return data == null ? null : data.name; } }
-		public bool isLoaded { get { return data != null && data.isLoaded; } }
 		public bool IsValid() { return data != null && data.isLoaded; }
-		public int rootCount { get { return data == null ? 0 : data.roots.Count; } }
 		public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
 		public override int GetHashCode() { return data == null ? 0 : data.GetHashCode(); }
 		public override bool Equals(object o) { return o is Scene s && s.data == data; }
@@ -64,13 +62,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
 			Player.pendingSceneOps.Add(() => DoLoad(sceneName, mode));
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-		{
-			var op = new AsyncOperation { isDone = false };
-			Player.pendingSceneOps.Add(() => { DoLoad(sceneName, mode); op.isDone = true; });
-			return op;
 		}
 
 		public static AsyncOperation UnloadSceneAsync(string sceneName)

@@ -71,7 +71,6 @@ namespace UnityEngine
 		void Log(string tag, object message);
 		void LogWarning(string tag, object message);
 		void LogError(string tag, object message);
-		void LogException(Exception exception);
 	}
 
 	public class Logger : ILogger
@@ -80,7 +79,6 @@ namespace UnityEngine
 		public void Log(string tag, object message) { Debug.Write(LogType.Log, tag + ": " + message); }
 		public void LogWarning(string tag, object message) { Debug.Write(LogType.Warning, tag + ": " + message); }
 		public void LogError(string tag, object message) { Debug.Write(LogType.Error, tag + ": " + message); }
-		public void LogException(Exception exception) { Debug.Write(LogType.Exception, exception); }
 	}
 
 	public static class Debug
@@ -104,7 +102,6 @@ namespace UnityEngine
 		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 		public static void LogException(Exception e) { Write(LogType.Exception, e); }
 	}
 
@@ -113,10 +110,8 @@ namespace UnityEngine
 		static readonly DateTime start = DateTime.Now;
 		public static float time { get { return Player.time; } }
 		public static float deltaTime { get { return Player.FrameTime * timeScale; } }
-		public static float unscaledDeltaTime { get { return Player.FrameTime; } }
 		public static float realtimeSinceStartup { get { return Player.time; } }
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return Player.frameCount; } }
 	}
 
 	public static class Screen
@@ -136,7 +131,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 
 		/// <summary>Presses the key from the next frame on.</summary>
 		public static void Press(KeyCode key) { nextDown.Add(key); }
@@ -153,14 +147,14 @@ namespace UnityEngine
 		internal static void ResetState() { held.Clear(); down.Clear(); up.Clear(); nextDown.Clear(); nextUp.Clear(); mousePosition = Vector3.zero; }
 	}
 
-	/// <summary>Kept as lines "key\ttype\tvalue" in the file PlayerPrefs.txt under persistentDataPath.</summary>
+	/// <summary>Kept as lines "key\tint\tvalue" in the file PlayerPrefs.txt under persistentDataPath.</summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, object> values;
+		static Dictionary<string, int> values;
 		static string loadedFrom;
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
-		static Dictionary<string, object> Values
+		static Dictionary<string, int> Values
 		{
 			get
 			{
@@ -171,34 +165,24 @@ namespace UnityEngine
 
 		internal static void Reload()
 		{
-			values = new Dictionary<string, object>();
+			values = new Dictionary<string, int>();
 			loadedFrom = FilePath;
 			if (!File.Exists(FilePath)) return;
 			foreach (var line in File.ReadAllLines(FilePath))
 			{
 				var p = line.Split('\t');
 				if (p.Length < 3) continue;
-				values[p[0]] = p[1] == "int" ? int.Parse(p[2]) : p[1] == "float" ? (object)float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture) : p[2];
+				values[p[0]] = int.Parse(p[2]);
 			}
 		}
 
-		static void Set(string key, object value) { Values[key] = value; Save(); }
-		static T Get<T>(string key, T def) { return Values.TryGetValue(key, out var v) && v is T t ? t : def; }
-
-		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static void SetInt(string key, int value) { Set(key, value); }
-		public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
+		public static void SetInt(string key, int value) { Values[key] = value; Save(); }
 
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllLines(FilePath, Values.Select(p => p.Key + "\t" + (p.Value is int ? "int" : p.Value is float ? "float" : "string") + "\t" + (p.Value is float f ? f.ToString(System.Globalization.CultureInfo.InvariantCulture) : p.Value.ToString())));
+			File.WriteAllLines(FilePath, Values.Select(p => p.Key + "\tint\t" + p.Value));
 		}
 	}
 
@@ -213,7 +197,6 @@ namespace UnityEngine
 	{
 		public static Camera main { get { var go = GameObject.Find("Main Camera"); return go == null ? null : go.GetComponent<Camera>(); } }
 		public static Camera current { get { return main; } }
-		public float orthographicSize { get; set; } = 5;
 	}
 
 	public class AudioListener : Behaviour { }

@@ -14,13 +14,11 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = Vector3.one;
 		public Vector3 localEulerAngles { get; set; }
-		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 position
 		{
 			get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
 			set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
 		}
-		public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
 		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
 		public Transform root { get { var t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
@@ -43,7 +41,6 @@ namespace UnityEngine
 			if (!wasActive && gameObject.activeInHierarchy) Player.AwakeTree(gameObject);
 		}
 
-		public int GetSiblingIndex() { return parentTransform == null ? gameObject.scene.data.roots.IndexOf(gameObject) : parentTransform.children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null) return;
@@ -51,8 +48,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		/// <summary>A direct child by name, or a path "a/b"; inactive children are found too.</summary>
 		public Transform Find(string path)
@@ -85,7 +80,6 @@ namespace UnityEngine
 			localPosition = src.localPosition;
 			localScale = src.localScale;
 			localEulerAngles = src.localEulerAngles;
-			localRotation = src.localRotation;
 		}
 
 		internal override void CopyFields(Component src, Dictionary<object, object> map) { }
@@ -99,8 +93,6 @@ namespace UnityEngine
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-		public Vector2 offsetMin { get; set; }
-		public Vector2 offsetMax { get; set; }
 
 		/// <summary>The size: sizeDelta plus the share of the parent's size that the anchors span.</summary>
 		public Rect rect
@@ -113,13 +105,6 @@ namespace UnityEngine
 				return new Rect(-pivot.x * w, -pivot.y * h, w, h);
 			}
 		}
-
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-		}
-
-		public enum Axis { Horizontal, Vertical }
 
 		internal override void CopyTransform(Transform src)
 		{

@@ -16,21 +16,18 @@ namespace UnityEngine.Events
 	{
 		internal readonly List<Delegate> listeners = new List<Delegate>();
 		public void RemoveAllListeners() { listeners.Clear(); }
-		public int GetPersistentEventCount() { return 0; }
 		protected void InvokeAll(params object[] args) { foreach (var l in listeners.ToArray()) l.DynamicInvoke(args); }
 	}
 
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void Invoke() { InvokeAll(); }
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
 		public void Invoke(T0 arg0) { InvokeAll(arg0); }
 	}
 }
@@ -53,14 +50,11 @@ namespace UnityEngine.EventSystems
 	public class BaseEventData
 	{
 		public BaseEventData(EventSystem eventSystem) { }
-		public GameObject selectedObject { get; set; }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public Vector2 position { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 
 	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
@@ -80,7 +74,7 @@ namespace UnityEngine.EventSystems
 		/// <summary>Runs the entries of a tap: pointer down, up, then click.</summary>
 		public void Tap()
 		{
-			var data = new PointerEventData(EventSystem.current) { pointerPress = gameObject };
+			var data = new PointerEventData(EventSystem.current);
 			foreach (var id in new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp, EventTriggerType.PointerClick })
 				foreach (var e in triggers.ToArray()) if (e.eventID == id) e.callback.Invoke(data);
 		}
@@ -91,9 +85,7 @@ namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum VerticalWrapMode { Truncate, Overflow }
 
 	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
@@ -101,17 +93,9 @@ namespace UnityEngine
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
 		public int sortingOrder { get; set; }
-		public bool overrideSorting { get; set; }
 	}
 
 	public class CanvasRenderer : Component { }
-
-	public class CanvasGroup : Behaviour
-	{
-		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
-	}
 
 	public struct UILineInfo
 	{
@@ -133,7 +117,6 @@ namespace UnityEngine
 	{
 		readonly List<UILineInfo> lineList = new List<UILineInfo>();
 		public IList<UILineInfo> lines { get { return lineList; } }
-		public int lineCount { get { return lineList.Count; } }
 
 		public bool Populate(string str, TextGenerationSettings settings)
 		{
@@ -157,11 +140,6 @@ namespace UnityEngine
 			Populate(str, settings);
 			return lineList.Count * Math.Max(1, settings.fontSize) * (settings.lineSpacing <= 0 ? 1f : settings.lineSpacing);
 		}
-
-		public float GetPreferredWidth(string str, TextGenerationSettings settings)
-		{
-			return (str ?? "").Split('\n').Max(l => l.Length) * Math.Max(1, settings.fontSize);
-		}
 	}
 }
 
@@ -172,9 +150,7 @@ namespace UnityEngine.UI
 	{
 		public virtual Color color { get; set; } = Color.white;
 		public virtual Material material { get; set; }
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
 		public virtual void SetNativeSize() { }
 	}
 
@@ -183,21 +159,16 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
 		public Type type { get; set; }
 		public bool fillCenter { get; set; } = true;
 		public float fillAmount { get; set; } = 1f;
-		public FillMethod fillMethod { get; set; }
-		public bool preserveAspect { get; set; }
 		public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		public Texture texture { get; set; }
-		public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
 		public override void SetNativeSize() { if (texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
 	}
 
@@ -206,21 +177,15 @@ namespace UnityEngine.UI
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; }
 		public float lineSpacing { get; set; } = 1f;
-		public bool supportRichText { get; set; } = true;
 		public TextAnchor alignment { get; set; }
 		public HorizontalWrapMode horizontalOverflow { get; set; }
-		public VerticalWrapMode verticalOverflow { get; set; }
-		public bool resizeTextForBestFit { get; set; }
 
 		public TextGenerationSettings GetGenerationSettings(Vector2 extents)
 		{
 			return new TextGenerationSettings { font = font, fontSize = fontSize, lineSpacing = lineSpacing, generationExtents = extents, horizontalOverflow = horizontalOverflow };
 		}
 
-		public float preferredHeight { get { return new TextGenerator().GetPreferredHeight(text, GetGenerationSettings(new Vector2(rectTransform == null ? 0 : rectTransform.rect.width, 0))); } }
-		public float preferredWidth { get { return new TextGenerator().GetPreferredWidth(text, GetGenerationSettings(Vector2.zero)); } }
 	}
 
 	public struct SpriteState
@@ -233,9 +198,7 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class Selectable : UIBehaviour
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		public bool interactable { get; set; } = true;
-		public Transition transition { get; set; } = Transition.ColorTint;
 		public SpriteState spriteState { get; set; }
 		public Graphic targetGraphic { get; set; }
 		public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } set { targetGraphic = value; } }
@@ -271,7 +234,6 @@ namespace UnityEngine.UI
 	public class ToggleGroup : UIBehaviour
 	{
 		internal List<Toggle> toggles { get { return transform.root.GetComponentsInChildren<Toggle>(true).Where(t => t.group == this).ToList(); } }
-		public bool allowSwitchOff { get; set; }
 	}
 
 	public class Slider : Selectable
@@ -294,7 +256,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get { return maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue); } set { this.value = minValue + value * (maxValue - minValue); } }
 	}
 
 	public class Scrollbar : Selectable
@@ -312,10 +273,8 @@ namespace UnityEngine.UI
 		public class OnChangeEvent : UnityEvent<string> { }
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public int characterLimit { get; set; }
 		string t = "";
-		public string text { get { return t; } set { var nv = value ?? ""; if (characterLimit > 0 && nv.Length > characterLimit) nv = nv.Substring(0, characterLimit); if (nv == t) return; t = nv; onValueChanged.Invoke(t); } }
-		public Text textComponent { get; set; }
+		public string text { get { return t; } set { var nv = value ?? ""; if (nv == t) return; t = nv; onValueChanged.Invoke(t); } }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -323,10 +282,7 @@ namespace UnityEngine.UI
 	{
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 		public RectTransform content { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
 		public float verticalNormalizedPosition { get; set; } = 1f;
-		public float horizontalNormalizedPosition { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 	}
 
@@ -335,35 +291,23 @@ namespace UnityEngine.UI
 		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
 		public ScaleMode uiScaleMode { get; set; }
 		public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-		public float matchWidthOrHeight { get; set; }
 	}
 
 	public class GraphicRaycaster : UIBehaviour { }
-	public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-	public class RectMask2D : UIBehaviour { }
-	public class Outline : UIBehaviour { }
-	public class Shadow : UIBehaviour { }
-	public class LayoutElement : UIBehaviour { public float preferredHeight { get; set; } = -1; public float preferredWidth { get; set; } = -1; }
 
 	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour
 	{
 		public TextAnchor childAlignment { get; set; }
-		public RectOffset padding { get; set; } = new RectOffset();
 	}
-	public class RectOffset { public int left, right, top, bottom; }
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
 		public float spacing { get; set; }
-		public bool childForceExpandWidth { get; set; } = true;
-		public bool childForceExpandHeight { get; set; } = true;
 	}
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public Vector2 cellSize { get; set; } = new Vector2(100, 100);
-		public Vector2 spacing { get; set; }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -377,6 +321,5 @@ namespace UnityEngine.UI
 	public static class LayoutRebuilder
 	{
 		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-		public static void MarkLayoutForRebuild(RectTransform rect) { }
 	}
 }

@@ -31,8 +31,6 @@ namespace UnityEngine
 		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public float magnitude { get { return (float)System.Math.Sqrt(x * x + y * y + z * z); } }
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
@@ -49,13 +47,6 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
-	public struct Quaternion
-	{
-		public float x, y, z, w;
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
-	}
-
 	public struct Color
 	{
 		public float r, g, b, a;
@@ -63,9 +54,6 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color grey { get { return gray; } }
-		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color Lerp(Color a, Color b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -87,8 +75,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Rad2Deg = 57.29578f;
-		public const float Deg2Rad = 0.01745329f;
-		public const float PI = (float)System.Math.PI;
 		public static float Abs(float f) { return System.Math.Abs(f); }
 		public static int Abs(int i) { return System.Math.Abs(i); }
 		public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
@@ -96,20 +82,10 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Log10(float f) { return (float)System.Math.Log10(f); }
-		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
 		public static float Ceil(float f) { return (float)System.Math.Ceiling(f); }
-		public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
-		public static float Floor(float f) { return (float)System.Math.Floor(f); }
-		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
-		public static int RoundToInt(float f) { return (int)System.Math.Round(f, MidpointRounding.ToEven); }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float Sin(float f) { return (float)System.Math.Sin(f); }
-		public static float Cos(float f) { return (float)System.Math.Cos(f); }
-		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 	}
 
 	public static class Random
@@ -119,6 +95,5 @@ namespace UnityEngine
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 		/// <summary>max is exclusive, as in Unity.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 	}
 }
