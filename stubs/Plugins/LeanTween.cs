@@ -69,10 +69,6 @@ public class LeanTween : MonoBehaviour
 	{
 		return Add(gameObject, from, to, time, null).setOnUpdateRatio(callOnUpdateRatio);
 	}
-	public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time)
-	{
-		return Add(gameObject, from, to, time, callOnUpdate);
-	}
 
 	/// <summary>Fades the Image on the object from its current alpha.</summary>
 	public static LTDescr alpha(RectTransform rectTrans, float to, float time)

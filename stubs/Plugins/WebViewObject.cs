@@ -5,15 +5,13 @@ using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-	Action<string> onJS, onError, onLoaded;
+	Action<string> onLoaded;
 	public string url { get; private set; }
 	public int[] margins { get; private set; }
 	public bool visibility { get; private set; }
 
 	public void Init(Action<string> cb = null, bool transparent = false, string ua = "", Action<string> err = null, Action<string> ld = null, bool enableWKWebView = false)
 	{
-		onJS = cb;
-		onError = err;
 		onLoaded = ld;
 	}
 
@@ -25,5 +23,4 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetMargins(int left, int top, int right, int bottom) { margins = new[] { left, top, right, bottom }; }
 	public void SetVisibility(bool v) { visibility = v; }
-	public bool GetVisibility() { return visibility; }
 }

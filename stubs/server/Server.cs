@@ -22,7 +22,6 @@ namespace StandIn
 		/// <summary>A setting: added to the machine's clock for the time service.</summary>
 		public TimeSpan clockOffset = TimeSpan.Zero;
 		public string baseUrl { get; private set; }
-		public int requests;
 
 		public Server(string root, int port = 0)
 		{
@@ -55,7 +54,6 @@ namespace StandIn
 
 		void Answer(HttpListenerContext ctx)
 		{
-			Interlocked.Increment(ref requests);
 			var path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath);
 			byte[] body;
 			int status = 200;
