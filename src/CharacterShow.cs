@@ -98,7 +98,9 @@ public class CharacterShow : AbstractCommand
 		if (!screenUpdate) {
 			// The layer is packed as in CommandExecute, so each character keeps its own layer.
 			this.layerId = CharacterEx.RefreshLayer(string.Join("\t", parameters), true);
-			if (layerId == -1) return;
+			if (layerId == -1) {
+				return;
+			}
 			GameObject image = LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
 			LayerManager.SetData(this.layerId, string.Join("\t", parameters));
 		}

@@ -276,8 +276,8 @@ public class ScenarioMainView : ViewBase
     public void OnClickInterruptedScenarioButton()
     {
         Debug.Log("call OnClickInterruptedScenario");
-        // If the previous screen is not Home or ChapterSelect, the player is sent to Home. The load
-        // has no fade of its own: the dialog's closing fade is still running and would drop it.
+        // If the previous screen is not Home or ChapterSelect, the player is sent to Home.
+        // The load has no fade of its own: the dialog's closing fade is still running and would drop it.
         CommonDialogView.ShowYesNoDialog("Are you sure to interrupt the scenario?", () =>
         {
             string scene = ScreenHistory.Pop("ScenarioMain");

@@ -16,7 +16,10 @@ public abstract class ScenarioResultBaseController<T1, T2> : ControllerBase<T1, 
 	{
 		CheckLoginBonus();
 		DoInitialize();
-		if (UserData.global.reviewStatus == ReviewStatuses.VIEWON) { CalbeTia.SceneManager.LoadScene("Review", false, LoadSceneMode.Additive); }
+		if (UserData.global.reviewStatus == ReviewStatuses.VIEWON)
+		{
+			CalbeTia.SceneManager.LoadScene("Review", false, LoadSceneMode.Additive);
+		}
 	}
 
 	protected abstract void DoInitialize();

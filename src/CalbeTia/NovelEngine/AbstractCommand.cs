@@ -93,7 +93,9 @@ namespace CalbeTia.NovelEngine {
 			}
 
 			// A "テキスト2" line joins the text on screen, so the box is kept for it.
-			if (parameters[0] != CommandTag.TEXT2) NovelManager.MessageBox.text = string.Empty;
+			if (parameters[0] != CommandTag.TEXT2) {
+				NovelManager.MessageBox.text = string.Empty;
+			}
 
 			NamePlate.FadeEffect (mode, context);
 
