@@ -150,6 +150,7 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 			};
 
 		NovelManager.Initialize(args);
+		view.ShowUIFrame(false);
 		if (line != 0)
 		{
 			// A failed skip is only logged; Restore and Play still run from wherever the skip
@@ -168,7 +169,6 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 		if (model.GetProgressStatus() == ScenarioProgress.CLOSE) {
 			model.SetProgressStatus(ScenarioProgress.OPEN);
 		}
-		view.ShowUIFrame(false);
 		NovelManager.Play();
 	}
 

@@ -165,9 +165,9 @@ public class ScenarioMainView : ViewBase
         UICanvas = Find("UICanvas");
 
         branchCanvas = Find("BranchCanvas");
-        branchCanvas.SetActive(false);
         branchMenu = Find("BranchItems");
         branchConfirm = Find("BranchConfirm");
+        branchCanvas.SetActive(false);
         branchConfirm.SetActive(false);
 
         nameCanvas = Find("NameCanvas");
@@ -305,6 +305,7 @@ public class ScenarioMainView : ViewBase
     /// <param name="jumpLabel"></param>
     public void ShowBranchMenu(string branchId, string[] jumpLabels, string[] menuStrings)
     {
+        branchCanvas.SetActive(true);
         // Old buttons are destroyed at the end of the frame, so they still count as children
         // during this frame.
         foreach (Transform child in branchMenu.transform)
@@ -333,7 +334,6 @@ public class ScenarioMainView : ViewBase
         }
 
         ShowLayerScreen(LayerScreen.Background, new Color(0.0f, 0.0f, 0.0f, 0.3f));
-        branchCanvas.SetActive(true);
     }
 
     public void AddBranchMenuEvent(Button button, string branchId, int selectId, string label, string menu)
@@ -399,6 +399,7 @@ public class ScenarioMainView : ViewBase
     /// </summary>
     public void ShowNameScreen()
     {
+        nameCanvas.SetActive(true);
         var body = nameCanvas.transform.Find("NameInputBackground");
             nameCanvas.transform.localScale = Vector3.one;
 
@@ -411,7 +412,6 @@ public class ScenarioMainView : ViewBase
             Find("NickNameField").GetComponent<InputField>().text = UserData.global.nickName;
             AddOKButtonEvent(body.transform.Find("OKButton").GetComponent<Button>());
 
-        nameCanvas.SetActive(true);
     }
 
     public void firstChanged(string text)

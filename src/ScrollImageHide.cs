@@ -34,7 +34,7 @@ public class ScrollImageHide : AbstractCommand
 	}
 
 	/// <summary>
-	/// When skipping without redrawing, only the stored layer data is updated.
+	/// When skipping without redrawing, the image is removed as in play.
 	/// </summary>
 	public override void CommandForward(bool screenUpdate)
 	{
@@ -43,7 +43,6 @@ public class ScrollImageHide : AbstractCommand
 			return;
 		}
 		//スクロール画像の情報
-		LayerManager.Get<Image>(LayerItem.CUTIN, layerId);
-		LayerManager.SetData(layerId, string.Join("\t", parameters));
+		CommandExecute();
 	}
 }

@@ -82,7 +82,7 @@ public class ScrollImageShow : AbstractCommand
 			return;
 		}		
 		//カットインの情報
-		LayerManager.Get<Image>(LayerItem.CUTIN, layerId);
+		CommandExecute();
 		LayerManager.SetData(layerId, string.Join("\t", parameters));
 	}
 }

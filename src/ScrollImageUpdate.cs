@@ -72,7 +72,9 @@ public class ScrollImageUpdate : AbstractCommand
 			return;
 		}		
 		//カットインの情報
-		LayerManager.Get<Image>(LayerItem.CUTIN, layerId);
+		baseTransform = LayerManager.Get<Image>(LayerItem.CUTIN, layerId).transform;
+		// The image stands where the scroll ends.
+		UpdateValue(baseTransform.localPosition.y == 400f ? -400f : 400f, 1);
 		LayerManager.SetData(layerId, string.Join("\t", parameters));
 	}
 	

@@ -99,6 +99,7 @@ public class NovelTests : IDisposable
 		Assert.Equal(0.5f, alice.GetComponentInChildren<Image>().color.a);
 		Tap();
 		Assert.Equal("This is Ben.\nHe lives next door.", Message);
+		Assert.Equal("Ben", Plate);
 
 		Tap(2);
 		Assert.Equal("It starts to rain.", Message);
@@ -132,6 +133,8 @@ public class NovelTests : IDisposable
 	{
 		Play(1, 2);
 		Tap();
+		Tap();
+		Assert.Equal("", Message);
 		var choices = game.Find("BranchItems").GetComponentsInChildren<Button>();
 		Assert.Equal(new[] { "Apples", "Bananas" }, choices.Select(b => b.GetComponentInChildren<Text>().text));
 		Program.Click(choices[0].gameObject);
@@ -143,6 +146,7 @@ public class NovelTests : IDisposable
 		game.Click("BranchSelectYes");
 
 		Assert.Null(GameObject.Find("BranchCanvas"));
+		Assert.Null(GameObject.Find("BranchItems"));
 		Assert.Equal("Bananas, then.", Message);
 		Assert.Equal(2, NovelManager.Context.Story.GetBranchResult("b01"));
 		Assert.Equal(5, NovelManager.Context.uppedFriendly);
@@ -162,6 +166,7 @@ public class NovelTests : IDisposable
 	{
 		Play(0, 1);
 		Assert.Equal("A new town, a new life.", Message);
+		Assert.Null(GameObject.Find("FirstNameField"));
 		Tap();
 		Assert.NotNull(GameObject.Find("NameCanvas"));
 		Program.Type(game.Find("FirstNameField"), "Li");
@@ -175,6 +180,7 @@ public class NovelTests : IDisposable
 		Program.Type(game.Find("LastNameField"), " Anna ");
 		game.Click("OKButton");
 		Assert.Null(GameObject.Find("NameCanvas"));
+		Assert.Null(GameObject.Find("FirstNameField"));
 		var saved = UserDataManager.LoadGlobal();
 		Assert.Equal(new[] { "Li", "Anna", "Lulu" }, new[] { saved.surName, saved.userName, saved.nickName });
 		Tap();
@@ -222,6 +228,8 @@ public class NovelTests : IDisposable
 		var slot = UserData.game.character[UserData.game.latestCharId];
 		Play(UserData.game.latestCharId, slot.sectionId, slot.line, start: false);
 		Assert.Equal("It starts to rain.", Message);
+		Assert.NotNull(GameObject.Find("MessageBackground"));
+		Assert.NotNull(GameObject.Find("LogButton"));
 		Assert.Equal(new[] { 1f, 301, 302, 350, 360, 501 }, LayerManager.Layers.Keys);
 		Assert.Equal("bg01", Sprite(Layer.BACKGROUND));
 		Assert.Equal("zb_01_a", Sprite(301, "Body"));
@@ -234,6 +242,14 @@ public class NovelTests : IDisposable
 		Assert.True(Effect("EffectRain") && Effect("EffectFire") && Effect("EffectSnow"));
 		Assert.Equal(10f, GameObject.Find("EffectRain").GetComponent<ParticleSystem>().emission.rateOverTime.constant);
 		Assert.Equal(new[] { "bgm01" }, Playing());
+
+		Play(1, 2, 13, start: false);
+		Assert.Equal("The picture scrolls by.", Message);
+		Assert.Equal("zb_01_e1_1", Sprite(370, "TopImage"));
+		Assert.Equal(-400f, LayerManager.Get(370).transform.localPosition.y);
+		Play(1, 2, 18, start: false);
+		Assert.Equal("You like apples.", Message);
+		Assert.False(LayerManager.Contains(370));
 	}
 
 	[Fact]
@@ -352,6 +368,17 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { "雨表示", "10", "5" }, current.effectRain);
 		Assert.True(current.effectFire && current.effectSnow && current.showUI);
 		Assert.Equal(new[] { 7, 8 }, NovelManager.Context.messageList);
+	}
+
+	[Fact]
+	public void ANamePlateLineShowsItsNameOrNone()
+	{
+		Play(1, 1);
+		Run(Rows("UI表示", "ネームプレート\tchara02", "ウェイト\t1", "ネームプレート\t", "ウェイト\t1", "テキスト\t\tHi."));
+		Assert.Equal("Ben", Plate);
+		game.Run(1);
+		Assert.Equal("", Plate);
+		Assert.Equal(0f, NovelManager.NameImage.color.a);
 	}
 
 	[Fact]

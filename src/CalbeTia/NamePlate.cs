@@ -117,7 +117,7 @@ namespace CalbeTia{
 			var nextText = string.Empty;
             //描画中の前指定文字が表示されているときは書く文字決めてあげてちょんまげ
             var s = context.scriptData[context.currentLine];
-            if (s[0] == "テキスト"){
+            if (s[0] == "テキスト" || s[0] == "テキスト2"){
                 // The same speaker as the one shown keeps the plate without any fade.
                 if(context.namePlate == s[1] )
                 {
@@ -152,7 +152,7 @@ namespace CalbeTia{
             // text command exists.
             for (int i = context.currentLine + 1; i < context.totalLine; i++) {
 				var st = context.scriptData [i];
-				if (st [0] == "テキスト") {
+				if (st [0] == "テキスト" || st [0] == "テキスト2") {
 					return st;
                 }
 			}

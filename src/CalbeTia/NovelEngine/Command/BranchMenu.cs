@@ -44,11 +44,13 @@ namespace CalbeTia.NovelEngine.Command
         }
 
         /// <summary>
-        /// Playback pauses until the choice comes back through NovelManager.SelectBranchMenu.
+        /// Playback pauses until the choice comes back through NovelManager.SelectBranchMenu; a tap
+        /// meanwhile finds the command still running and passes nothing.
         /// </summary>
         public override void CommandExecute()
         {
             this.isPause = true;
+            this.autoCompleteEvent = false;
             NovelManager.I.ShowBranchMenu(this.branchId, this.jumpLabels, this.menuStrings);
         }
 

@@ -8,8 +8,9 @@ namespace CalbeTia.NovelEngine.Command
     /// 0:ネームプレート
     /// 1:名前ID (空で指定なし)
     /// 
-    /// The name is only recorded in Context.nextNamePlate; the plate itself follows the speaker
-    /// of each text line (CalbeTia.NamePlate.FadeEffect).
+    /// The plate shows the name as it does for a text line's speaker (CalbeTia.NamePlate): a
+    /// shown plate fades out first, an empty name leaves it hidden, and the next text line keeps
+    /// it when its speaker has the same name.
     /// </summary>
     public class NamePlate : AbstractCommand
     {
@@ -23,20 +24,41 @@ namespace CalbeTia.NovelEngine.Command
 
         public override void CommandExecute()
         {
-            this.context.nextNamePlate = this.parameters[1];
+            // The fade that this line's look-ahead started would put another name on the plate.
+            if (CalbeTia.NamePlate.tweenId != 0)
+            {
+                LeanTween.cancel(CalbeTia.NamePlate.tweenId);
+                CalbeTia.NamePlate.tweenId = 0;
+            }
+            var name = this.parameters[1];
+            if (this.context.namePlate == name)
+            {
+                return;
+            }
+            if (NovelManager.NameImage.color.a != 0)
+            {
+                CalbeTia.NamePlate.FadeOut(CalbeTia.NamePlate.FADE_TIME, name, name != string.Empty);
+            }
+            else if (name != string.Empty)
+            {
+                CalbeTia.NamePlate.FadeIn(CalbeTia.NamePlate.FADE_TIME, name, false);
+            }
         }
 
         public override void CommandForward(bool screenUpdate)
         {
-            CommandExecute();
+            if (screenUpdate)
+            {
+                CommandExecute();
+            }
         }
 
         /// <summary>
-        /// Rewinding puts back the name recorded before this line.
+        /// Rewinding puts back the name shown before this line.
         /// </summary>
         public override string[] CreateRewindCommand()
         {
-            return new string[] { "ネームプレート", this.context.nextNamePlate };
+            return new string[] { "ネームプレート", this.context.namePlate };
         }
     }
 }
