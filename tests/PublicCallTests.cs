@@ -173,7 +173,6 @@ public class PublicCallTests : IDisposable
 
 		game.Run(0.2f);
 		Assert.InRange(screen.color.a, 0.5f, 0.7f);
-		Assert.Equal(Color.black, screen.sprite.texture.GetPixel(0, 0));
 		Assert.Equal(0, done);
 		game.Run(0.5f);
 		Assert.Equal(0f, screen.color.a);

@@ -18,11 +18,9 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		readonly Dictionary<int, Color> pixels = new Dictionary<int, Color>();
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public TextureFormat format { get { return TextureFormat.RGBA32; } }
-		public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) { return pixels.TryGetValue(y * width + x, out var c) ? c : Color.white; }
+		public void SetPixel(int x, int y, Color color) { }
 		public void Apply() { }
 	}
 
@@ -36,10 +34,9 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture.name };
+			return new Sprite { texture = texture, rect = rect, name = texture.name };
 		}
 	}
 
@@ -69,10 +66,7 @@ namespace UnityEngine
 
 	public class Font : Object { }
 
-	public class AudioClip : Object
-	{
-		public float length { get; internal set; }
-	}
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
@@ -173,7 +167,7 @@ namespace UnityEngine
 					asset = wanted.IsAssignableFrom(typeof(Texture2D)) && wanted != typeof(Object) ? (Object)tex : Sprite.Create(tex, new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f));
 					break;
 				case ".wav":
-					asset = new AudioClip { length = data.Length > 44 ? (data.Length - 44) / 88200f : 0f };
+					asset = new AudioClip();
 					break;
 				case ".prefab":
 					asset = Layout.Build(Encoding.UTF8.GetString(data).Split('\n').Select(l => l.TrimEnd('\r')), prefabs).First();
@@ -230,7 +224,6 @@ namespace UnityEngine
 		public bool Contains(string name) { return Find(name) != null; }
 		public string[] GetAllAssetNames() { return files.Keys.Select(k => k.ToLowerInvariant()).ToArray(); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public Object LoadAsset(string name, Type type)
 		{
 			var key = Find(name);

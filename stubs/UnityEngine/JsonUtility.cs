@@ -15,8 +15,7 @@ namespace UnityEngine
 	{
 		static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
 			if (obj == null) return "";
 			var sb = new StringBuilder();

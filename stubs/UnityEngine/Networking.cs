@@ -40,7 +40,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 		public override bool keepWaiting { get { return false; } }
 		public void Dispose() { }
 	}
@@ -66,8 +65,8 @@ namespace UnityEngine.Networking
 	{
 		/// <summary>A setting: the base URL of the stand-in server on 127.0.0.1 that every http(s) request goes to.</summary>
 		public static string redirect;
-		/// <summary>A setting: seconds before a request gives up.</summary>
-		public static int timeoutSeconds = 10;
+		/// <summary>Seconds before a request gives up.</summary>
+		const int timeoutSeconds = 10;
 
 		internal static void ResetState() { redirect = null; }
 
@@ -79,7 +78,6 @@ namespace UnityEngine.Networking
 		public long responseCode { get; private set; }
 		public string error { get; private set; }
 		public bool isError { get { return error != null; } }
-		public bool isDone { get; private set; }
 
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
@@ -102,7 +100,6 @@ namespace UnityEngine.Networking
 			error = r.error;
 			responseCode = r.status;
 			downloadHandler.body = r.body ?? new byte[0];
-			isDone = true;
 			return new AsyncOperation();
 		}
 		public void Dispose() { }

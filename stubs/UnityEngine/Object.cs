@@ -79,7 +79,6 @@ namespace UnityEngine
 		public Scene scene { get { return transform.root.gameObject.ownerScene; } }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return selfActive && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
-		public string tag { get; set; } = "Untagged";
 
 		public void SetActive(bool value)
 		{
@@ -181,7 +180,6 @@ namespace UnityEngine
 			try { go = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]); }
 			finally { Player.creatingScene = null; }
 			go.selfActive = src.selfActive;
-			go.tag = src.tag;
 			go.transform.CopyTransform(src.transform);
 			map[src] = go;
 			map[src.transform] = go.transform;
@@ -222,7 +220,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
@@ -260,10 +257,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
-	}
+	public class ScriptableObject : Object { }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class CreateAssetMenuAttribute : Attribute

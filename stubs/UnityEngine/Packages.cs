@@ -34,7 +34,7 @@ namespace UnityEngine.Advertisements
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled }
+	public enum AnalyticsResult { Ok }
 
 	/// <summary>Records each custom event instead of sending it.</summary>
 	public static class Analytics
@@ -50,17 +50,14 @@ namespace UnityEngine.Analytics
 
 namespace UnityEngine.Assertions
 {
-	public static class Assert
-	{
-		public static void IsTrue(bool condition, string message = null) { if (!condition) throw new Exception(message ?? "Assertion failed"); }
-	}
+	public static class Assert { }
 }
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	public enum ProductType { Consumable }
+	public enum InitializationFailureReason { NoProductsAvailable }
+	public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 	public enum PurchaseProcessingResult { Complete, Pending }
 
 	public interface IExtensionProvider { }
@@ -75,14 +72,13 @@ namespace UnityEngine.Purchasing
 	{
 		internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
-		public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition(id, type)); return this; }
+		public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition(id)); return this; }
 	}
 
 	public class ProductDefinition
 	{
-		public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+		public ProductDefinition(string id) { this.id = id; }
 		public string id { get; private set; }
-		public ProductType type { get; private set; }
 	}
 
 	public class ProductMetadata
@@ -100,14 +96,10 @@ namespace UnityEngine.Purchasing
 	public class ProductCollection
 	{
 		internal readonly List<Product> list = new List<Product>();
-		public Product[] all { get { return list.ToArray(); } }
 		public Product WithID(string id) { return list.FirstOrDefault(p => p.definition.id == id); }
 	}
 
-	public class PurchaseEventArgs
-	{
-		public Product purchasedProduct { get; internal set; }
-	}
+	public class PurchaseEventArgs { }
 
 	public interface IStoreController
 	{
@@ -141,7 +133,7 @@ namespace UnityEngine.Purchasing
 				var product = products.WithID(productId);
 				if (product == null || !product.availableToPurchase) listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
 				else if (!testPays) listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-				else listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+				else listener.ProcessPurchase(new PurchaseEventArgs());
 			}
 		}
 

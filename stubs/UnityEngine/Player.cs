@@ -50,7 +50,6 @@ namespace UnityEngine
 	{
 		/// <summary>Simulated seconds per frame.</summary>
 		public const float FrameTime = 1f / 30f;
-		public static int frameCount { get; private set; }
 		public static float time { get; private set; }
 		public static bool quitRequested { get; internal set; }
 
@@ -67,7 +66,6 @@ namespace UnityEngine
 		public static void Step()
 		{
 			RunSceneOps();
-			frameCount++;
 			time += FrameTime;
 			Input.BeginFrame();
 			foreach (var b in Behaviours()) if (!b.started) { b.started = true; Call(b, "Start"); }
@@ -97,7 +95,6 @@ namespace UnityEngine
 			pendingDestroy.Clear();
 			pendingSceneOps.Clear();
 			Scene.ResetAll();
-			frameCount = 0;
 			time = 0;
 			quitRequested = false;
 			Application.ResetState();

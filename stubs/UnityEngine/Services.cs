@@ -6,12 +6,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { Android = 11 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+	public enum TextureFormat { RGBA32 = 4 }
+	public enum KeyCode { Escape = 27, Mouse0 = 323 }
 
 	public static class Application
 	{
@@ -37,8 +37,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string productName { get { return "novelgame"; } }
 		public static string bundleIdentifier { get { return "com.example.novelgame"; } }
-		public static string version { get { return "1.0.2"; } }
-		public static bool isPlaying { get { return true; } }
 
 		/// <summary>The URLs handed to OpenURL, in order.</summary>
 		public static readonly List<string> openedUrls = new List<string>();
@@ -107,11 +105,8 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		static readonly DateTime start = DateTime.Now;
-		public static float time { get { return Player.time; } }
-		public static float deltaTime { get { return Player.FrameTime * timeScale; } }
+		public static float deltaTime { get { return Player.FrameTime; } }
 		public static float realtimeSinceStartup { get { return Player.time; } }
-		public static float timeScale { get; set; } = 1f;
 	}
 
 	public static class Screen

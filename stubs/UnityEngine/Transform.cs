@@ -63,7 +63,6 @@ namespace UnityEngine
 		public Transform FindChild(string path) { return Find(path); }
 
 		public void Rotate(Vector3 axis, float angle) { localEulerAngles += axis * angle; }
-		public void Rotate(Vector3 eulers) { localEulerAngles += eulers; }
 
 		internal void TakeOver(Transform old)
 		{

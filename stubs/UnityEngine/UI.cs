@@ -57,7 +57,7 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+	public enum EventTriggerType { PointerDown, PointerUp, PointerClick }
 
 	public class EventTrigger : MonoBehaviour
 	{
@@ -85,7 +85,6 @@ namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum HorizontalWrapMode { Wrap, Overflow }
 
 	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
@@ -107,9 +106,7 @@ namespace UnityEngine
 	{
 		public Font font;
 		public int fontSize;
-		public float lineSpacing;
 		public Vector2 generationExtents;
-		public HorizontalWrapMode horizontalOverflow;
 	}
 
 	/// <summary>Lays text out in a fixed-width font: one character is fontSize wide, lines break at '\n' and at the width.</summary>
@@ -123,7 +120,7 @@ namespace UnityEngine
 			lineList.Clear();
 			str = str ?? "";
 			int size = Math.Max(1, settings.fontSize);
-			int perLine = settings.horizontalOverflow == HorizontalWrapMode.Overflow || settings.generationExtents.x <= 0 ? int.MaxValue : Math.Max(1, (int)(settings.generationExtents.x / size));
+			int perLine = settings.generationExtents.x <= 0 ? int.MaxValue : Math.Max(1, (int)(settings.generationExtents.x / size));
 			lineList.Add(new UILineInfo { startCharIdx = 0, height = size });
 			int col = 0;
 			for (int i = 0; i < str.Length; i++)
@@ -138,7 +135,7 @@ namespace UnityEngine
 		public float GetPreferredHeight(string str, TextGenerationSettings settings)
 		{
 			Populate(str, settings);
-			return lineList.Count * Math.Max(1, settings.fontSize) * (settings.lineSpacing <= 0 ? 1f : settings.lineSpacing);
+			return lineList.Count * Math.Max(1, settings.fontSize);
 		}
 	}
 }
@@ -177,13 +174,11 @@ namespace UnityEngine.UI
 		public string text { get; set; } = "";
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public float lineSpacing { get; set; } = 1f;
 		public TextAnchor alignment { get; set; }
-		public HorizontalWrapMode horizontalOverflow { get; set; }
 
 		public TextGenerationSettings GetGenerationSettings(Vector2 extents)
 		{
-			return new TextGenerationSettings { font = font, fontSize = fontSize, lineSpacing = lineSpacing, generationExtents = extents, horizontalOverflow = horizontalOverflow };
+			return new TextGenerationSettings { font = font, fontSize = fontSize, generationExtents = extents };
 		}
 
 	}
@@ -240,17 +235,14 @@ namespace UnityEngine.UI
 	{
 		public class SliderEvent : UnityEvent<float> { }
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1f;
-		public bool wholeNumbers { get; set; }
 		float v;
 		public float value
 		{
 			get { return v; }
 			set
 			{
-				var nv = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) nv = (float)Math.Round(nv);
+				var nv = Mathf.Clamp(value, 0f, maxValue);
 				if (nv == v) return;
 				v = nv;
 				onValueChanged.Invoke(v);

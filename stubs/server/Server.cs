@@ -61,7 +61,7 @@ namespace StandIn
 			{
 				var now = DateTime.UtcNow + clockOffset;
 				double st = (now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds / 1000.0;
-				body = Encoding.UTF8.GetBytes(string.Format(CultureInfo.InvariantCulture, "{{\"id\":\"ntp-a1.nict.go.jp\",\"it\":0.000,\"st\":{0:F3},\"leap\":36,\"next\":1483228800,\"step\":1}}", st));
+				body = Encoding.UTF8.GetBytes("{\"st\":" + st.ToString("F3", CultureInfo.InvariantCulture) + "}");
 				ctx.Response.ContentType = "application/json";
 			}
 			else if (path.EndsWith("/echo"))
