@@ -45,11 +45,10 @@ public class Accordion
 			RectTransform r = obj.GetComponent<RectTransform>();
 			r.SetParent(rt);
 			r.sizeDelta = new Vector2(width, height);
-            r.localPosition = new Vector3(width * i - width/2, 0.0f, 0.0f);
+            r.localPosition = new Vector3(width * i - width * (plateCount - 1) / 2, 0.0f, 0.0f);
 
 			RawImage img = obj.GetComponent<RawImage>();
 			img.texture = texture;
-			img.SetNativeSize();
 			img.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             plates.Add(img);
 

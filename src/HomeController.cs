@@ -59,6 +59,9 @@ public class HomeController : ControllerBase<NullModel, HomeView>
         Find("DebugDataReset").GetComponent<Button>().onClick.AddListener(() => 
         {
             UserData.Initialize();
+            UserData.SaveGlobal();
+            UserDataManager.SaveGame( 0, UserData.game);
+            HeaderMenuView.Refresh();
         });
 
         // The debug panel is shown only in development builds, though its buttons are wired in all

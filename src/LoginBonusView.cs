@@ -177,7 +177,7 @@ public class LoginBonusView : ViewBase
     /// 今日のログインボーナスを取得
     /// </summary>
     /// <param name="bonus"></param>
-    private void GetLoginBonus(LoginBonusData.Bonus bonus)
+    private void GetLoginBonus(LoginBonusData.Bonus bonus, bool nextDay = true)
     {
         // アイテムの種類で報酬を付与
         switch (bonus.itemId)
@@ -204,7 +204,10 @@ public class LoginBonusView : ViewBase
         }
         
         // ボーナス取得回数 加算
-        UserData.global.loginBonusProgress++;
+        if (nextDay)
+        {
+            UserData.global.loginBonusProgress++;
+        }
 
         // グローバルの保存
         UserData.SaveGlobal();
@@ -252,8 +255,8 @@ public class LoginBonusView : ViewBase
         gotLoginBonusText.text = todayLoginBonus.amount + " " + GetItemName(todayLoginBonus.itemId);
 
         // The reward is granted a second time here, on top of the grant made in Initialize, and
-        // the data is saved again.
-        GetLoginBonus(todayLoginBonus);
+        // the data is saved again. It is still the same day of the table.
+        GetLoginBonus(todayLoginBonus, false);
 
         // Canvaの表示
         resultCanvas.SetActive(true);

@@ -251,6 +251,7 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 		}
 
 		UserData.SaveGlobal();
+		UserDataManager.SaveGame(0, UserData.game);
 
 		AnalyticsCustomEventManager.Instance.SendScenarioStatus(
 			ScenarioMainModel.charId,

@@ -6,13 +6,15 @@ using System;
 
 /// <summary>
 /// Branch result: the friendliness of each route; the happy route opens once friendliness reaches
-/// its need and is played for its tickets.
+/// its need, the normal route is always open, and each is played for its tickets.
 /// </summary>
 public class ScenarioResultSelectController : ScenarioResultBaseController<ScenarioResultSelectModel, ScenarioResultSelectView>
 {
 	protected override void DoInitialize()
 	{
-		Find("HappyScenarioButton").GetComponent<Button>().onClick.AddListener(OnClickHappyScenarioButton);
+		// The happy route follows the friendliness of now, which may have been raised on this screen.
+		Find("HappyScenarioButton").GetComponent<Button>().onClick.AddListener(() => PlayNextSection(model.GetFriendly()));
+		Find("NormalScenarioButton").GetComponent<Button>().onClick.AddListener(() => PlayNextSection(model.GetNextRouteFriendly(false)));
 		Find("AddStoryMoneySelectButton").GetComponent<Button>().onClick.AddListener(() => ShowHeaderDialog("FavorAdd"));
 		Find("AddMoneyRewardSelectButton").GetComponent<Button>().onClick.AddListener(ShowRewardedAd);
 
@@ -26,15 +28,17 @@ public class ScenarioResultSelectController : ScenarioResultBaseController<Scena
 		UnityEngine.SceneManagement.SceneManager.sceneUnloaded += UnloadDelegate;
 	}
 
-	private void OnClickHappyScenarioButton()
+	/// <summary>
+	/// Plays the section that the chapter's conditions give at this friendliness.
+	/// </summary>
+	private void PlayNextSection(int friendly)
 	{
-		// The route follows the friendliness of now, which may have been raised on this screen.
 		var nextSectionId = MasterEx.Chapter.Get(
 			ScenarioResultBaseModel.charId,
 			ScenarioResultBaseModel.storyId,
 			ScenarioResultBaseModel.chapterId,
 			ScenarioResultBaseModel.sectionId
-		).Next(model.GetFriendly());
+		).Next(friendly);
 		if (!ConsumeTicket(ScenarioResultBaseModel.charId, ScenarioResultBaseModel.storyId, ScenarioResultBaseModel.chapterId, nextSectionId))
 		{
 			return;

@@ -131,6 +131,9 @@ public class SceneMain : MonoBehaviour {
 			"Initialize",
             "Title",
             "Download",
+            "Eula",
+            "TermsOfService",
+            "PrivacyPolicy",
         };
 
         if (withoutDispatchBack.Contains(ScreenHistory.currentViewName)) return;

@@ -44,6 +44,19 @@ public class Harness : IDisposable
 
 	public void Run(float seconds) { UnityEngine.Player.Run(seconds); }
 
+	/// <summary>Puts every bundle where the download leaves it, and takes today's login bonus.</summary>
+	public void Downloaded()
+	{
+		var from = Path.Combine(Application.streamingAssetsPath, "Android");
+		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			var to = Path.Combine(data, "AssetBundles", file.Substring(from.Length + 1));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(file, to, true);
+		}
+		UserData.global.lastPlayStartTime = DateTime.UtcNow.Ticks;
+	}
+
 	public string Scene { get { return SceneManager.GetActiveScene().name; } }
 	public string[] Scenes { get { return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray(); } }
 

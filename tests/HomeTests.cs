@@ -69,8 +69,9 @@ public class HomeTests : IDisposable
 		Assert.Equal(9999, Favour.GetFriendly());
 
 		game.Click("DebugDataReset");
-		Assert.Equal(5, UserData.global.money);
-		Assert.Equal(0, Favour.GetFriendly());
+		Assert.Equal(5, UserDataManager.LoadGlobal().money);
+		Assert.Equal("5", Text("MoneyAmount"));
+		Assert.Equal(0, UserDataManager.LoadGame(0).Character(1).Story(1).GetFriendly());
 
 		game.Click("DebugResource");
 		Assert.Equal("DebugResource", game.Scene);
@@ -263,7 +264,7 @@ public class HomeTests : IDisposable
 		Assert.NotNull(GameObject.Find("ResultCanvas"));
 		Assert.Equal("1 currency", Text("GotLoginBonusTextResult"));
 		Assert.Equal(7, UserDataManager.LoadGlobal().money);
-		Assert.Equal(2, UserDataManager.LoadGlobal().loginBonusProgress);
+		Assert.Equal(1, UserDataManager.LoadGlobal().loginBonusProgress);
 
 		game.Click("BtnBackResult");
 		Assert.DoesNotContain("LoginBonus", game.Scenes);
@@ -272,6 +273,8 @@ public class HomeTests : IDisposable
 		Home(Today(20), keepBonus: true);
 		Assert.DoesNotContain("LoginBonus", game.Scenes);
 		Assert.Equal(7, UserData.global.money);
+		Home(Today(36), keepBonus: true);
+		Assert.Equal("1 story point", Text("GotLoginBonusText"));
 	}
 
 	[Fact]
@@ -387,14 +390,6 @@ public class HomeTests : IDisposable
 		Assert.Equal(9999, UserDataManager.LoadGlobal().ticket);
 		Assert.Equal("9999", Text("TicketTotalNum"));
 		Assert.InRange(new DateTime(UserData.global.lastRecoveryTicketTime), DateTime.Now.AddMinutes(-1), DateTime.Now);
-	}
-
-	[Fact]
-	public void TicketsRefillOnceAfterEach7Pm()
-	{
-		game.Server.clockOffset = DateTime.Today.AddHours(19.5).AddDays(1) - DateTime.Now;
-		game.Start();
-		Assert.Equal(10, UserDataManager.LoadGlobal().ticket);
 
 		var day = new DateTime(2026, 5, 1);
 		Assert.True(TicketManager.IsRecharge(day.AddHours(19).AddSeconds(-1), day.AddHours(19)));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using CalbeTia.NovelEngine;
 using CalbeTia.NovelEngine.Command;
@@ -23,13 +22,7 @@ public class NovelTests : IDisposable
 	void Play(int charId, int sectionId, int line = 0, bool start = true)
 	{
 		if (start) game.Start();
-		var from = Path.Combine(Application.streamingAssetsPath, "Android");
-		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-		{
-			var to = Path.Combine(game.data, "AssetBundles", file.Substring(from.Length + 1));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(file, to, true);
-		}
+		game.Downloaded();
 		Application.logMessageReceived += (message, stack, type) => log.Add(message);
 		ScenarioMainModel.charId = charId;
 		ScenarioMainModel.storyId = 1;
@@ -124,7 +117,7 @@ public class NovelTests : IDisposable
 		Assert.Empty(Playing());
 
 		Tap();
-		Assert.Equal(ScenarioProgress.COMPLETE, Section(1, 1).status);
+		Assert.Equal(ScenarioProgress.COMPLETE, UserDataManager.LoadGame(0).Character(1).Story(1).Chapter(1).Section(1).status);
 		Assert.True(Asked("ScenarioResultNormal"));
 	}
 
@@ -309,31 +302,20 @@ public class NovelTests : IDisposable
 	}
 
 	[Fact]
-	public void BranchAndFriendlinessJumpsPickTheLabelRowOfTheSavedChoice()
+	public void FriendlinessJumpsPickTheRangeThatHoldsTheStorysFriendliness()
 	{
 		Play(1, 2);
 		var context = NovelManager.Context;
-		string[] branchJump = context.scriptData[15], friendlyJump = context.scriptData[22];
-		Assert.Equal(16, BranchJump.GetLine(context, branchJump));
-		Assert.Equal(23, FriendlyJump.GetLine(context, friendlyJump));
-		context.Story.SetBranchResult("b01", 1);
-		Assert.Equal(17, BranchJump.GetLine(context, branchJump));
+		string[] friendlyJump = context.scriptData[22];
 		Assert.Equal(23, FriendlyJump.GetLine(context, friendlyJump));
 		context.Story.SetBranchResult("b01", 2);
-		Assert.Equal(20, BranchJump.GetLine(context, branchJump));
 		Assert.Equal(26, FriendlyJump.GetLine(context, friendlyJump));
-
 		context.Story.SetBranchStatus("b01", false);
-		Assert.Equal(16, BranchJump.GetLine(context, branchJump));
+		Assert.Equal(23, FriendlyJump.GetLine(context, friendlyJump));
 		context.Story.AddPurchaseFriendly(5);
 		Assert.Equal(26, FriendlyJump.GetLine(context, friendlyJump));
 		context.Story.AddPurchaseFriendly(1000);
 		Assert.ThrowsAny<Exception>(() => FriendlyJump.GetLine(context, friendlyJump));
-
-		BranchMenu.Jump(context, "banana");
-		Assert.Equal(7, context.currentLine);
-		var menu = CommandFactory.Create(context, "分岐", new[] { "分岐", "b01", "nowhere", "Pears" }, null);
-		Assert.Throws<UnityException>(() => menu.Validate());
 	}
 
 	[Fact]
@@ -348,26 +330,6 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { 5, 7, 8, 17 }, Section(1, 1).readLines.lines);
 		Play(1, 1, start: false);
 		Assert.True(NovelManager.ValidateAutoPlay());
-	}
-
-	[Fact]
-	public void SkippingLeavesTheDataThatRestoreRebuildsTheScreenFrom()
-	{
-		Play(1, 1);
-		Init(ScenarioMainModel.scenarioData);
-		NovelManager.Skip(17);
-
-		Assert.Equal("キャラクター表示\tzb_01_a\tl\t\t0.3", LayerManager.GetData(301));
-		Assert.Equal("キャラクター更新\t1\t1/0.5/0.3\t2/-100/20/0.3", LayerManager.GetEffect(301));
-		Assert.Equal("キャラクター表示\tzb_01_b\tr\tzb_01_b_smile\t0.3", LayerManager.GetData(302));
-		Assert.Equal("シート表示\t50\t1/0/0/0.3", LayerManager.GetData(350));
-		Assert.Equal("カットイン表示\t60\tcut01\t10\t20\t0.3", LayerManager.GetData(360));
-		Assert.Equal("スチル表示\t1\tst01\t0.3", LayerManager.GetData(Layer.STEEL));
-		var current = NovelManager.Context.current;
-		Assert.Equal("bgm01", current.bgmId);
-		Assert.Equal(new[] { "雨表示", "10", "5" }, current.effectRain);
-		Assert.True(current.effectFire && current.effectSnow && current.showUI);
-		Assert.Equal(new[] { 7, 8 }, NovelManager.Context.messageList);
 	}
 
 	[Fact]

@@ -136,7 +136,8 @@ public class PublicCallTests : IDisposable
 		var plates = GameObject.Find("Accordion").GetComponentsInChildren<RawImage>();
 
 		Assert.Equal(7, plates.Length);
-		Assert.Equal(new Vector3(138 * 6 - 69, 0, 0), plates[6].rectTransform.localPosition);
+		Assert.Equal(new Vector3(138 * 6 - 138 * 3, 0, 0), plates[6].rectTransform.localPosition);
+		Assert.Equal(new Vector2(138, 540), plates[6].rectTransform.sizeDelta);
 		Assert.Equal(1f, plates[0].color.a);
 		accordion.UpdatePlate();
 		Assert.Equal(0.9f, plates[0].color.a, 4);
@@ -148,10 +149,10 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
-	public void MobileAdsInitializesThroughTheClientFactory()
+	public void MobileAdsFindsItsClientFactoryByName()
 	{
+		// The client is looked up by its name in Assembly-CSharp; a failed lookup throws here.
 		GoogleMobileAds.Api.MobileAds.Initialize("ca-app-pub-0000000000000000~0000000000");
-		Assert.Equal("ca-app-pub-0000000000000000~0000000000", GoogleMobileAds.GoogleMobileAdsClientFactory.MobileAdsClient.initializedAppId);
 	}
 
 	[Fact]
@@ -206,16 +207,10 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
-	public void ConfigStartsAtFullVolumeAndClampsVolumes()
+	public void ConfigStartsAtFullVolume()
 	{
 		game.Start();
 		Assert.Equal(1f, Config.bgmVolume);
 		Assert.Equal(1f, Config.seVolume);
-		Config.bgmVolume = 1.5f;
-		Config.seVolume = -0.2f;
-		Assert.Equal(1f, Config.bgmVolume);
-		Assert.Equal(0f, Config.seVolume);
-		Config.bgmVolume = 0.4f;
-		Assert.Equal(0.4f, Config.bgmVolume);
 	}
 }

@@ -33,16 +33,6 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
-	public void AgreeStoresTodayAndOpensTheTitle()
-	{
-		game.Start();
-		game.Click("AgreeButton");
-
-		Assert.Equal(int.Parse(DateTime.Now.ToString("yyyyMMdd")), PlayerPrefs.GetInt("terms", 0));
-		Assert.Equal("Title", game.Scene);
-	}
-
-	[Fact]
 	public void DisagreeShowsTheDialogWhoseButtonsCloseOrQuit()
 	{
 		game.Start();
@@ -61,10 +51,12 @@ public class StartTests : IDisposable
 	}
 
 	[Fact]
-	public void AStartWithTheTermsAgreedGoesToTheTitleAndCopiesNothingAgain()
+	public void AgreeStoresTodayAndAStartWithTheTermsAgreedGoesToTheTitleAndCopiesNothingAgain()
 	{
 		game.Start();
 		game.Click("AgreeButton");
+		Assert.Equal(int.Parse(DateTime.Now.ToString("yyyyMMdd")), PlayerPrefs.GetInt("terms", 0));
+		Assert.Equal("Title", game.Scene);
 		var copied = Path.Combine(game.data, "AssetBundles", "ui", "common");
 		File.WriteAllBytes(copied, new byte[] { 1, 2, 3 });
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using CalbeTia.NovelEngine;
 using CalbeTia.NovelEngine.Data;
@@ -19,14 +18,7 @@ public class StoryTests : IDisposable
 	void Begin(params int[][] complete)
 	{
 		game.Start();
-		var from = Path.Combine(Application.streamingAssetsPath, "Android");
-		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-		{
-			var to = Path.Combine(game.data, "AssetBundles", file.Substring(from.Length + 1));
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(file, to, true);
-		}
-		UserData.global.lastPlayStartTime = DateTime.UtcNow.Ticks;
+		game.Downloaded();
 		foreach (var s in complete) Section(s[0], s[1]).status = ScenarioProgress.COMPLETE;
 	}
 
@@ -65,24 +57,6 @@ public class StoryTests : IDisposable
 	bool Active(string name) { try { return game.Find(name) != null; } catch (Exception) { return false; } }
 	string Dialog { get { return game.Scenes.Contains("CommonDialog") ? Text("TextConfirm") : null; } }
 	Button[] List { get { return game.Find("Content").GetComponentsInChildren<Button>(); } }
-
-	[Fact]
-	public void TheProgressListShowsTheChaptersAndOpensAReachedOne()
-	{
-		Begin(new[] { 1, 1 });
-		Open("Home");
-		game.Click("MenuButton");
-		game.Click("ScenarioProgressButton");
-
-		Assert.Equal("ScenarioProgress", game.Scene);
-		Assert.Equal(new[] { "Chapter1\r\nNeighbours", "Chapter2\r\nChoices", "Ending\r\nFriends", "Ending\r\nClose", "Ending\r\nTogether" },
-			List.Select(b => b.GetComponentInChildren<Text>().text));
-		Assert.Equal(new[] { true, false, false, false, false }, List.Select(b => b.interactable));
-		Assert.Equal("storymenu", List[0].GetComponentInChildren<Image>().sprite.name);
-		game.Click("Chapter1 Neighbours");
-		Assert.Equal("ChapterSelect", game.Scene);
-		Assert.Equal(1, ChapterSelectModel.chapterId);
-	}
 
 	[Fact]
 	public void ChapterSelectReplaysForTicketsBuysForMoneyAndGoesBack()
@@ -249,6 +223,12 @@ public class StoryTests : IDisposable
 		game.Click("HappyScenarioButton", 3);
 		Assert.Equal(2001, ScenarioMainModel.sectionId);
 		Assert.Equal(4, UserDataManager.LoadGlobal().ticket);
+
+		Result("Select", 1, 2);
+		game.Click("NormalScenarioButton", 3);
+		Assert.Equal(3, ScenarioMainModel.sectionId);
+		Assert.Equal(3, UserDataManager.LoadGlobal().ticket);
+		Assert.Equal("Apples it is.", Text("NovelEngine.TextBox"));
 	}
 
 	[Fact]
@@ -356,19 +336,26 @@ public class StoryTests : IDisposable
 	}
 
 	[Fact]
-	public void TheBackKeyReturnsAsTheHistoryRecordsAndNotOnTheStartScreens()
+	public void TheProgressListOpensAReachedChapterAndTheBackKeyReturnsAsTheHistoryRecords()
 	{
 		Begin(new[] { 1, 1 });
 		Open("Home");
 		game.Click("MenuButton");
 		game.Click("ScenarioProgressButton");
+		Assert.Equal("ScenarioProgress", game.Scene);
+		Assert.Equal(new[] { "Chapter1\r\nNeighbours", "Chapter2\r\nChoices", "Ending\r\nFriends", "Ending\r\nClose", "Ending\r\nTogether" },
+			List.Select(b => b.GetComponentInChildren<Text>().text));
+		Assert.Equal(new[] { true, false, false, false, false }, List.Select(b => b.interactable));
+		Assert.Equal("storymenu", List[0].GetComponentInChildren<Image>().sprite.name);
 		game.Click("Chapter1 Neighbours");
+		Assert.Equal("ChapterSelect", game.Scene);
+		Assert.Equal(1, ChapterSelectModel.chapterId);
 		Back();
 		Assert.Equal("ScenarioProgress", game.Scene);
 		Back();
 		Assert.Equal("Home", game.Scene);
 
-		foreach (var screen in new[] { "Initialize", "Title", "Download" })
+		foreach (var screen in new[] { "Initialize", "Title", "Download", "Eula", "TermsOfService", "PrivacyPolicy" })
 		{
 			ScreenHistory.currentViewName = screen;
 			Back();

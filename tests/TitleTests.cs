@@ -31,29 +31,19 @@ public class TitleTests : IDisposable
 
 		game.Click("TermsOfServiceButton");
 		Assert.Equal("TermsOfService", game.Scene);
-		game.Click("OkButton");
-		game.Click("PrivacyButton");
-		Assert.Equal("PrivacyPolicy", game.Scene);
-		game.Click("OkButton");
-		game.Click("StartButton");
-		Assert.Equal("Download", game.Scene);
-	}
-
-	[Theory]
-	[InlineData("TermsOfServiceButton", "/eng/terms.html")]
-	[InlineData("PrivacyButton", "/eng/privacy.html")]
-	public void EachPageGoesToTheWebViewWithItsMarginsAndOkReturnsToTitle(string button, string page)
-	{
-		ToTitle();
-		game.Click(button);
-
 		var web = game.Get<WebViewObject>("WebViewObject");
-		Assert.Contains(page, web.url);
+		Assert.Contains("/eng/terms.html", web.url);
 		Assert.True(web.visibility);
 		var margins = new EulaController.ViewMarginsData();
 		Assert.Equal(new[] { margins.left, margins.top, margins.right, margins.bottom }, web.margins);
 		game.Click("OkButton");
+		game.Click("PrivacyButton");
+		Assert.Equal("PrivacyPolicy", game.Scene);
+		Assert.Contains("/eng/privacy.html", game.Get<WebViewObject>("WebViewObject").url);
+		game.Click("OkButton");
 		Assert.Equal("Title", game.Scene);
+		game.Click("StartButton");
+		Assert.Equal("Download", game.Scene);
 	}
 
 	[Fact]

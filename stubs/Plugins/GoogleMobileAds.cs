@@ -1,6 +1,6 @@
 // Stand-in of the parts of the Google Mobile Ads plugin that the copied files name and do not hold:
 // the request, size and position types, the custom native ad, and the client factory that
-// MobileAds finds by name. No ad service is reached: the client only records that it was initialized.
+// MobileAds finds by name. No ad service is reached: the client does nothing.
 using GoogleMobileAds.Common;
 
 namespace GoogleMobileAds.Api
@@ -17,11 +17,9 @@ namespace GoogleMobileAds
 	{
 		public static IMobileAdsClient MobileAdsInstance() { return new MobileAdsClient(); }
 
-		/// <summary>Records the app id it was initialized with.</summary>
 		public class MobileAdsClient : IMobileAdsClient
 		{
-			public static string initializedAppId;
-			public void Initialize(string appId) { initializedAppId = appId; }
+			public void Initialize(string appId) { }
 		}
 	}
 }

@@ -148,7 +148,6 @@ namespace UnityEngine.UI
 		public virtual Color color { get; set; } = Color.white;
 		public virtual Material material { get; set; }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public virtual void SetNativeSize() { }
 	}
 
 	public abstract class MaskableGraphic : Graphic { }
@@ -160,13 +159,11 @@ namespace UnityEngine.UI
 		public Type type { get; set; }
 		public bool fillCenter { get; set; } = true;
 		public float fillAmount { get; set; } = 1f;
-		public override void SetNativeSize() { if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		public Texture texture { get; set; }
-		public override void SetNativeSize() { if (texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height); }
 	}
 
 	public class Text : MaskableGraphic
