@@ -145,8 +145,10 @@ public class NovelTests : IDisposable
 		Assert.Equal(5, NovelManager.Context.uppedFriendly);
 		Tap();
 		Assert.Equal("The picture scrolls by.", Message);
+		Assert.Equal("Ben", Plate);
 		Tap();
 		Assert.Equal("You like bananas.", Message);
+		Assert.Equal("Alice", Plate);
 		Tap();
 		Assert.Equal("I feel we are friends.", Message);
 		Tap();
@@ -236,11 +238,11 @@ public class NovelTests : IDisposable
 		Assert.Equal(10f, GameObject.Find("EffectRain").GetComponent<ParticleSystem>().emission.rateOverTime.constant);
 		Assert.Equal(new[] { "bgm01" }, Playing());
 
-		Play(1, 2, 13, start: false);
+		Play(1, 2, 14, start: false);
 		Assert.Equal("The picture scrolls by.", Message);
 		Assert.Equal("zb_01_e1_1", Sprite(370, "TopImage"));
 		Assert.Equal(-400f, LayerManager.Get(370).transform.localPosition.y);
-		Play(1, 2, 18, start: false);
+		Play(1, 2, 19, start: false);
 		Assert.Equal("You like apples.", Message);
 		Assert.False(LayerManager.Contains(370));
 	}
@@ -306,14 +308,14 @@ public class NovelTests : IDisposable
 	{
 		Play(1, 2);
 		var context = NovelManager.Context;
-		string[] friendlyJump = context.scriptData[22];
-		Assert.Equal(23, FriendlyJump.GetLine(context, friendlyJump));
+		string[] friendlyJump = context.scriptData[23];
+		Assert.Equal(24, FriendlyJump.GetLine(context, friendlyJump));
 		context.Story.SetBranchResult("b01", 2);
-		Assert.Equal(26, FriendlyJump.GetLine(context, friendlyJump));
+		Assert.Equal(27, FriendlyJump.GetLine(context, friendlyJump));
 		context.Story.SetBranchStatus("b01", false);
-		Assert.Equal(23, FriendlyJump.GetLine(context, friendlyJump));
+		Assert.Equal(24, FriendlyJump.GetLine(context, friendlyJump));
 		context.Story.AddPurchaseFriendly(5);
-		Assert.Equal(26, FriendlyJump.GetLine(context, friendlyJump));
+		Assert.Equal(27, FriendlyJump.GetLine(context, friendlyJump));
 		context.Story.AddPurchaseFriendly(1000);
 		Assert.ThrowsAny<Exception>(() => FriendlyJump.GetLine(context, friendlyJump));
 	}

@@ -130,7 +130,7 @@ public class StoryTests : IDisposable
 		Assert.Equal("ScenarioResultNormal", game.Scene);
 		Assert.Equal("Next: Chapter1 Section2 A question", Text("NextChapterText"));
 
-		Finish(1, 2, 32);
+		Finish(1, 2, 33);
 		Assert.Equal("ScenarioResultSelect", game.Scene);
 		Assert.Equal(new[] { "0", "5", "0", "0" }, new[] { "currentFriendlyHR", "HappyNeedFriendly", "currentFriendlyNR", "NormalNeedFriendly" }.Select(Text));
 		Assert.False(Active("HappyScenarioButton"));
