@@ -394,8 +394,8 @@ public class ScenarioMainView : ViewBase
     }
 
     /// <summary>
-    /// Each call adds more onEndEdit and OK listeners without removing the old ones, so repeated
-    /// opens stack handlers.
+    /// The onEndEdit and OK listeners of an earlier open are removed before they are added again,
+    /// so each tap on OK runs once.
     /// </summary>
     public void ShowNameScreen()
     {
@@ -403,6 +403,10 @@ public class ScenarioMainView : ViewBase
         var body = nameCanvas.transform.Find("NameInputBackground");
             nameCanvas.transform.localScale = Vector3.one;
 
+            Find("FirstNameField").GetComponent<InputField>().onEndEdit.RemoveAllListeners();
+            Find("LastNameField").GetComponent<InputField>().onEndEdit.RemoveAllListeners();
+            Find("NickNameField").GetComponent<InputField>().onEndEdit.RemoveAllListeners();
+            body.transform.Find("OKButton").GetComponent<Button>().onClick.RemoveAllListeners();
             Find("FirstNameField").GetComponent<InputField>().onEndEdit.AddListener(firstChanged);
             Find("LastNameField").GetComponent<InputField>().onEndEdit.AddListener(lastChanged);
             Find("NickNameField").GetComponent<InputField>().onEndEdit.AddListener(nickChanged);

@@ -183,6 +183,16 @@ public class NovelTests : IDisposable
 		Assert.Equal("Anna", Plate);
 		Tap();
 		Assert.Equal("Welcome, Lulu!", Message);
+
+		// Opened again from the menu, a short name gets one notice.
+		Play(1, 1);
+		game.Click("MenuButton");
+		game.Click("RenameButton");
+		game.Click("OKButton");
+		game.Click("RenameButton");
+		Program.Type(game.Find("LastNameField"), "A");
+		game.Click("OKButton");
+		Assert.Single(game.Scenes, "CommonDialog");
 	}
 
 	[Fact]
