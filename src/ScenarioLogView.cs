@@ -20,8 +20,7 @@ public class ScenarioLogView : CalbeTia.ViewBase
     public void Start()
     {
         var scrollRect = Find("HistoryList").GetComponent<ScrollRect>();
-		// A normalized position of 0 scrolls to the bottom, so the newest log entries are shown
-		// first.
-		scrollRect.verticalNormalizedPosition = 0f;
+		// A normalized position of 1 scrolls to the top, where the newest log entries are listed.
+		scrollRect.verticalNormalizedPosition = 1f;
     }
 }

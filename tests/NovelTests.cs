@@ -269,6 +269,7 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { "ScenarioMain", "ScenarioLog" }, game.Scenes);
 		var nodes = game.Find("Content").transform.Cast<Transform>().ToList();
 		Assert.Equal(new[] { "HistoryNode-8", "HistoryNode-7", "HistoryNode-5" }, nodes.Select(n => n.name));
+		Assert.Equal(1f, game.Get<ScrollRect>("HistoryList").verticalNormalizedPosition);
 		Assert.Equal(new[] { "Ben", "Ben", "Alice" }, nodes.Select(n => n.Find("NamePlate").GetComponent<Text>().text));
 		Assert.Equal("Good morning, Anna.", nodes[2].Find("Message").GetComponent<Text>().text);
 
