@@ -55,7 +55,7 @@ public class ChapterSelectView : ViewBase
             Object.Destroy(child.gameObject);
         }
 
-        var chapterdata = UserData.game.character[ChapterSelectModel.charId].Story(1).Chapter(ChapterSelectModel.chapterId);
+        var chapterdata = UserData.game.character[ChapterSelectModel.charId].Story(ChapterSelectModel.storyId).Chapter(ChapterSelectModel.chapterId);
         var maxsectionId = GetMaxSectionId(chapterdata.section.Keys);
 
         foreach (var pair in dict)

@@ -42,8 +42,8 @@ public class ScenarioProgressView : ViewBase
             GameObject.Destroy(child.gameObject);
         }
 
-        // Progress is read from character 1, while the lookups use ScenarioProgressModel.storyId.
-        var progress = UserData.game.character[1].story;
+        // Progress is read from the model's character, as are the lookups below.
+        var progress = UserData.game.character[ScenarioProgressModel.charId].story;
         foreach (var _elem in _list)
         {
             // NoSelect を非表示
