@@ -21,6 +21,7 @@ public class LoginBonusController : ControllerBase<NullModel, LoginBonusView>
         // Only the main canvas is visible at start; the movie and result canvases open in order.
         view.HideMovieCanvas();
         view.HideResultCanvas();
+        unloadHandler += RemoveAdsHandlers;
     }
 
     private void OnClickBackButton()
@@ -40,16 +41,29 @@ public class LoginBonusController : ControllerBase<NullModel, LoginBonusView>
     private void OnClickShowMovieButton()
     {
         AudioManager.StopBGM(0);
-        // The result appears only when a reward is granted. Handlers are added on each tap and not
-        // removed here.
-        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterRewarded += (object sender, EventArgs e) => {
-            view.ShowResultCanvas();
-        };
-        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterClosed += (object sender, EventArgs e) => {
-            AudioManager.PlayBGM(AppConfig.homeMusicName, true, 0);
-        };
+        // The result appears only when a reward is granted. The handlers of an earlier tap are
+        // removed first, and all are removed when the screen closes.
+        RemoveAdsHandlers(this, EventArgs.Empty);
+        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterRewarded += OnAfterRewarded;
+        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterClosed += OnAfterClosed;
         // The return value is ignored; if the ad fails to play, the background music stays
         // stopped.
         SingletonMonoBehaviour<AppLovinManager>.I.PlayAds();
+    }
+
+    private void OnAfterRewarded(object sender, EventArgs e)
+    {
+        view.ShowResultCanvas();
+    }
+
+    private void OnAfterClosed(object sender, EventArgs e)
+    {
+        AudioManager.PlayBGM(AppConfig.homeMusicName, true, 0);
+    }
+
+    private void RemoveAdsHandlers(object sender, EventArgs e)
+    {
+        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterRewarded -= OnAfterRewarded;
+        SingletonMonoBehaviour<AppLovinManager>.Instance.OnAfterClosed -= OnAfterClosed;
     }
 }
