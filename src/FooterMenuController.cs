@@ -173,9 +173,9 @@ public class FooterMenuController : ControllerBase<NullModel, FooterMenuView>
         view.ShowMenu();
 
         var menuType = ScreenHistory.currentViewName;
-        // Unlike Initialize, there is no null check here, so a null currentViewName would throw in
-        // ContainsKey.
-        if (buttonNamesMenu.ContainsKey(menuType))
+        // As in Initialize, a null currentViewName is checked first because ContainsKey throws on
+        // a null key.
+        if (menuType != null && buttonNamesMenu.ContainsKey(menuType))
         {
             Find(buttonNamesMenu[menuType]).GetComponent<UnityEngine.UI.Button>().interactable = false;
         }

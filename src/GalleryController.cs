@@ -69,9 +69,9 @@ public class GalleryController : ControllerBase<GalleryModel, GalleryView> {
         var textAssetGalleryInfo = AssetBundleManager.LoadAsset<TextAsset>(
                "data",
                "gallery_01");
-        // Each line of gallery_01 is one entry. A trailing newline makes an extra empty entry, and
-        // it counts toward the page total.
-        string[] assets = textAssetGalleryInfo.text.Split(new char[]{'\n'});
+        // Each line of gallery_01 is one entry. Empty lines, such as after a trailing newline, are
+        // skipped.
+        string[] assets = textAssetGalleryInfo.text.Split(new char[]{'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
         // The page count rounds up, for example 13 lines give ceil(13/6) = 3 pages.
         totalPage = (int)System.Math.Ceiling(
             (assets.Length) / 6f);

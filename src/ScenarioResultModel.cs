@@ -176,7 +176,7 @@ public class ScenarioResultSelectModel : ScenarioResultBaseModel {
 		// Chapter取得
 		var tmp = Chapter.Get(charId, storyId, chapterId, sectionId);
 
-		if (tmp.GetNextCount() < 2 && !isHappy) {
+		if (tmp.GetNextCount() < 2 && isHappy) {
 			throw new UnityException("not found condition.");
 		}
 
