@@ -46,5 +46,6 @@ public class NTPCheckerTest : MonoBehaviour
             TimeSpan utcNowTimeSpanMilliseconds = nowTime - availableTime;
             Debug.Log ("localSpanMilliSeconds: "+utcNowTimeSpanMilliseconds.TotalMilliseconds);
 		}
+		request.Dispose();
 	}
 }
