@@ -129,10 +129,10 @@ namespace CalbeTia.NovelEngine {
             var global = LoadGlobal();
             cd.globalData = JsonUtility.ToJson(global);
 
-            // Covers slots 1 to saveSlot-1; slot 0 is not included, and absent slots are added as
-            // empty strings to keep positions.
-            for (var i = 1; i < saveSlot; i++) {
-                var file = string.Format(gameFileName, i);
+            // Covers slots 0 to saveSlot-1, entry i for slot i; absent slots are added as empty
+            // strings to keep positions.
+            for (var i = 0; i < saveSlot; i++) {
+                var file = GetFullPath(string.Format(gameFileName, i));
                 var data = string.Empty;
 
                 if (File.Exists(file)) {
@@ -152,8 +152,7 @@ namespace CalbeTia.NovelEngine {
             var data = JsonUtility.FromJson<GlobalData>(cd.globalData);
             SaveGlobal(data);
 
-            // Runs from slot 0, so index i expects gameData to hold an entry per slot starting at
-            // 0.
+            // Runs from slot 0; SaveCognito stores entry i for slot i.
             for (var i = 0; i < saveSlot; i++) {
                 GameData gd;
 
