@@ -332,6 +332,9 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { 5, 7, 8, 17 }, Section(1, 1).readLines.lines);
 		Play(1, 1, start: false);
 		Assert.True(NovelManager.ValidateAutoPlay());
+		ScenarioMainModel.charId = 0;
+		Run(Rows("テキスト\t\tHi."));
+		Assert.Contains(0, Section(1, 1).readLines.lines);
 	}
 
 	[Fact]

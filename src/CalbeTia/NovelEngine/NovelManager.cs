@@ -147,7 +147,7 @@ namespace CalbeTia.NovelEngine
 			// before.
 			UserData.global.currentLanguage = UserData.global.mainLanguage;
 
-			NovelManager.I.context = new Context(args.charId, args.storyId, args.chapterId, args.sectionId, args.scenarioData, UserData.game.character[ScenarioMainModel.charId]);
+			NovelManager.I.context = new Context(args.charId, args.storyId, args.chapterId, args.sectionId, args.scenarioData, UserData.game.character[args.charId]);
 			NovelManager.I.playMode = PlayMode.NORMAL;
 			NovelManager.I.commandState = CommandState.IDLE;
 
