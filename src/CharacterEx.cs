@@ -94,8 +94,8 @@ public class CharacterEx
 		foreach( var key in keys )
 		{
 			var list = layers[key].data.Split( new char[] { '\t' } );
-			// Dictionary.Add throws if two layers share the same third tab field.
-			chars.Add( list[2], key ); // file の key を登録しておく
+			// Two layers may share the same third tab field; the later one is kept.
+			chars[ list[2] ] = key; // file の key を登録しておく
 
 			if( layers[key].data == parameter )
 			{

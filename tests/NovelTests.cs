@@ -352,7 +352,8 @@ public class NovelTests : IDisposable
 	public void ACharacterUpdateEndsAlthoughTheNamePlateStillFades()
 	{
 		Play(1, 1);
-		Run(Rows("UI表示", "キャラクター表示\tzb_01_a\tl\t\t0", "テキスト\tchara01\tHi.", "キャラクター更新\t1\t1/0.5/0.05", "テキスト\tchara02\tHello."));
+		Run(Rows("UI表示", "キャラクター表示\tzb_01_a\tl\t\t0", "キャラクター表示\tzb_01_a\tl\tzb_01_b_smile\t0", "キャラクター表示\tzb_01_b\tr\t\t0", "テキスト\tchara01\tHi.", "キャラクター更新\t1\t1/0.5/0.05", "テキスト\tchara02\tHello."));
+		Assert.Equal(new[] { 301f, 302, 303 }, LayerManager.Layers.Keys);
 		Tap(0.5f);
 		Assert.Equal(0.5f, LayerManager.Get(301).GetComponentInChildren<Image>().color.a);
 		Assert.Equal("Hello.", Message);
