@@ -375,6 +375,7 @@ public class NovelTests : IDisposable
 		var context = new Context(1, 1, 1, 1, Rows("NULL"), UserData.game.character[1]);
 		Assert.IsType<Null>(CommandFactory.Create(context, "雷表示", new[] { "雷表示" }, null));
 		Assert.Throws<UnityException>(() => CommandFactory.Create(context, "テキスト", new[] { "テキスト", "chara01" }, null).Validate());
+		Assert.Throws<UnityException>(() => CommandFactory.Create(context, "SE再生", new[] { "SE再生", "se01" }, null).Validate());
 		Assert.Throws<UnityException>(() => new Context(1, 1, 1, 1, Rows("ラベル\ta", "ラベル\ta"), UserData.game.character[1]));
 	}
 }

@@ -11,8 +11,8 @@ namespace CalbeTia.NovelEngine.Command
         private bool repeat;
         public override void Validate()
         {
-            // Field 2 is read below, so fewer than three fields throws IndexOutOfRangeException.
-            if (this.parameters.Length < 2)
+            // Field 2 is read below, so fewer than three fields are refused.
+            if (this.parameters.Length < 3)
             {
                 throw new UnityException("invalid parameters : " + string.Join("\t", this.parameters));
             }
