@@ -68,9 +68,9 @@ public class ScrollImageShow : AbstractCommand
 		baseTransform.localPosition = new Vector3(0, fromPosY, 0);
 		baseTransform.Find("TopImage").GetComponent<Image>().sprite  = Cutin.LoadImage(topImage);
 		baseTransform.Find("BottomImage").GetComponent<Image>().sprite  = Cutin.LoadImage(bottomImage);
-		// Parenting to the scenario mask happens after scale and position are set, so the image is
-		// placed inside the masked area.
-		baseTransform.SetParent(NovelManager.ScenarioMask.transform);
+		// Parenting to the scenario mask keeps the scale and position set above as local values, so
+		// the image is placed inside the masked area.
+		baseTransform.SetParent(NovelManager.ScenarioMask.transform, false);
 		
 		LayerManager.UpdateSort();
 	}

@@ -143,8 +143,10 @@ public class NovelTests : IDisposable
 		Assert.Equal("Bananas, then.", Message);
 		Assert.Equal(2, NovelManager.Context.Story.GetBranchResult("b01"));
 		Assert.Equal(5, NovelManager.Context.uppedFriendly);
+		game.Find("ScenarioMask").transform.localPosition = new Vector3(0, 50, 0);
 		Tap();
 		Assert.Equal("The picture scrolls by.", Message);
+		Assert.Equal(-400f, LayerManager.Get(370).transform.localPosition.y);
 		Assert.Equal("Ben", Plate);
 		Tap();
 		Assert.Equal("You like bananas.", Message);
