@@ -303,6 +303,13 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { "It starts to rain.", "He lives next door.", "This is Ben.", "Good morning, ." }, shown);
 		Assert.Equal(0, Line);
 		Assert.DoesNotContain(LayerManager.Layers.Keys, k => k > Layer.CHARACTER + 2);
+
+		Run(Rows("テキスト\t\tA.", "トランジション002\t0.3", "トランジション002\t0", "テキスト\t\tB."));
+		NovelManager.Context.AddReadLine(3);
+		NovelManager.ForwardStart();
+		game.Run(2);
+		Assert.Equal("B.", Message);
+		Assert.False(LayerManager.Contains(Layer.TRANSITION));
 	}
 
 	[Fact]

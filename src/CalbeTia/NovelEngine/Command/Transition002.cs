@@ -77,9 +77,13 @@ namespace CalbeTia.NovelEngine.Command
 
         public override void CommandForward(bool screenUpdate)
         {
-            if(screenUpdate)
+            if(screenUpdate && fadeTime != 0)
             {
                 DoTransition(playSpeed);
+            }
+            else if(screenUpdate)
+            {
+                LayerManager.Remove(Layer.TRANSITION);
             }
         }
 
