@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CalbeTia.NovelEngine;
 using CalbeTia.NovelEngine.Command;
@@ -247,6 +248,9 @@ public class NovelTests : IDisposable
 		Play(1, 2, 19, start: false);
 		Assert.Equal("You like apples.", Message);
 		Assert.False(LayerManager.Contains(370));
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		CalbeTia.NovelEngine.Util.Sheet.Restore(new[] { "シート表示", "50", "1/0/0/0.3" });
+		Assert.Equal(new Color(1, 0, 0, 0.3f), LayerManager.Get(350).GetComponent<Image>().color);
 	}
 
 	[Fact]
@@ -350,11 +354,13 @@ public class NovelTests : IDisposable
 	public void ANamePlateLineShowsItsNameOrNone()
 	{
 		Play(1, 1);
-		Run(Rows("UI表示", "ネームプレート\tchara02", "ウェイト\t1", "ネームプレート\t", "ウェイト\t1", "テキスト\t\tHi."));
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Run(Rows("UI表示", "ネームプレート\tchara02", "ウェイト\t1", "ネームプレート\t", "ウェイト\t0.5", "テキスト\t\tHi."));
 		Assert.Equal("Ben", Plate);
 		game.Run(1);
 		Assert.Equal("", Plate);
 		Assert.Equal(0f, NovelManager.NameImage.color.a);
+		Assert.Equal("Hi.", Message);
 	}
 
 	[Fact]

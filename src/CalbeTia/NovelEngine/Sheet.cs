@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -47,7 +48,7 @@ namespace CalbeTia.NovelEngine.Util {
         /// </summary>
         public static void Restore(string[] command) {
             var color = command[2].Split('/');
-            var c = new Color(float.Parse(color[0]), float.Parse(color[1]), float.Parse(color[2]), float.Parse(color[3]));
+            var c = new Color(float.Parse(color[0], CultureInfo.InvariantCulture), float.Parse(color[1], CultureInfo.InvariantCulture), float.Parse(color[2], CultureInfo.InvariantCulture), float.Parse(color[3], CultureInfo.InvariantCulture));
             float layer = Layer.CHARACTER + int.Parse(command[1]);
             Sheet.LoadLayer(layer, c);
             // The whole command is stored tab-joined so the layer can be rebuilt by Restore later.

@@ -21,7 +21,7 @@ namespace CalbeTia.NovelEngine.Command
                 throw new UnityException("invalid parameters : " + string.Join("\t", parameters));
             }
 
-            waitTime = float.Parse(parameters[1]);
+            waitTime = float.Parse(parameters[1], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public override void CommandExecute()
