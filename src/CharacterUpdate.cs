@@ -50,7 +50,7 @@ public class CharacterUpdate : AbstractCommand
 			throw new UnityException("don't use MOVE with MOVE2");
 		}
 		
-		if(!LayerManager.Contains(layerId) && LayerManager.GetItem(layerId) != LayerItem.CHARACTER)
+		if(!LayerManager.Contains(layerId) || LayerManager.GetItem(layerId) != LayerItem.CHARACTER)
 		{
 			throw new UnityException("not found sheet. ");
 		}

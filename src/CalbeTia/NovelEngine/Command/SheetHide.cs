@@ -42,8 +42,8 @@ namespace CalbeTia.NovelEngine.Command
 			// Hiding a sheet is always instant; there is no fade field.
 			this.fadeTime = 0;
 
-            // Throws only when the layer is both absent and not a sheet.
-            if (!LayerManager.Contains(this.layerId) && LayerManager.GetItem(this.layerId) != LayerItem.SHEET)
+            // Throws when the layer is absent or not a sheet.
+            if (!LayerManager.Contains(this.layerId) || LayerManager.GetItem(this.layerId) != LayerItem.SHEET)
             {
                 throw new UnityException("not found sheet. ");
             }

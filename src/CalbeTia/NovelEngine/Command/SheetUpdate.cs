@@ -42,8 +42,8 @@ namespace CalbeTia.NovelEngine.Command
             // With no fifth field the flag is 0, so the sheet is kept.
             this.deleteFlag = this.parameters.Length >= 5 ? int.Parse(this.parameters[4]) : 0;
 
-            // Throws only when the layer is both absent and not a sheet.
-            if (!LayerManager.Contains(this.layerId) && LayerManager.GetItem(this.layerId) != LayerItem.SHEET)
+            // Throws when the layer is absent or not a sheet.
+            if (!LayerManager.Contains(this.layerId) || LayerManager.GetItem(this.layerId) != LayerItem.SHEET)
             {
                 throw new UnityException("not found sheet. ");
             }
