@@ -653,7 +653,7 @@ namespace CalbeTia.NovelEngine
 		// ヘッダを返す
 		public string Header(SystemLanguage lang) {
 			int langNo = Localization.LangToIndex(lang);
-			if(langNo < 0 && langNo > title.Length - 1) {
+			if(langNo < 1 || langNo > title.Length) {
 				throw new UnityException("not found lang. value=" + lang);
 			}
 			// Language indexes start at 1, so the index is shifted down by one for the arrays.
@@ -663,7 +663,7 @@ namespace CalbeTia.NovelEngine
 		// タイトルを返す
 		public string Title(SystemLanguage lang) {
 			int langNo = Localization.LangToIndex(lang);
-			if(langNo < 0 && langNo > title.Length - 1) {
+			if(langNo < 1 || langNo > title.Length) {
 				throw new UnityException("not found lang. value=" + lang);
 			}
 			return title[langNo - 1];
