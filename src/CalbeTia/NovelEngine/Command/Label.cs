@@ -41,8 +41,8 @@ namespace CalbeTia.NovelEngine.Command
                     continue;
                 }
 
-                // The duplicate check uses the untrimmed key while the key is stored trimmed.
-                if (labelList.ContainsKey(data[i][1]))
+                // The duplicate check uses the trimmed key, as the key is stored trimmed.
+                if (labelList.ContainsKey(data[i][1].Trim()))
                 {
                     throw new UnityException(string.Format("duplicate label. line={0},value={1}", i, data[i][1]));
                 }
