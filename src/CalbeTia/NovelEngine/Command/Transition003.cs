@@ -120,12 +120,11 @@ namespace CalbeTia.NovelEngine.Command
                 return;
             }
 
-            // Z is forced to 0, so the target's original z is lost until OnCompleteTween restores
-            // originPosition.
+            // Z keeps the target's original z.
             Vector3 position = new Vector3(
                 UnityEngine.Random.Range(minRange.x, maxRange.x),
                 UnityEngine.Random.Range(minRange.y, maxRange.y),
-                0f
+                originPosition.z
             );
             SetPosition(position);
 
