@@ -221,15 +221,18 @@ namespace CalbeTia.NovelEngine
 					foreach (var image in images) {
 						// background add.
 						if (image.sprite != null) {
-							// Only these item kinds unload their sprite asset; for other kinds the
-							// sprite reference is just cleared.
+							// Only these item kinds unload their sprite asset; a sheet's own texture and
+							// sprite are destroyed; for other kinds the sprite reference is just cleared.
 							if (Layers [index].item == LayerItem.BACKGROUND
 							|| Layers [index].item == LayerItem.CHARACTER 
 							|| Layers [index].item == LayerItem.CUTIN
 							|| Layers [index].item == LayerItem.STEEL
 							) {
 								Resources.UnloadAsset(image.sprite);
-                            }
+                            } else if (Layers [index].item == LayerItem.SHEET) {
+								GameObject.Destroy (image.sprite.texture);
+								GameObject.Destroy (image.sprite);
+							}
 							image.sprite = null;
 						}
 					}
