@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CalbeTia.NovelEngine;
 using CalbeTia.NovelEngine.Command;
@@ -143,8 +144,10 @@ public class NovelTests : IDisposable
 		Assert.Equal("Bananas, then.", Message);
 		Assert.Equal(2, NovelManager.Context.Story.GetBranchResult("b01"));
 		Assert.Equal(5, NovelManager.Context.uppedFriendly);
+		game.Find("ScenarioMask").transform.localPosition = new Vector3(0, 50, 0);
 		Tap();
 		Assert.Equal("The picture scrolls by.", Message);
+		Assert.Equal(-400f, LayerManager.Get(370).transform.localPosition.y);
 		Assert.Equal("Ben", Plate);
 		Tap();
 		Assert.Equal("You like bananas.", Message);
@@ -255,6 +258,9 @@ public class NovelTests : IDisposable
 		Play(1, 2, 19, start: false);
 		Assert.Equal("You like apples.", Message);
 		Assert.False(LayerManager.Contains(370));
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		CalbeTia.NovelEngine.Util.Sheet.Restore(new[] { "シート表示", "50", "1/0/0/0.3" });
+		Assert.Equal(new Color(1, 0, 0, 0.3f), LayerManager.Get(350).GetComponent<Image>().color);
 	}
 
 	[Fact]
@@ -312,6 +318,13 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { "It starts to rain.", "He lives next door.", "This is Ben.", "Good morning, ." }, shown);
 		Assert.Equal(0, Line);
 		Assert.DoesNotContain(LayerManager.Layers.Keys, k => k > Layer.CHARACTER + 2);
+
+		Run(Rows("テキスト\t\tA.", "トランジション002\t0.3", "トランジション002\t0", "テキスト\t\tB."));
+		NovelManager.Context.AddReadLine(3);
+		NovelManager.ForwardStart();
+		game.Run(2);
+		Assert.Equal("B.", Message);
+		Assert.False(LayerManager.Contains(Layer.TRANSITION));
 	}
 
 	[Fact]
@@ -343,24 +356,30 @@ public class NovelTests : IDisposable
 		Assert.Equal(new[] { 5, 7, 8, 17 }, Section(1, 1).readLines.lines);
 		Play(1, 1, start: false);
 		Assert.True(NovelManager.ValidateAutoPlay());
+		ScenarioMainModel.charId = 0;
+		Run(Rows("テキスト\t\tHi."));
+		Assert.Contains(0, Section(1, 1).readLines.lines);
 	}
 
 	[Fact]
 	public void ANamePlateLineShowsItsNameOrNone()
 	{
 		Play(1, 1);
-		Run(Rows("UI表示", "ネームプレート\tchara02", "ウェイト\t1", "ネームプレート\t", "ウェイト\t1", "テキスト\t\tHi."));
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Run(Rows("UI表示", "ネームプレート\tchara02", "ウェイト\t1", "ネームプレート\t", "ウェイト\t0.5", "テキスト\t\tHi."));
 		Assert.Equal("Ben", Plate);
 		game.Run(1);
 		Assert.Equal("", Plate);
 		Assert.Equal(0f, NovelManager.NameImage.color.a);
+		Assert.Equal("Hi.", Message);
 	}
 
 	[Fact]
 	public void ACharacterUpdateEndsAlthoughTheNamePlateStillFades()
 	{
 		Play(1, 1);
-		Run(Rows("UI表示", "キャラクター表示\tzb_01_a\tl\t\t0", "テキスト\tchara01\tHi.", "キャラクター更新\t1\t1/0.5/0.05", "テキスト\tchara02\tHello."));
+		Run(Rows("UI表示", "キャラクター表示\tzb_01_a\tl\t\t0", "キャラクター表示\tzb_01_a\tl\tzb_01_b_smile\t0", "キャラクター表示\tzb_01_b\tr\t\t0", "テキスト\tchara01\tHi.", "キャラクター更新\t1\t1/0.5/0.05", "テキスト\tchara02\tHello."));
+		Assert.Equal(new[] { 301f, 302, 303 }, LayerManager.Layers.Keys);
 		Tap(0.5f);
 		Assert.Equal(0.5f, LayerManager.Get(301).GetComponentInChildren<Image>().color.a);
 		Assert.Equal("Hello.", Message);
@@ -382,6 +401,7 @@ public class NovelTests : IDisposable
 		var context = new Context(1, 1, 1, 1, Rows("NULL"), UserData.game.character[1]);
 		Assert.IsType<Null>(CommandFactory.Create(context, "雷表示", new[] { "雷表示" }, null));
 		Assert.Throws<UnityException>(() => CommandFactory.Create(context, "テキスト", new[] { "テキスト", "chara01" }, null).Validate());
+		Assert.Throws<UnityException>(() => CommandFactory.Create(context, "SE再生", new[] { "SE再生", "se01" }, null).Validate());
 		Assert.Throws<UnityException>(() => new Context(1, 1, 1, 1, Rows("ラベル\ta", "ラベル\ta"), UserData.game.character[1]));
 	}
 }
