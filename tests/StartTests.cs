@@ -30,6 +30,11 @@ public class StartTests : IDisposable
 		var web = game.Get<WebViewObject>("WebViewObject");
 		Assert.True(web.visibility);
 		Assert.Contains("/eng/privacy.html", web.url);
+
+		// A listed file that StreamingAssets lacks is not written, so a later start tries it again.
+		game.Get<SceneMain>("MainScript").StartCoroutine(CalbeTia.AssetBundleManager.InitializeStreamingAsset(new[] { "ui/none" }, null));
+		game.Run(0.1f);
+		Assert.False(File.Exists(Path.Combine(game.data, "AssetBundles", "ui", "none")));
 	}
 
 	[Fact]

@@ -201,7 +201,11 @@ namespace CalbeTia
 					// WWW is used because StreamingAssets may sit inside a compressed package that
 					// File cannot read.
 					yield return www;
-					File.WriteAllBytes( toFile, www.bytes );
+					// A failed read writes nothing, so the next start copies the file again.
+					if( string.IsNullOrEmpty( www.error ) )
+					{
+						File.WriteAllBytes( toFile, www.bytes );
+					}
 
 					DebugUtil.ElapsedTime( fileTime, "AssetBundleManager::InitializeStreamingAsset", string.Format( "copy file : from={0},to={1}", fromFile, toFile ) );
 				}
