@@ -149,6 +149,20 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
+	public void ADialogShownAgainRunsOnlyItsNewButtons()
+	{
+		game.Start();
+		int clicked = 0;
+		var dialog = new Dialog();
+		dialog.Show("a", "", new DialogButton("One", dialog.Close), new DialogButton("Two", null));
+		game.Click("Button01");
+		dialog.Show("b", "", new DialogButton("Again", () => clicked++));
+		game.Click("Button01");
+		Assert.Equal(1, clicked);
+		Assert.Equal("Again", game.Get<Text>("Text").text);
+	}
+
+	[Fact]
 	public void MobileAdsFindsItsClientFactoryByName()
 	{
 		// The client is looked up by its name in Assembly-CSharp; a failed lookup throws here.

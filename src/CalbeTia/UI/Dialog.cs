@@ -169,6 +169,7 @@ namespace CalbeTia.UI
             horizontalLayoutGroup.spacing = 50;
 
             //buttonCountの数だけボタンを設置
+            button.Clear();
             for (int i = 1; i <= buttonCount; i++)
             {
                 // Names run Button01, Button02 and so on; from the tenth button on they read
@@ -328,8 +329,8 @@ namespace CalbeTia.UI
             this.title.GetComponent<UnityEngine.UI.Text>().text = title;
             this.message.GetComponent<UnityEngine.UI.Text>().text = message;
 
-            // This indexes button from 0, so it lines up with buttons only while the list holds
-            // just this call's buttons.
+            // Initialize leaves only this call's buttons in the list, so index i lines up with
+            // buttons[i].
             for (int i = 0; i < buttons.Length; i++)
             {
                 // A null action is passed straight to onClick.AddListener, and the button does not
