@@ -163,6 +163,18 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
+	public void ASlitStoppedWithoutACallbackJumpsToItsEnd()
+	{
+		game.Start();
+		game.Downloaded();
+		var slit = new CalbeTia.Trasition.Slit("transition", "SlitMaterial001");
+		var image = slit.Initialize(null, 10, 0, 0, Color.white, Vector3.zero, Vector2.one).GetComponent<Image>();
+		slit.Start(1f, null);
+		slit.Stop();
+		Assert.Equal(1f, image.material.GetFloat("_AnimTime"));
+	}
+
+	[Fact]
 	public void MobileAdsFindsItsClientFactoryByName()
 	{
 		// The client is looked up by its name in Assembly-CSharp; a failed lookup throws here.

@@ -106,8 +106,8 @@ namespace CalbeTia.Trasition
                 .setOnComplete(OnComplete).id;
         }
         /// <summary>
-        /// Jumps to the end value when update is true, and calls the completion callback even when
-        /// no tween was running.
+        /// Jumps to the end value when update is true, and calls the completion callback, if one was
+        /// given, even when no tween was running.
         /// </summary>
         public void Stop(bool update = true)
         {
@@ -119,7 +119,8 @@ namespace CalbeTia.Trasition
             if (update)
                 UpdateValue(toValue, 1f);
 
-            OnComplete();
+            if (OnComplete != null)
+                OnComplete();
         }
         #endregion
         #region LeanTween Action
