@@ -233,6 +233,27 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
+	public void BgmFadesOutAndPlaysAgainAfterAFadeOrAPause()
+	{
+		game.Start();
+		var source = new[] { AudioManager.BGM.GetSource(0), AudioManager.BGM.GetSource(1) }.Single(s => s.isPlaying);
+		float full = source.volume;
+		AudioManager.StopBGM(1f);
+		game.Run(0.5f);
+		Assert.True(source.isPlaying);
+		Assert.InRange(source.volume, full * 0.3f, full * 0.7f);
+
+		AudioManager.PlayBGM("top");
+		game.Run(1f);
+		Assert.True(AudioManager.IsPlayBGM);
+		Assert.Equal(full, source.volume);
+
+		AudioManager.BGM.Pause();
+		AudioManager.BGM.Resume();
+		Assert.True(source.isPlaying);
+	}
+
+	[Fact]
 	public void ConfigStartsAtFullVolume()
 	{
 		game.Start();

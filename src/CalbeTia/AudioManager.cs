@@ -111,6 +111,8 @@ namespace CalbeTia
         // BGMはチャンネル0と1で、フェード効果を出している
         public static void PlayBGM(string name, bool loop = true, float fadeTime = 0.0f)
         {
+            // A fade still running ends here, so it cannot quiet or stop the new BGM.
+            LeanTween.cancel(I.gameObject, true);
             // 使用していない方を取得する
             AudioSource freeSource, usedSource;
             var currentVolume = BGM.volume;
@@ -194,6 +196,7 @@ namespace CalbeTia
                 .setOnComplete(() =>
                 {
                     usedSource.Stop();
+                    usedSource.clip = null;
                     // Restores the start volume after stopping so the next PlayBGM on this source
                     // is not left silent.
                     usedSource.volume = currentVolume;
@@ -202,9 +205,9 @@ namespace CalbeTia
             else
             {
                 usedSource.Stop();
+                // Cleared only once the source has stopped, after the fade when there is one.
+                usedSource.clip = null;
             }
-            // Cleared straight away, even when a fade is still running on this source.
-            usedSource.clip = null;
         }
 
         public static bool IsPlayBGM

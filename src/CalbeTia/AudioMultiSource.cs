@@ -111,14 +111,14 @@ namespace CalbeTia
         }
 
         /// <summary>
-        /// Only channels that report isPlaying are unpaused, so a channel stopped by Pause may be
-        /// skipped here.
+        /// A paused channel reports not playing, so only those are unpaused; UnPause leaves a
+        /// stopped channel stopped.
         /// </summary>
         public void Resume(int channel = -1)
         {
             for (int i = 0; i < this.sources.Length; i++)
             {
-                if (this.sources[i].isPlaying)
+                if (!this.sources[i].isPlaying)
                 {
                     if (channel == -1 || channel == i)
                     {

@@ -93,6 +93,14 @@ public class LeanTween : MonoBehaviour
 
 	public static bool isTweening(int uniqueId) { return tweens.Exists(d => d.id == uniqueId); }
 	public static void cancel(int uniqueId) { tweens.RemoveAll(d => d.id == uniqueId); }
+	public static void cancel(GameObject gameObject, bool callOnComplete)
+	{
+		foreach (var d in tweens.FindAll(t => t.owner == gameObject))
+		{
+			tweens.Remove(d);
+			if (callOnComplete) d.onComplete?.Invoke();
+		}
+	}
 	public static void cancelAll() { tweens.Clear(); }
 	public static void reset() { tweens.Clear(); }
 }

@@ -70,7 +70,9 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip { get; set; }
+		AudioClip assigned;
+		/// <summary>Another clip stops the source, as in Unity.</summary>
+		public AudioClip clip { get { return assigned; } set { if (value != assigned) Stop(); assigned = value; } }
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1f;
 		public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
