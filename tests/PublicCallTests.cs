@@ -175,6 +175,15 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
+	public void TheInterstitialShowsOnlyWhilePreloaded()
+	{
+		game.Start();
+		AppLovinManager.Instance.OnAfterRewarded += (s, e) => { };
+		Assert.True(AppLovinManager.Instance.PlayNonRewardedInterstitial());
+		Assert.False(AppLovinManager.Instance.PlayNonRewardedInterstitial());
+	}
+
+	[Fact]
 	public void MobileAdsFindsItsClientFactoryByName()
 	{
 		// The client is looked up by its name in Assembly-CSharp; a failed lookup throws here.

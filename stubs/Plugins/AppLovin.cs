@@ -1,14 +1,16 @@
-// Stand-in of the AppLovin SDK's Unity plugin. No ad network is reached: a rewarded ad is loaded
-// at once, and showing it sends the plugin's events to the listener object through SendMessage.
+// Stand-in of the AppLovin SDK's Unity plugin. No ad network is reached: a rewarded ad or a preloaded
+// interstitial is loaded at once, and showing it sends the plugin's events to the listener object
+// through SendMessage.
 using UnityEngine;
 
 public static class AppLovin
 {
 	static string listener;
-	static bool rewardedLoaded;
+	static bool rewardedLoaded, interstitialLoaded;
 
 	public static void InitializeSdk() { }
-	public static void PreloadInterstitial() { }
+	public static void PreloadInterstitial() { interstitialLoaded = true; }
+	public static bool HasPreloadedInterstitial() { return interstitialLoaded; }
 
 	public static void LoadRewardedInterstitial()
 	{
@@ -32,7 +34,11 @@ public static class AppLovin
 		Send("HIDDENREWARDED");
 	}
 
-	public static void ShowInterstitial() { Send("HIDDENINTER"); }
+	public static void ShowInterstitial()
+	{
+		interstitialLoaded = false;
+		Send("HIDDENINTER");
+	}
 
 	static void Send(string ev)
 	{

@@ -57,14 +57,14 @@ namespace CalbeTia.Net {
 
 
 		/// <summary>
-		/// Checks the rewarded-ad readiness, not the interstitial's, before showing an
-		/// interstitial.
+		/// Returns false when no interstitial is preloaded; OnAfterRewarded must be subscribed first
+		/// or this throws.
 		/// </summary>
 		public bool PlayNonRewardedInterstitial() {
             if (AppLovinManager.Instance.OnAfterRewarded == null) {
                 throw new UnityException("Not Setting Ads AfterAction");
             }
-            if (AppLovin.IsIncentInterstitialReady ()) {
+            if (AppLovin.HasPreloadedInterstitial ()) {
                 // An ad is currently available, display it.
                 AppLovin.ShowInterstitial();
             }
