@@ -183,6 +183,25 @@ public class PublicCallTests : IDisposable
 		Assert.False(AppLovinManager.Instance.PlayNonRewardedInterstitial());
 	}
 
+	public class EulaView : ViewBase { }
+	class EulaController : ControllerBase<NullModel, EulaView>
+	{
+		public EulaController(UnityEngine.SceneManagement.Scene scene, EulaView view) : base(scene, new NullModel(), view) { }
+	}
+
+	[Fact]
+	public void AControllerGivenItsSceneUnloadsItsViewsBundleWithTheScene()
+	{
+		game.Start();
+		var controller = new EulaController(game.Find("MainScript").scene, new GameObject().AddComponent<EulaView>());
+		controller.InitializeInternal();
+		int unloaded = 0;
+		controller.unloadHandler += (s, e) => unloaded++;
+		game.Click("AgreeButton");
+		Assert.Equal(new[] { "ui/eula" }, controller.relationAssetBundles);
+		Assert.Equal(1, unloaded);
+	}
+
 	[Fact]
 	public void MobileAdsFindsItsClientFactoryByName()
 	{

@@ -12,8 +12,7 @@ namespace CalbeTia
         public event EventHandler unloadHandler;
 
         /// <summary>
-        /// Only the parameterless constructor subscribes to scene unloads; the three-argument one
-        /// does not, so no assets are unloaded for it.
+        /// Subscribes to scene unloads; the three-argument constructor runs this one too.
         /// </summary>
         public ControllerBase()
         {
@@ -21,7 +20,7 @@ namespace CalbeTia
             UnityEngine.SceneManagement.SceneManager.sceneUnloaded += UnloadScene;
         }
 
-        public ControllerBase(UnityEngine.SceneManagement.Scene scene, T1 model, T2 view)
+        public ControllerBase(UnityEngine.SceneManagement.Scene scene, T1 model, T2 view) : this()
         {
             this.scene = scene;
             this.model = model;

@@ -67,10 +67,9 @@ namespace CalbeTia
 			get {
 	            if (__assetBundleName == null)
 	            {
-	                string name = this.GetType().ToString();
-	                // For a type named TitleView this yields "ui/title". A namespace stays in the
-	                // string, lowercased, and a type name without "View" makes LastIndexOf return
-	                // -1, so Remove throws.
+	                string name = this.GetType().Name;
+	                // For a type named TitleView this yields "ui/title", in a namespace or not. A type
+	                // name without "View" makes LastIndexOf return -1, so Remove throws.
 	                __assetBundleName = string.Format("ui/{0}", name.Remove(name.LastIndexOf("View"), "View".Length).ToLower());
 	            }
 	            return __assetBundleName;
