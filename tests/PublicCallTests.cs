@@ -203,6 +203,17 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
+	public void InitRectTransformCentresTheElementOnItsParent()
+	{
+		var parent = new GameObject("Parent", typeof(RectTransform)).transform;
+		parent.position = new Vector3(480, 270, 0);
+		var element = new GameObject("Element", typeof(RectTransform)).GetComponent<RectTransform>();
+		element.SetParent(parent);
+		ViewUtil.InitRectTransform(element);
+		Assert.Equal(Vector3.zero, element.localPosition);
+	}
+
+	[Fact]
 	public void MobileAdsFindsItsClientFactoryByName()
 	{
 		// The client is looked up by its name in Assembly-CSharp; a failed lookup throws here.

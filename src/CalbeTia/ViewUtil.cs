@@ -132,9 +132,10 @@ namespace CalbeTia
 	        transform.anchoredPosition = Vector2.zero;
 	        transform.anchorMin = new Vector2(0.5f, 0.5f);
 	        transform.anchorMax = new Vector2(0.5f, 0.5f);
-	        transform.localPosition = Vector3.zero;
-	        // The world position is set last, so it overrides the local position.
+	        // The local position is set after the world position, so the element sits at its
+	        // parent's centre wherever the parent is.
 	        transform.position = Vector3.zero;
+	        transform.localPosition = Vector3.zero;
 	        transform.pivot = new Vector2(0.5f, 0.5f);
 	    }
 	}
