@@ -44,8 +44,8 @@ namespace CalbeTia
         }
 
         /// <summary>
-        /// Each matching root is added twice: once by the root check and again by the child scan,
-        /// which includes the root.
+        /// A matching root is added by the root check; the child scan, which includes the root,
+        /// skips it.
         /// </summary>
         public static GameObject[] Finds(Scene scene, string objectName)
         {
@@ -64,7 +64,7 @@ namespace CalbeTia
                 var children = root.GetComponentsInChildren<Transform>();
                 foreach (var child in children)
                 {
-                    if (child.name == objectName)
+                    if (child.name == objectName && child != root.transform)
                     {
                         objects.Add(child.gameObject);
                     }
