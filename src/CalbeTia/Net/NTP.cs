@@ -45,6 +45,7 @@ namespace CalbeTia.Net {
                     NTP.utcTime = localTime;
                 }
             }
+            request.Dispose();
         }
         public static void GETLocalTime() {
             localTime = DateTime.Now;
