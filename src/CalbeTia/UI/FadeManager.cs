@@ -75,6 +75,12 @@ namespace CalbeTia.UI
                 Instance.gameRenderer = Instance.gameObject.AddComponent<SpriteRenderer>();
                 Instance.gameRenderer.name = "Sprite Renderer";
             }
+            // The previous fade's sprite and texture are released before new ones replace them.
+            if (Instance.gameRenderer.sprite != null)
+            {
+                Destroy(Instance.gameRenderer.sprite.texture);
+                Destroy(Instance.gameRenderer.sprite);
+            }
             Instance.gameRenderer.sprite = Sprite.Create(whiteTexture, rect, new Vector2(0, 0));
             Instance.gameRenderer.color = Instance.screenColor;
             Instance.gameObject.name = "FadeManager";
