@@ -87,7 +87,7 @@ namespace CalbeTia.Text
                     {
                         // Breaks before the opening bracket so it moves to the next line together
                         // with what it opens.
-                        str = str.Insert(lines[i].startCharIdx - 2, "\n");       //改行を入れ直す
+                        str = str.Insert(lines[i].startCharIdx - 1, "\n");       //改行を入れ直す
                         changeCheck = true;
                         break;
                     }
