@@ -206,6 +206,7 @@ namespace CalbeTia
 					{
 						File.WriteAllBytes( toFile, www.bytes );
 					}
+					www.Dispose();
 
 					DebugUtil.ElapsedTime( fileTime, "AssetBundleManager::InitializeStreamingAsset", string.Format( "copy file : from={0},to={1}", fromFile, toFile ) );
 				}
