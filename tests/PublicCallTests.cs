@@ -149,6 +149,71 @@ public class PublicCallTests : IDisposable
 	}
 
 	[Fact]
+	public void ADialogShownAgainRunsOnlyItsNewButtons()
+	{
+		game.Start();
+		int clicked = 0;
+		var dialog = new Dialog();
+		dialog.Show("a", "", new DialogButton("One", dialog.Close), new DialogButton("Two", null));
+		game.Click("Button01");
+		dialog.Show("b", "", new DialogButton("Again", () => clicked++));
+		game.Click("Button01");
+		Assert.Equal(1, clicked);
+		Assert.Equal("Again", game.Get<Text>("Text").text);
+	}
+
+	[Fact]
+	public void ASlitStoppedWithoutACallbackJumpsToItsEnd()
+	{
+		game.Start();
+		game.Downloaded();
+		var slit = new CalbeTia.Trasition.Slit("transition", "SlitMaterial001");
+		var image = slit.Initialize(null, 10, 0, 0, Color.white, Vector3.zero, Vector2.one).GetComponent<Image>();
+		slit.Start(1f, null);
+		slit.Stop();
+		Assert.Equal(1f, image.material.GetFloat("_AnimTime"));
+	}
+
+	[Fact]
+	public void TheInterstitialShowsOnlyWhilePreloaded()
+	{
+		game.Start();
+		AppLovinManager.Instance.OnAfterRewarded += (s, e) => { };
+		Assert.True(AppLovinManager.Instance.PlayNonRewardedInterstitial());
+		Assert.False(AppLovinManager.Instance.PlayNonRewardedInterstitial());
+	}
+
+	public class EulaView : ViewBase { }
+	class EulaController : ControllerBase<NullModel, EulaView>
+	{
+		public EulaController(UnityEngine.SceneManagement.Scene scene, EulaView view) : base(scene, new NullModel(), view) { }
+	}
+
+	[Fact]
+	public void AControllerGivenItsSceneUnloadsItsViewsBundleWithTheScene()
+	{
+		game.Start();
+		var controller = new EulaController(game.Find("MainScript").scene, new GameObject().AddComponent<EulaView>());
+		controller.InitializeInternal();
+		int unloaded = 0;
+		controller.unloadHandler += (s, e) => unloaded++;
+		game.Click("AgreeButton");
+		Assert.Equal(new[] { "ui/eula" }, controller.relationAssetBundles);
+		Assert.Equal(1, unloaded);
+	}
+
+	[Fact]
+	public void InitRectTransformCentresTheElementOnItsParent()
+	{
+		var parent = new GameObject("Parent", typeof(RectTransform)).transform;
+		parent.position = new Vector3(480, 270, 0);
+		var element = new GameObject("Element", typeof(RectTransform)).GetComponent<RectTransform>();
+		element.SetParent(parent);
+		ViewUtil.InitRectTransform(element);
+		Assert.Equal(Vector3.zero, element.localPosition);
+	}
+
+	[Fact]
 	public void MobileAdsFindsItsClientFactoryByName()
 	{
 		// The client is looked up by its name in Assembly-CSharp; a failed lookup throws here.
@@ -204,6 +269,27 @@ public class PublicCallTests : IDisposable
 		Assert.Equal("top", AudioManager.LoadBGM("top").name);
 		Assert.Equal("voice_001", AudioManager.LoadVoice("voice_001").name);
 		Assert.Contains("voice", AssetBundleManager.LoadedAssetBundles.Keys);
+	}
+
+	[Fact]
+	public void BgmFadesOutAndPlaysAgainAfterAFadeOrAPause()
+	{
+		game.Start();
+		var source = new[] { AudioManager.BGM.GetSource(0), AudioManager.BGM.GetSource(1) }.Single(s => s.isPlaying);
+		float full = source.volume;
+		AudioManager.StopBGM(1f);
+		game.Run(0.5f);
+		Assert.True(source.isPlaying);
+		Assert.InRange(source.volume, full * 0.3f, full * 0.7f);
+
+		AudioManager.PlayBGM("top");
+		game.Run(1f);
+		Assert.True(AudioManager.IsPlayBGM);
+		Assert.Equal(full, source.volume);
+
+		AudioManager.BGM.Pause();
+		AudioManager.BGM.Resume();
+		Assert.True(source.isPlaying);
 	}
 
 	[Fact]
