@@ -7,7 +7,7 @@ using CalbeTia.Net;
 public class DownloadView : ViewBase
 {
     Image progressBarGage;
-    Text progresssText;
+    Text progressText;
 
     float intervalTime;
     int currentTipsId;
@@ -39,8 +39,8 @@ public class DownloadView : ViewBase
     {
         progressBarGage = Find("ProgressBarGage").GetComponent<Image>();
         progressBarGage.fillAmount = 0.0f;
-        progresssText = Find("ProgressText").GetComponent<Text>();
-        progresssText.text = string.Empty;
+        progressText = Find("ProgressText").GetComponent<Text>();
+        progressText.text = string.Empty;
 
         ChangeTipText();
     }
@@ -50,7 +50,7 @@ public class DownloadView : ViewBase
         // If both counts are integers, the division drops fractions, so the bar stays at 0 until
         // every file is done.
         progressBarGage.fillAmount = e.doneFileCount / e.totalFileCount;
-        progresssText.text = string.Format("{0} / {1}", e.doneFileCount, e.totalFileCount);
+        progressText.text = string.Format("{0} / {1}", e.doneFileCount, e.totalFileCount);
     }
 
     private void Update()

@@ -49,7 +49,7 @@ public class GalleryController : ControllerBase<GalleryModel, GalleryView> {
 
         steelObject.SetActive(false);
 
-        var setButtonEvenntFunc = new System.Action<Button, string, int>((button, name, id) => {
+        var setButtonEventFunc = new System.Action<Button, string, int>((button, name, id) => {
             button.onClick.AddListener(() => OnThumbnailButton(name, id));
         });
 
@@ -61,7 +61,7 @@ public class GalleryController : ControllerBase<GalleryModel, GalleryView> {
             var name = string.Format("Thumbnail0{0}", i + 1);
             thumbnailObjects.Add(Find(name));
             var button = thumbnailObjects[i].GetComponent<Button>();
-            setButtonEvenntFunc(button, name, i);
+            setButtonEventFunc(button, name, i);
         }
 
         steelList = new List<SteelInfo>();

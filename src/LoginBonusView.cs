@@ -158,7 +158,7 @@ public class LoginBonusView : ViewBase
     /// </summary>
     /// <param name="itemId"></param>
     /// <returns></returns>
-    private Sprite GetMediumeSprite(int itemId)
+    private Sprite GetMediumSprite(int itemId)
     {
         return AssetBundleManager.LoadAsset<Sprite>("ui/common", "icon_medium_" + itemId.ToString("00"));
     }
@@ -235,7 +235,7 @@ public class LoginBonusView : ViewBase
         var nextLoginBonusIcon = Find("NextLoginBonusIcon").GetComponent<Image>();
 
         // 通常サイズ 中をスプライトに渡す
-        nextLoginBonusIcon.sprite = GetMediumeSprite(todayLoginBonus.itemId);
+        nextLoginBonusIcon.sprite = GetMediumSprite(todayLoginBonus.itemId);
 
         // Canvaの表示
         movieCanvas.SetActive(true);

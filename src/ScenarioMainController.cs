@@ -192,7 +192,7 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 			ScenarioMainModel.sectionId
 		);
 		var ending = false;
-		var nextSectionId = masterData.Next(model.GetFriendy());
+		var nextSectionId = masterData.Next(model.GetFriendly());
 		ScenarioResultBaseModel.resultType = VIEWTYPE.NORMAL;
 		// Character 0 is treated as the prologue, shown on the normal result screen.
 		if (ScenarioMainModel.charId == 0) {

@@ -107,8 +107,8 @@ public class ScenarioMainModel : ModelBase {
 	/// <summary>
 	/// フレンドリーを取得する
 	/// </summary>
-	/// <returns>The friendy.</returns>
-	public int GetFriendy() {
+	/// <returns>The friendly.</returns>
+	public int GetFriendly() {
 		return UserData.game.Character(charId).Story(storyId).GetFriendly();
 	}
 

@@ -129,7 +129,7 @@ public class ScenarioMainView : ViewBase
     /// <summary>
     /// ブランチメニューの選択時予備
     /// </summary>
-    public SelectBranchEventHandler onSelectBuranchMenu;
+    public SelectBranchEventHandler onSelectBranchMenu;
 
     /// <summary>
     /// レイヤースクリーンのディクショナリ
