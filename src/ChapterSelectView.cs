@@ -202,9 +202,9 @@ public class ChapterSelectView : ViewBase
     private int GetMaxSectionId(IEnumerable<int> target)
     {
         var retNo = 0;
-        foreach (var chara in target)
+        foreach (var sectionId in target)
         {
-            var snum = chara.ToString().Length >= 4 ? int.Parse(chara.ToString().Substring(0, 2)) : chara;
+            var snum = sectionId.ToString().Length >= 4 ? int.Parse(sectionId.ToString().Substring(0, 2)) : sectionId;
             if (retNo < snum)
             {
                 retNo = snum;

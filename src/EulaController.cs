@@ -94,8 +94,8 @@ public class EulaController : ControllerBase<NullModel, EulaView>
             float base_width = 640;
             float base_height = 800;
             // Screen aspect as height/width; the layout was designed for 800/640 = 1.25.
-            float screenTelioType = (float)Screen.height / (float)Screen.width;
-            float baseTelioType = base_height / base_width;
+            float screenRatio = (float)Screen.height / (float)Screen.width;
+            float baseRatio = base_height / base_width;
             bottom = 0;
             top = 0;
             left = 0;
@@ -103,7 +103,7 @@ public class EulaController : ControllerBase<NullModel, EulaView>
             // On a screen wider than 1.25, the design is fitted to the height and the spare width
             // is split into side padding (newPX). Example: 1600x1000 gives a scale of 1.25, a
             // fitted width of 800 and newPX = 400, so left = 190 + 400 = 590, and top = 118.
-            if (baseTelioType > screenTelioType)
+            if (baseRatio > screenRatio)
             {
                 float r1 = base_height / Screen.height;
                 float s1 = base_width / (Screen.width * r1);

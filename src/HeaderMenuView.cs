@@ -134,10 +134,10 @@ public class HeaderMenuView : ViewBase
     /// </summary>
     public void RefreshTicketDialog()
     {
-        int idx = UserData.global.money - 1;
+        int money = UserData.global.money - 1;
 
         Find("TicketAddBeforeMoney").GetComponent<Text>().text = UserData.global.money.ToString();
-        Find("TicketAddAfterMoney").GetComponent<Text>().text = idx.ToString();
+        Find("TicketAddAfterMoney").GetComponent<Text>().text = money.ToString();
         Find("TicketAddBeforeTicket").GetComponent<Text>().text = UserData.global.ticket.ToString();
         Find("TicketAddAfterTicket").GetComponent<Text>().text = (UserData.global.ticket + 1).ToString();
     }

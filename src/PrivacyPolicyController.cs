@@ -27,12 +27,12 @@ public class PrivacyPolicyController : CalbeTia.ControllerBase<CalbeTia.NullMode
 		float navWidth = 640f;
 		float navHeight = 800f;
 		// Aspect as height over width, so it compares directly with navRatio (800/640 = 1.25).
-		float dispHeight = (float)Screen.height / (float)Screen.width;
+		float dispRatio = (float)Screen.height / (float)Screen.width;
 		float navRatio = navHeight / navWidth;
 		int top, bottom, left, right = 0;
 		// A display wider than the design frame is letterboxed left and right; a taller one is
 		// letterboxed top and bottom.
-		if (navRatio > dispHeight)
+		if (navRatio > dispRatio)
 		{
 			// Example: a 1280x720 screen gives relative 800/720, width 0.5 of the screen, and a
 			// 320 px margin on each side.

@@ -191,12 +191,12 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 			ScenarioMainModel.chapterId,
 			ScenarioMainModel.sectionId
 		);
-		var ending = false;
+		var isPrologue = false;
 		var nextSectionId = masterData.Next(model.GetFriendly());
 		ScenarioResultBaseModel.resultType = VIEWTYPE.NORMAL;
 		// Character 0 is treated as the prologue, shown on the normal result screen.
 		if (ScenarioMainModel.charId == 0) {
-			ending = true;
+			isPrologue = true;
 		} else if (nextSectionId == 0) {
 
 			var story = MasterEx.Story.Get(
@@ -218,7 +218,7 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 		{
 			ScenarioResultBaseModel.resultType = VIEWTYPE.SELECT;
 		}
-		ScenarioResultNormalModel.isPrologue = ending;
+		ScenarioResultNormalModel.isPrologue = isPrologue;
 		ScenarioResultBaseModel.charId = ScenarioMainModel.charId;
 		ScenarioResultBaseModel.storyId = ScenarioMainModel.storyId;
 		ScenarioResultBaseModel.chapterId = ScenarioMainModel.chapterId;

@@ -14,7 +14,7 @@ public class ScenarioResultNormalView : ViewBase
     /// <summary>
     /// Daily ad limit. Views are counted in UserData.global.adsViewCount.
     /// </summary>
-    private int dailyViewCount = 3;
+    private int dailyViewLimit = 3;
 
     public ScenarioResultNormalView()
     {
@@ -84,11 +84,11 @@ public class ScenarioResultNormalView : ViewBase
         {
             var nextText = Find("NextChapterText").GetComponent<Text>();
             var storyData = Story.Get(info.charId, info.storyId, info.chapterId);
-            var charaData = Chapter.Get(info.charId, info.storyId, info.chapterId, info.sectionId);
+            var chapterData = Chapter.Get(info.charId, info.storyId, info.chapterId, info.sectionId);
             nextText.text = string.Format(
                 Localization.GetText(ScenarioResult.ID_NEXT_CHAPTER),
                 storyData.ChapterText(UserData.global.currentLanguage),
-                charaData.Title(UserData.global.currentLanguage)
+                chapterData.Title(UserData.global.currentLanguage)
             );
         }
     }
@@ -107,7 +107,7 @@ public class ScenarioResultNormalView : ViewBase
 
         // IsActiveAdsButton can reset adsViewCount, and with && it runs only once the limit is
         // reached.
-        if (UserData.global.adsViewCount >= dailyViewCount && !IsActiveAdsButton())
+        if (UserData.global.adsViewCount >= dailyViewLimit && !IsActiveAdsButton())
         {
             normalList[2].SetActive(false);
         }

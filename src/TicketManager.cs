@@ -15,7 +15,7 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
 
     long diffTime; 
 
-    float timeOut = 600.0f;
+    float checkInterval = 600.0f;
 
     //現在の時間による指定時間経過判定
     public static bool IsRecharge(System.DateTime lastRechargeTime, System.DateTime currentTime)
@@ -81,7 +81,7 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
             }
 
             // Checks every 600 seconds, so a refill can land up to ten minutes after 19:00.
-            yield return new WaitForSeconds(timeOut);
+            yield return new WaitForSeconds(checkInterval);
         }
     }
 }
