@@ -38,16 +38,16 @@ public class Accordion
 
         for (int i = 0; i < plateCount; i++)
 		{
-			GameObject obj = new GameObject("plate" + i,
+			GameObject plate = new GameObject("plate" + i,
 				typeof(RectTransform),
 				typeof(RawImage));
 
-			RectTransform r = obj.GetComponent<RectTransform>();
+			RectTransform r = plate.GetComponent<RectTransform>();
 			r.SetParent(rt);
 			r.sizeDelta = new Vector2(width, height);
             r.localPosition = new Vector3(width * i - width * (plateCount - 1) / 2, 0.0f, 0.0f);
 
-			RawImage img = obj.GetComponent<RawImage>();
+			RawImage img = plate.GetComponent<RawImage>();
 			img.texture = texture;
 			img.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             plates.Add(img);

@@ -37,11 +37,11 @@ public class ChapterSelectController : ControllerBase<ChapterSelectModel, Chapte
 		SceneManager.LoadScene(ScreenHistory.Pop("ChapterSelect"), UnityEngine.SceneManagement.LoadSceneMode.Single);
 	}
 	
-	private void OnBarChanged(float move)
+	private void OnBarChanged(float value)
 	{
 		// Each arrow is shown only while the list can still scroll that way: at 1 there is nothing
 		// above, at 0 nothing below.
-		if(move == 1)
+		if(value == 1)
 		{
 			upArrow.SetActive(false);
 		}
@@ -50,7 +50,7 @@ public class ChapterSelectController : ControllerBase<ChapterSelectModel, Chapte
 			upArrow.SetActive(true);
 		}
 
-		if(move == 0)
+		if(value == 0)
 		{
 			downArrow.SetActive(false);
 		}

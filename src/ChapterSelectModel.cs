@@ -44,8 +44,8 @@ public class ChapterSelectModel : ModelBase {
 		var chapterList = new Dictionary<int,string>();
 
 		for(var i = 0; i < baseData.Count; i++) {
-			var baseTmp = baseData[i];
-			var sectionId = int.Parse(baseTmp[0]);
+			var row = baseData[i];
+			var sectionId = int.Parse(row[0]);
 
 			var chapterInfo = Chapter.Get(charId, storyId, chapterId, sectionId);
 			chapterList.Add(sectionId, chapterInfo.Title(UserData.global.mainLanguage));

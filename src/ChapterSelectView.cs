@@ -74,26 +74,26 @@ public class ChapterSelectView : ViewBase
 
             // A section is open only when it is complete. One that is not complete but at or below
             // the highest recorded section is still clickable, but must be bought.
-            bool b = true;
+            bool clickable = true;
             var needbuy = false;
             if (false == chapterdata.section.ContainsKey(pair.Key))
             {
-                b = false;
+                clickable = false;
             }
             else
             {
-                SectionData d = chapterdata.section[pair.Key];
-                b = d.GetProgressStatus() == ScenarioProgress.COMPLETE ? true : false;
+                SectionData section = chapterdata.section[pair.Key];
+                clickable = section.GetProgressStatus() == ScenarioProgress.COMPLETE ? true : false;
             }
-            if (false == b)
+            if (false == clickable)
             {
                 if (snum <= maxsectionId)
                 {
-                    b = true;
+                    clickable = true;
                     needbuy = true;
                 }
             }
-            inst.GetComponent<Button>().interactable = b;
+            inst.GetComponent<Button>().interactable = clickable;
 
             AddBtnFunction(inst.GetComponent<Button>(), pair.Key, needbuy);
         }
@@ -154,9 +154,9 @@ public class ChapterSelectView : ViewBase
         else
         {
             // The section table of this chapter, where the unlock below writes.
-            var chapters = UserData.game.Character(ChapterSelectModel.charId).Story(ChapterSelectModel.storyId).Chapter(ChapterSelectModel.chapterId).section;
-            if (chapters.ContainsKey(targetSectionId) 
-                && chapters[targetSectionId].GetProgressStatus() == ScenarioProgress.COMPLETE)
+            var sections = UserData.game.Character(ChapterSelectModel.charId).Story(ChapterSelectModel.storyId).Chapter(ChapterSelectModel.chapterId).section;
+            if (sections.ContainsKey(targetSectionId) 
+                && sections[targetSectionId].GetProgressStatus() == ScenarioProgress.COMPLETE)
             {
                 CommonDialogView.ShowOKDialog("Your target section is already opened.");
             }

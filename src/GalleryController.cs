@@ -35,10 +35,10 @@ public class GalleryController : ControllerBase<GalleryModel, GalleryView> {
         steelObject = Find("Steel");
 
         var steelTrigger = steelObject.GetComponent<EventTrigger>();
-        var entryBgClick = new EventTrigger.Entry();
-        entryBgClick.eventID = EventTriggerType.PointerClick;
-        entryBgClick.callback.AddListener(HideSteel);
-        steelTrigger.triggers.Add(entryBgClick);
+        var entrySteelClick = new EventTrigger.Entry();
+        entrySteelClick.eventID = EventTriggerType.PointerClick;
+        entrySteelClick.callback.AddListener(HideSteel);
+        steelTrigger.triggers.Add(entrySteelClick);
 
         var image = steelObject.GetComponent<Image>();
         image.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);

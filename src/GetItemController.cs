@@ -68,14 +68,14 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
         OnValueChange( 1);
         // ゲー内通貨引き換えメニュー
         inGameCurrencyBuyMenu = new GameObject[ 1];
-        Action<Button, int> inGameBuyCFunc = (btn, no) => {
+        Action<Button, int> inGameBuyFunc = (btn, no) => {
             btn.onClick.AddListener(() => OnInGameCurrencyBuyMenu( no));
         };
         for ( int i=0; i<1; i++)
         {
             inGameCurrencyBuyMenu[i] = Find( "InGameBuyMenu0"+(i+1));
             DebugUtil.Log( "i="+i);
-            inGameBuyCFunc( inGameCurrencyBuyMenu[i].GetComponent<Button>(), i);
+            inGameBuyFunc( inGameCurrencyBuyMenu[i].GetComponent<Button>(), i);
         }
         // The buy menu must be built before the free toggle is switched on, because the toggle
         // handlers switch panels that need to exist already.
@@ -85,8 +85,8 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
 
         // freeメニュー
         freeMenu = new GameObject[ 3];
-        Action<Button, int> freeFunc = (btn, No) => {
-            btn.onClick.AddListener(() => OnFreeMenu( No));
+        Action<Button, int> freeFunc = (btn, no) => {
+            btn.onClick.AddListener(() => OnFreeMenu( no));
         };
         for ( int i=0; i<3; i++)
         {

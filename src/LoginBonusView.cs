@@ -192,10 +192,10 @@ public class LoginBonusView : ViewBase
                 break;
             case 3:
                 // favor(resource)　加算
-                var tempFriendly = UserData.game.Character(1).Story(1).GetFriendly();
+                var friendly = UserData.game.Character(1).Story(1).GetFriendly();
                 // Favor is capped so the total reaches 9999 at most; for example, 9990 held plus
                 // 20 granted adds 9.
-                var addAmount = tempFriendly + bonus.amount >= 9999 ? bonus.amount - (tempFriendly + bonus.amount - 9999) : bonus.amount;
+                var addAmount = friendly + bonus.amount >= 9999 ? bonus.amount - (friendly + bonus.amount - 9999) : bonus.amount;
                 Debug.logger.Log(addAmount);
 
                 // Only character 1, story 1 receives favor.

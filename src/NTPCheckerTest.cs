@@ -5,7 +5,7 @@ using System.Collections;
 
 public class NTPCheckerTest : MonoBehaviour
 {
-    DateTime getTime = new DateTime(1970, 1, 1, 0, 0, 0);
+    DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0);
 
     void Start()
     {
@@ -39,7 +39,7 @@ public class NTPCheckerTest : MonoBehaviour
             Debug.Log("timeDataSt: "+timeData.st);
             Debug.Log("timeDataNext:  "+timeData.next);
 
-            DateTime availableTime = getTime.AddMilliseconds(timeData.st*1000);
+            DateTime availableTime = epoch.AddMilliseconds(timeData.st*1000);
             availableTime += localSpan;
 
             Debug.Log(availableTime.ToString("yyyy/MM/dd HH:mm:ss"));

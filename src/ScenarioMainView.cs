@@ -234,9 +234,9 @@ public class ScenarioMainView : ViewBase
     /// <param name="value"></param>
     public void OnTextSpeedChange(float value)
     {
-        float a = Find("SliderTextSpeed").GetComponent<Slider>().maxValue;
+        float maxValue = Find("SliderTextSpeed").GetComponent<Slider>().maxValue;
         // Stores the inverse of the slider value, matching the mapping used in Initialize.
-        UserData.global.textSpeed = a - value;
+        UserData.global.textSpeed = maxValue - value;
         // Every slider change writes the global save, including each step of a drag.
         UserDataManager.SaveGlobal(UserData.global);
     }
@@ -384,12 +384,12 @@ public class ScenarioMainView : ViewBase
     /// <summary>
     /// UIフレームの表示と非表示
     /// </summary>
-    /// <param name="flag"></param>
-    public void ShowUIFrame(bool flag)
+    /// <param name="visible"></param>
+    public void ShowUIFrame(bool visible)
     {
         foreach (KeyValuePair<string, GameObject> pair in uiObjects)
         {
-            pair.Value.SetActive(flag);
+            pair.Value.SetActive(visible);
         }
     }
 

@@ -33,10 +33,10 @@ public class ScenarioProgressController : ControllerBase<ScenarioProgressModel, 
 		CalbeTia.SceneManager.LoadScene(sceneName, LoadSceneMode.Single);
 	}
 
-	void OnBarChanged(float move)
+	void OnBarChanged(float value)
 	{
 		// Exact comparisons: an arrow hides only at the very end of the scroll range.
-		if (move == 1)
+		if (value == 1)
 		{
 			upArrow.SetActive(false);
 		}
@@ -44,7 +44,7 @@ public class ScenarioProgressController : ControllerBase<ScenarioProgressModel, 
 		{
 			upArrow.SetActive(true);
 		}
-		if (move == 0)
+		if (value == 0)
 		{
 			downArrow.SetActive(false);
 		}

@@ -87,8 +87,8 @@ public class ScenarioResultBaseModel : ModelBase {
 				nextChapterId = 1;
 			} else {
 				// 次のシナリオ情報だけ取得する
-				var tmp = Story.Get(nextCharId, storyId, chapterId);
-				nextChapterId = tmp.Next(GetFriendly());
+				var story = Story.Get(nextCharId, storyId, chapterId);
+				nextChapterId = story.Next(GetFriendly());
 			}
 			nextSectionId = 1;
 		} else {
@@ -118,13 +118,13 @@ public class ScenarioResultEndingModel : ScenarioResultBaseModel {
 		var nextFriendly = 0;
         
 		// Story取得
-		var tmp = Story.Get(charId, storyId, chapterId);
+		var story = Story.Get(charId, storyId, chapterId);
 
-		if (tmp.GetNextCount() < 3) {
+		if (story.GetNextCount() < 3) {
 			throw new UnityException("not found condition.");
 		}
 		// 秘密ストーリーを除く
-		var conditions = tmp.conditions.Split('|');
+		var conditions = story.conditions.Split('|');
 
 		// ハッピー、ノーマル、バッドを取得
 		var findCondition = conditions[(int)type];
@@ -174,14 +174,14 @@ public class ScenarioResultSelectModel : ScenarioResultBaseModel {
 		var nextFriendly = 0;
 
 		// Chapter取得
-		var tmp = Chapter.Get(charId, storyId, chapterId, sectionId);
+		var chapter = Chapter.Get(charId, storyId, chapterId, sectionId);
 
-		if (tmp.GetNextCount() < 2 && isHappy) {
+		if (chapter.GetNextCount() < 2 && isHappy) {
 			throw new UnityException("not found condition.");
 		}
 
 		// 秘密ストーリーを除く
-		var conditions = tmp.conditions.Split('|');
+		var conditions = chapter.conditions.Split('|');
 
 		// ハッピー、ノーマル、バッドを取得
 		var findCondition = (isHappy) ? conditions[1] : conditions[0];

@@ -57,8 +57,8 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
         while (true)
         {
             System.DateTime lastRechargeTime = new System.DateTime(UserData.global.lastRecoveryTicketTime);
-            long tmpTime = System.DateTime.Now.Ticks + diffTime;
-            System.DateTime currentTime = new System.DateTime(tmpTime);
+            long nowTicks = System.DateTime.Now.Ticks + diffTime;
+            System.DateTime currentTime = new System.DateTime(nowTicks);
 
             if (IsRecharge(lastRechargeTime, currentTime))
             {
@@ -72,7 +72,7 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
 
                 // Stores the adjusted time rather than 19:00, so the next refill is the next 19:00
                 // after this check.
-                UserData.global.lastRecoveryTicketTime = tmpTime;                //最終回復を今の時間へ
+                UserData.global.lastRecoveryTicketTime = nowTicks;                //最終回復を今の時間へ
 
                 UserData.SaveGlobal();                                          //セーブ
 
