@@ -83,7 +83,7 @@ public class ChapterSelectView : ViewBase
             else
             {
                 SectionData section = chapterdata.section[pair.Key];
-                clickable = section.GetProgressStatus() == ScenarioProgress.COMPLETE ? true : false;
+                clickable = section.GetProgressStatus() == ScenarioProgress.COMPLETE;
             }
             if (false == clickable)
             {

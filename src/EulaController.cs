@@ -94,7 +94,7 @@ public class EulaController : ControllerBase<NullModel, EulaView>
             float base_width = 640;
             float base_height = 800;
             // Screen aspect as height/width; the layout was designed for 800/640 = 1.25.
-            float screenRatio = (float)Screen.height / (float)Screen.width;
+            float screenRatio = (float)Screen.height / Screen.width;
             float baseRatio = base_height / base_width;
             bottom = 0;
             top = 0;

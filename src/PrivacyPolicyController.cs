@@ -27,7 +27,7 @@ public class PrivacyPolicyController : CalbeTia.ControllerBase<CalbeTia.NullMode
 		float navWidth = 640f;
 		float navHeight = 800f;
 		// Aspect as height over width, so it compares directly with navRatio (800/640 = 1.25).
-		float dispRatio = (float)Screen.height / (float)Screen.width;
+		float dispRatio = (float)Screen.height / Screen.width;
 		float navRatio = navHeight / navWidth;
 		int top, bottom, left, right = 0;
 		// A display wider than the design frame is letterboxed left and right; a taller one is
@@ -36,7 +36,7 @@ public class PrivacyPolicyController : CalbeTia.ControllerBase<CalbeTia.NullMode
 		{
 			// Example: a 1280x720 screen gives relative 800/720, width 0.5 of the screen, and a
 			// 320 px margin on each side.
-			float relative = (float)(navHeight / Screen.height);
+			float relative = navHeight / Screen.height;
 			float width = navWidth / (Screen.width * relative);
 			float margin = (Screen.width - Screen.width * width) / 2;
 			bottom = (int)(94.5 * Screen.height / navHeight);
@@ -46,7 +46,7 @@ public class PrivacyPolicyController : CalbeTia.ControllerBase<CalbeTia.NullMode
 		}
 		else
 		{
-			float relative = (float)(navWidth / Screen.width);
+			float relative = navWidth / Screen.width;
 			float height = navHeight / (Screen.height * relative);
 			float margin = (Screen.height - Screen.height * height) / 2;
 			bottom = (int)(94.5 * Screen.height / navHeight + margin);

@@ -62,7 +62,7 @@ public class ScenarioLogController : ControllerBase<ScenarioLogModel, ScenarioLo
 				continue;
 			}
 
-			GameObject item = GameObject.Instantiate(prefabHistoryNode1) as GameObject;
+			GameObject item = GameObject.Instantiate(prefabHistoryNode1);
 			RectTransform instanceRect = item.GetComponent<RectTransform>();
 			instanceRect.SetParent(contentList);
 			instanceRect.localScale = Vector3.one;

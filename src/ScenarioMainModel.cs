@@ -80,7 +80,7 @@ public class ScenarioMainModel : ModelBase {
 	/// </summary>
 	/// <value><c>true</c> if is prologue; otherwise, <c>false</c>.</value>
 	public static bool isPrologue { get {
-		return ((charId == 0) && (storyId == 1) && (chapterId == 1) && (sectionId == 1)) ? true : false;
+		return ((charId == 0) && (storyId == 1) && (chapterId == 1) && (sectionId == 1));
 	} }
 
 	/// <summary>
