@@ -339,7 +339,7 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
     private void finishAdsTicket()
     {
         Debug.Log( "Ads Finished. Ticket Add.");
-        int addTicket = 1;
+        int addTicket = Item.ADS_REWARD_TICKET;
         // userdataに反映
         UserData.global.ticket += addTicket;
         UserData.global.lastGetTicketTime = currentTime.Ticks;
@@ -349,11 +349,11 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
     private void finishAdsFriendly()
     {
         Debug.Log( "Ads Finished. Friendly Add.");
-        int addFriendly = 3;
+        int addFriendly = Item.ADS_REWARD_FAVOR;
         
         // At the 9999 cap the method returns before stamping the claim time, so the favor button
         // stays available.
-        if ( UserData.game.Character(1).Story(1).GetFriendly() >= 9999)
+        if ( UserData.game.Character(1).Story(1).GetFriendly() >= Item.FAVOR_EXCHANGE_LIMIT)
         {
             // 変更なし
             return;

@@ -89,7 +89,7 @@ public class HeaderMenuController : ControllerBase<NullModel, HeaderMenuView>
         }
 
         // 限界値の場合
-        if ( UserData.global.ticket >= 9999)
+        if ( UserData.global.ticket >= Item.TICKET_MAX_NUM)
         {
             // 操作無効
             CommonDialogView.ShowOKDialog( "Your story point is full.");
@@ -126,7 +126,7 @@ public class HeaderMenuController : ControllerBase<NullModel, HeaderMenuView>
         // The favor cap is checked before confirming. One currency adds 3 favor, so from 9998 the
         // total can pass 9999.
         int nowFriendly = UserData.game.Character(1).Story(1).GetFriendly();
-        if ( nowFriendly >= 9999)
+        if ( nowFriendly >= Item.FAVOR_EXCHANGE_LIMIT)
         {
             CommonDialogView.ShowOKDialog( "It is the exchange upper limit for favorability");
             return;
@@ -137,7 +137,7 @@ public class HeaderMenuController : ControllerBase<NullModel, HeaderMenuView>
             // けんり-1
             UserData.global.money--;
             // こうかん+3
-            UserData.game.Character(1).Story(1).AddPurchaseFriendly( 3);
+            UserData.game.Character(1).Story(1).AddPurchaseFriendly( Item.FAVOR_EXCHANGE);
             // userdataに反映
             UserData.SaveGlobal();
             // Favor lives in game slot 0, so it needs its own save besides the global data.

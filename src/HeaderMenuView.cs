@@ -134,12 +134,12 @@ public class HeaderMenuView : ViewBase
     /// </summary>
     public void RefreshTicketDialog()
     {
-        int money = UserData.global.money - 1;
+        int money = UserData.global.money - Item.STORY_POINT_PRICE;
 
         Find("TicketAddBeforeMoney").GetComponent<Text>().text = UserData.global.money.ToString();
         Find("TicketAddAfterMoney").GetComponent<Text>().text = money.ToString();
         Find("TicketAddBeforeTicket").GetComponent<Text>().text = UserData.global.ticket.ToString();
-        Find("TicketAddAfterTicket").GetComponent<Text>().text = (UserData.global.ticket + 1).ToString();
+        Find("TicketAddAfterTicket").GetComponent<Text>().text = (UserData.global.ticket + Item.TICKET_EXCHANGE).ToString();
     }
 
     /// <summary>
@@ -147,13 +147,13 @@ public class HeaderMenuView : ViewBase
     /// </summary>
     public void RefreshFavorDialog()
     {
-        var money = UserData.global.money - 1;
+        var money = UserData.global.money - Item.FAVOR_PRICE;
 
         Find("FavorAddBeforeMoney").GetComponent<Text>().text = UserData.global.money.ToString();
         Find("FavorAddAfterMoney").GetComponent<Text>().text = money.ToString();
         var favor = UserData.game.character[1].Story(1).GetFriendly();
         Find("FavorAddBeforeFavor").GetComponent<Text>().text = favor.ToString();
-        Find("FavorAddAfterFavor").GetComponent<Text>().text = (favor + 3).ToString();
+        Find("FavorAddAfterFavor").GetComponent<Text>().text = (favor + Item.FAVOR_EXCHANGE).ToString();
     }
 
     public void ShowHelpDialog(string text)

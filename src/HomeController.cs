@@ -47,7 +47,7 @@ public class HomeController : ControllerBase<NullModel, HomeView>
             // 最大値取得＋1000
             int nowFavor = UserData.game.Character(1).Story(1).GetFriendly();
             // Adds up to 1000 favor without passing 9999. For example, at 9500 it adds 499.
-            int resultFavor = 9999 - nowFavor;
+            int resultFavor = Item.FAVOR_EXCHANGE_LIMIT - nowFavor;
             resultFavor = (resultFavor>=1000 ? 1000:resultFavor);
             UserData.game.Character(1).Story(1).AddPurchaseFriendly( resultFavor);
             // ゲームデータ上書き

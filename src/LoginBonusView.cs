@@ -45,7 +45,7 @@ public class LoginBonusView : ViewBase
     {
         // Once 28 bonuses have been claimed, rewards are read from a second table instead of the
         // default one.
-        if (UserData.global.loginBonusProgress < 28)
+        if (UserData.global.loginBonusProgress < LoginBonusData.MAX_LOGIN_BONUS)
         {
             bonusData = Resources.Load<LoginBonusData>("DefaultLoginBonus");
         }
@@ -69,7 +69,7 @@ public class LoginBonusView : ViewBase
         var currentLoginBonus = LoginBonus.GetCurrentLoginBonus();
 
         // 1ヶ月ログインボーナス表 生成
-        for (int i = 0; i < 28; i++)
+        for (int i = 0; i < LoginBonusData.MAX_LOGIN_BONUS; i++)
         {
             var iconImg = GameObject.Instantiate(loginBonusIconResource, loginBonusIconLayout.transform).GetComponent<Image>();
             var iconText = iconImg.GetComponentInChildren<Text>();
@@ -195,7 +195,7 @@ public class LoginBonusView : ViewBase
                 var friendly = UserData.game.Character(1).Story(1).GetFriendly();
                 // Favor is capped so the total reaches 9999 at most; for example, 9990 held plus
                 // 20 granted adds 9.
-                var addAmount = friendly + bonus.amount >= 9999 ? bonus.amount - (friendly + bonus.amount - 9999) : bonus.amount;
+                var addAmount = friendly + bonus.amount >= Item.FAVOR_EXCHANGE_LIMIT ? bonus.amount - (friendly + bonus.amount - Item.FAVOR_EXCHANGE_LIMIT) : bonus.amount;
                 Debug.logger.Log(addAmount);
 
                 // Only character 1, story 1 receives favor.

@@ -74,7 +74,7 @@ public abstract class ScenarioResultBaseController<T1, T2> : ControllerBase<T1, 
 		{
 			new Ads().ShowRewardedAd(false, () =>
 			{
-				UserData.global.ticket += 1;
+				UserData.global.ticket += Item.ADS_REWARD_TICKET;
 				UserData.global.adsViewCount++;
 				UserData.global.adsViewTime = NTP.utcTime.Ticks;
 				UserData.SaveGlobal();

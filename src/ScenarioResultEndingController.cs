@@ -67,7 +67,7 @@ public class ScenarioResultEndingController : ScenarioResultBaseController<Scena
 			// the new balance shows at once.
 			ads.ShowRewardedAd(false, () =>
 			{
-				UserData.global.ticket += 1;
+				UserData.global.ticket += Item.ADS_REWARD_TICKET;
 				UserData.SaveGlobal();
 				var endingFriendly = new int[] {
 					model.GetNextEndingFriendly(EndingType.SUPER_HAPPY),

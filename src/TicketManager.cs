@@ -65,7 +65,7 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
                 int RechargeTicketValue = 5;
 
                 int ticket = UserData.global.ticket;                            //現在のチケット               
-                int addValue = 9999 - ticket;                                   //追加可能分
+                int addValue = Item.TICKET_MAX_NUM - ticket;                                 //追加可能分
                 // Adds up to 5 tickets, capped at 9999; e.g. 9997 tickets gains 2.
                 addValue = addValue >= RechargeTicketValue ? RechargeTicketValue : addValue;//9999で最大
                 UserData.global.ticket += addValue;                             //チケット足す
