@@ -459,8 +459,8 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
             return new TimeSpan( 0, 0, 0);
         }
 
-        DateTime modelTime;
-        modelTime = new DateTime();
+        DateTime nextTime;
+        nextTime = new DateTime();
         if ( index == 0)
         {
             DateTime userDateTime = new DateTime( UserData.global.lastGetCurrencyTime);
@@ -469,18 +469,18 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
             if ( userDateTime.Hour < 12)
             {
                 // 12:00より前
-                modelTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 12, 0, 0);
+                nextTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 12, 0, 0);
             }
             else
             {
                 // 12:00より後
                 DateTime nextDay = userDateTime.AddDays( 1);
-                modelTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 12, 0, 0);
+                nextTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 12, 0, 0);
             }
         }
         else if ( index == 1)
         {
-            modelTime = new DateTime( UserData.global.lastGetTicketTime).AddSeconds( nextAdsTicketTime);
+            nextTime = new DateTime( UserData.global.lastGetTicketTime).AddSeconds( nextAdsTicketTime);
         }
         else if ( index == 2)
         {
@@ -488,22 +488,22 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
             if ( userDateTime.Hour < 7)
             {
                 // 7:00より前
-                modelTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 7, 0, 0);
+                nextTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 7, 0, 0);
             }
             else if ( userDateTime.Hour < 19)
             {
                 // Claims from 07:00 to 18:59 reset at 19:00 the same day. Claims from 19:00 onward
                 // reset at 07:00 the next day.
-                modelTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 19, 0, 0);
+                nextTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 19, 0, 0);
             }
             else
             {
                 DateTime nextDay = userDateTime.AddDays( 1);
-                modelTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 7, 0, 0);
+                nextTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 7, 0, 0);
             }
         }
 
         // Uses the currentTime field, which is refreshed at the start of UpdateFreeMenu.
-        return modelTime - currentTime;
+        return nextTime - currentTime;
     }
 }

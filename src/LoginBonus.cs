@@ -19,8 +19,8 @@ public class LoginBonus
 	/// <param name="currentTime">Current time.</param>
 	public static bool IsReset(DateTime lastPlayStartTime, DateTime currentTime)
 	{
-		DateTime nextDayDate = lastPlayStartTime.AddMonths(1);
-		DateTime lastResetDate = new DateTime(nextDayDate.Year, nextDayDate.Month, 1, 0, 0, 0);
+		DateTime nextMonthDate = lastPlayStartTime.AddMonths(1);
+		DateTime lastResetDate = new DateTime(nextMonthDate.Year, nextMonthDate.Month, 1, 0, 0, 0);
 		return (lastPlayStartTime < lastResetDate && lastResetDate <= currentTime);
 	}
 

@@ -39,8 +39,8 @@ public class ReviewController : ControllerBase<NullModel, ReviewView>
 		// eligible to return.
 		UserData.global.reviewStatus = ReviewStatuses.VIEWOFF;
 
-		string appid = "market://details?id=" + UnityEngine.Application.bundleIdentifier;
-		UnityEngine.Application.OpenURL(appid);
+		string storeUrl = "market://details?id=" + UnityEngine.Application.bundleIdentifier;
+		UnityEngine.Application.OpenURL(storeUrl);
 
 		UserData.SaveGlobal();
 		SceneManager.UnloadScene("Review");

@@ -469,10 +469,10 @@ public class ScenarioMainView : ViewBase
     public void ShowLoading(List<string[]> data, NovelManager.PreloadCompleteHandler handler)
     {
         loadingCanvas.SetActive(true);
-        var t = NovelManager.Preload(data, handler);
+        var preload = NovelManager.Preload(data, handler);
         // The loading text fades between 0 and 1 in a ping-pong loop until HideLoading cancels it.
         tweenId = LeanTween.alphaText(Find("LoadingText").GetComponent<RectTransform>(), 0.0f, 1.0f).setLoopPingPong().id;
-        StartCoroutine(t);
+        StartCoroutine(preload);
     }
 
     public void HideLoading()
