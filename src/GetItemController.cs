@@ -68,14 +68,14 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
         OnValueChange( 1);
         // ゲー内通貨引き換えメニュー
         inGameCurrencyBuyMenu = new GameObject[ 1];
-        Action<Button, int> inGameBuyCFunc = (btn, no) => {
+        Action<Button, int> inGameBuyFunc = (btn, no) => {
             btn.onClick.AddListener(() => OnInGameCurrencyBuyMenu( no));
         };
         for ( int i=0; i<1; i++)
         {
             inGameCurrencyBuyMenu[i] = Find( "InGameBuyMenu0"+(i+1));
             DebugUtil.Log( "i="+i);
-            inGameBuyCFunc( inGameCurrencyBuyMenu[i].GetComponent<Button>(), i);
+            inGameBuyFunc( inGameCurrencyBuyMenu[i].GetComponent<Button>(), i);
         }
         // The buy menu must be built before the free toggle is switched on, because the toggle
         // handlers switch panels that need to exist already.
@@ -85,8 +85,8 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
 
         // freeメニュー
         freeMenu = new GameObject[ 3];
-        Action<Button, int> freeFunc = (btn, No) => {
-            btn.onClick.AddListener(() => OnFreeMenu( No));
+        Action<Button, int> freeFunc = (btn, no) => {
+            btn.onClick.AddListener(() => OnFreeMenu( no));
         };
         for ( int i=0; i<3; i++)
         {
@@ -339,7 +339,7 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
     private void finishAdsTicket()
     {
         Debug.Log( "Ads Finished. Ticket Add.");
-        int addTicket = 1;
+        int addTicket = Item.ADS_REWARD_TICKET;
         // userdataに反映
         UserData.global.ticket += addTicket;
         UserData.global.lastGetTicketTime = currentTime.Ticks;
@@ -349,11 +349,11 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
     private void finishAdsFriendly()
     {
         Debug.Log( "Ads Finished. Friendly Add.");
-        int addFriendly = 3;
+        int addFriendly = Item.ADS_REWARD_FAVOR;
         
         // At the 9999 cap the method returns before stamping the claim time, so the favor button
         // stays available.
-        if ( UserData.game.Character(1).Story(1).GetFriendly() >= 9999)
+        if ( UserData.game.Character(1).Story(1).GetFriendly() >= Item.FAVOR_EXCHANGE_LIMIT)
         {
             // 変更なし
             return;
@@ -459,8 +459,8 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
             return new TimeSpan( 0, 0, 0);
         }
 
-        DateTime modelTime;
-        modelTime = new DateTime();
+        DateTime nextTime;
+        nextTime = new DateTime();
         if ( index == 0)
         {
             DateTime userDateTime = new DateTime( UserData.global.lastGetCurrencyTime);
@@ -469,18 +469,18 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
             if ( userDateTime.Hour < 12)
             {
                 // 12:00より前
-                modelTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 12, 0, 0);
+                nextTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 12, 0, 0);
             }
             else
             {
                 // 12:00より後
                 DateTime nextDay = userDateTime.AddDays( 1);
-                modelTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 12, 0, 0);
+                nextTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 12, 0, 0);
             }
         }
         else if ( index == 1)
         {
-            modelTime = new DateTime( UserData.global.lastGetTicketTime).AddSeconds( nextAdsTicketTime);
+            nextTime = new DateTime( UserData.global.lastGetTicketTime).AddSeconds( nextAdsTicketTime);
         }
         else if ( index == 2)
         {
@@ -488,22 +488,22 @@ public class GetItemController : ControllerBase<NullModel, GetItemView>
             if ( userDateTime.Hour < 7)
             {
                 // 7:00より前
-                modelTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 7, 0, 0);
+                nextTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 7, 0, 0);
             }
             else if ( userDateTime.Hour < 19)
             {
                 // Claims from 07:00 to 18:59 reset at 19:00 the same day. Claims from 19:00 onward
                 // reset at 07:00 the next day.
-                modelTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 19, 0, 0);
+                nextTime = new DateTime( userDateTime.Year, userDateTime.Month, userDateTime.Day, 19, 0, 0);
             }
             else
             {
                 DateTime nextDay = userDateTime.AddDays( 1);
-                modelTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 7, 0, 0);
+                nextTime = new DateTime( nextDay.Year, nextDay.Month, nextDay.Day, 7, 0, 0);
             }
         }
 
         // Uses the currentTime field, which is refreshed at the start of UpdateFreeMenu.
-        return modelTime - currentTime;
+        return nextTime - currentTime;
     }
 }

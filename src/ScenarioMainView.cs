@@ -129,7 +129,7 @@ public class ScenarioMainView : ViewBase
     /// <summary>
     /// ブランチメニューの選択時予備
     /// </summary>
-    public SelectBranchEventHandler onSelectBuranchMenu;
+    public SelectBranchEventHandler onSelectBranchMenu;
 
     /// <summary>
     /// レイヤースクリーンのディクショナリ
@@ -234,9 +234,9 @@ public class ScenarioMainView : ViewBase
     /// <param name="value"></param>
     public void OnTextSpeedChange(float value)
     {
-        float a = Find("SliderTextSpeed").GetComponent<Slider>().maxValue;
+        float maxValue = Find("SliderTextSpeed").GetComponent<Slider>().maxValue;
         // Stores the inverse of the slider value, matching the mapping used in Initialize.
-        UserData.global.textSpeed = a - value;
+        UserData.global.textSpeed = maxValue - value;
         // Every slider change writes the global save, including each step of a drag.
         UserDataManager.SaveGlobal(UserData.global);
     }
@@ -384,12 +384,12 @@ public class ScenarioMainView : ViewBase
     /// <summary>
     /// UIフレームの表示と非表示
     /// </summary>
-    /// <param name="flag"></param>
-    public void ShowUIFrame(bool flag)
+    /// <param name="visible"></param>
+    public void ShowUIFrame(bool visible)
     {
         foreach (KeyValuePair<string, GameObject> pair in uiObjects)
         {
-            pair.Value.SetActive(flag);
+            pair.Value.SetActive(visible);
         }
     }
 
@@ -469,10 +469,10 @@ public class ScenarioMainView : ViewBase
     public void ShowLoading(List<string[]> data, NovelManager.PreloadCompleteHandler handler)
     {
         loadingCanvas.SetActive(true);
-        var t = NovelManager.Preload(data, handler);
+        var preload = NovelManager.Preload(data, handler);
         // The loading text fades between 0 and 1 in a ping-pong loop until HideLoading cancels it.
         tweenId = LeanTween.alphaText(Find("LoadingText").GetComponent<RectTransform>(), 0.0f, 1.0f).setLoopPingPong().id;
-        StartCoroutine(t);
+        StartCoroutine(preload);
     }
 
     public void HideLoading()

@@ -15,7 +15,7 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
 
     long diffTime; 
 
-    float timeOut = 600.0f;
+    float checkInterval = 600.0f;
 
     //現在の時間による指定時間経過判定
     public static bool IsRecharge(System.DateTime lastRechargeTime, System.DateTime currentTime)
@@ -57,22 +57,22 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
         while (true)
         {
             System.DateTime lastRechargeTime = new System.DateTime(UserData.global.lastRecoveryTicketTime);
-            long tmpTime = System.DateTime.Now.Ticks + diffTime;
-            System.DateTime currentTime = new System.DateTime(tmpTime);
+            long nowTicks = System.DateTime.Now.Ticks + diffTime;
+            System.DateTime currentTime = new System.DateTime(nowTicks);
 
             if (IsRecharge(lastRechargeTime, currentTime))
             {
                 int RechargeTicketValue = 5;
 
                 int ticket = UserData.global.ticket;                            //現在のチケット               
-                int addValue = 9999 - ticket;                                   //追加可能分
+                int addValue = Item.TICKET_MAX_NUM - ticket;                                 //追加可能分
                 // Adds up to 5 tickets, capped at 9999; e.g. 9997 tickets gains 2.
                 addValue = addValue >= RechargeTicketValue ? RechargeTicketValue : addValue;//9999で最大
                 UserData.global.ticket += addValue;                             //チケット足す
 
                 // Stores the adjusted time rather than 19:00, so the next refill is the next 19:00
                 // after this check.
-                UserData.global.lastRecoveryTicketTime = tmpTime;                //最終回復を今の時間へ
+                UserData.global.lastRecoveryTicketTime = nowTicks;                //最終回復を今の時間へ
 
                 UserData.SaveGlobal();                                          //セーブ
 
@@ -81,7 +81,7 @@ public class TicketManager : SingletonMonoBehaviour<TicketManager>
             }
 
             // Checks every 600 seconds, so a refill can land up to ten minutes after 19:00.
-            yield return new WaitForSeconds(timeOut);
+            yield return new WaitForSeconds(checkInterval);
         }
     }
 }
