@@ -141,8 +141,7 @@ namespace CalbeTia
 			var isSprite = obj.GetType().Name == "Sprite";
 			if( isSprite )
 			{
-				var o = ( UnityEngine.Object )obj;
-				var sprite = ( Sprite )( object )o;
+				var sprite = ( Sprite )( UnityEngine.Object )obj;
 				var format = sprite.texture.format;
 				if( !SystemInfo.SupportsTextureFormat( format ) )
 				{
