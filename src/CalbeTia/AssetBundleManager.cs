@@ -130,18 +130,18 @@ namespace CalbeTia
 		public static T LoadAsset<T> (string assetBundleName, string assetName) where T : UnityEngine.Object
 		{
 			var ab = LoadAssetBundle( assetBundleName );
-			var obj = ab.LoadAsset<T>( assetName );
-			if( obj == null )
+			var asset = ab.LoadAsset<T>( assetName );
+			if( asset == null )
 			{
 				throw new Exception( string.Format( "fail load asset. assetBundle={0},asset={1}", assetBundleName, assetName ) );
 			}
 
 			// Only checks the texture format for sprites and only logs a warning; the asset is
 			// still returned.
-			var isSprite = obj.GetType().Name == "Sprite";
+			var isSprite = asset.GetType().Name == "Sprite";
 			if( isSprite )
 			{
-				var sprite = ( Sprite )( UnityEngine.Object )obj;
+				var sprite = ( Sprite )( UnityEngine.Object )asset;
 				var format = sprite.texture.format;
 				if( !SystemInfo.SupportsTextureFormat( format ) )
 				{
@@ -149,7 +149,7 @@ namespace CalbeTia
 				}
 			}
 
-			return obj;
+			return asset;
 		}
 
 		/// <summary>
