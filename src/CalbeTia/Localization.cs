@@ -88,8 +88,7 @@ namespace CalbeTia
             {
                 if(item.Value.language == lang)
                 {
-                    var localItem = item.Value;
-                    return localItem.shortName;
+                    return item.Value.shortName;
                 }
             }
             return null;
