@@ -126,14 +126,14 @@ namespace CalbeTia
                 var line = System.Text.RegularExpressions.Regex.Unescape(texts[i]);
                 // Each line holds the id followed by one tab-separated column per registered
                 // language, so languages must be added before loading.
-                var items = line.Split('\t');
-                if(items.Length != Localization.Count + 1)
+                var columns = line.Split('\t');
+                if(columns.Length != Localization.Count + 1)
                 {
-                    throw new UnityException(string.Format("invalid localize text data. line={0}, items={1}", i, items.Length));
+                    throw new UnityException(string.Format("invalid localize text data. line={0}, items={1}", i, columns.Length));
                 }
 
                 // A duplicate id throws from Dictionary.Add.
-                localizeText.Add(items[0], items);
+                localizeText.Add(columns[0], columns);
             }
 
             return localizeText.Count;
