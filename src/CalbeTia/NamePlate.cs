@@ -104,46 +104,46 @@ namespace CalbeTia{
 				fadeTime = 0.0f;
 			}
 			
-			var f = false;
-			var b = true;
-            // b marks that the plate is currently visible, so it has to fade out before a new name
+			var fadeInNext = false;
+			var plateShown = true;
+            // plateShown marks that the plate is currently visible, so it has to fade out before a new name
             // can appear.
             if(NovelManager.NameImage.color.a == 0)
             {
-                b = false;
+                plateShown = false;
             }
 			
 			// ネームプレートを消す
 			var nextText = string.Empty;
             //描画中の前指定文字が表示されているときは書く文字決めてあげてちょんまげ
-            var s = context.scriptData[context.currentLine];
-            if (s[0] == "テキスト" || s[0] == "テキスト2"){
+            var command = context.scriptData[context.currentLine];
+            if (command[0] == "テキスト" || command[0] == "テキスト2"){
                 // The same speaker as the one shown keeps the plate without any fade.
-                if(context.namePlate == s[1] )
+                if(context.namePlate == command[1] )
                 {
                     return;
                 }
-                // f requests a fade-in after fade-out only when the next line has a speaker; an
+                // fadeInNext requests a fade-in after fade-out only when the next line has a speaker; an
                 // empty speaker just fades out.
-                if (s[1] != string.Empty) {
+                if (command[1] != string.Empty) {
                     // テキストが無いのに区切るのは変
-                    f = true;
+                    fadeInNext = true;
                 }
-                nextText = s[1];
+                nextText = command[1];
             }
             else{
                 // For non-text lines, look ahead to the next text command; with none left the
                 // plate is kept.
-                s = GetNextTextCommand(context);
-                if(s == null || context.namePlate == s[1]){
+                command = GetNextTextCommand(context);
+                if(command == null || context.namePlate == command[1]){
                     return;
 
                 }
-                nextText = s[1];
+                nextText = command[1];
             }
-            if (b)FadeOut(fadeTime, nextText, f);
+            if (plateShown)FadeOut(fadeTime, nextText, fadeInNext);
             //名前タグのフェードアウト＋フェードインが時間差を付けて1秒後に出てくるようになっていたのでそれを変更
-            else if(f)FadeIn(fadeTime, nextText, false);
+            else if(fadeInNext)FadeIn(fadeTime, nextText, false);
 		}
         ///名前タグの実態がないときは表示する文字をゲットして、現在の文字と一緒だったらだめだお
         private static string[] GetNextTextCommand(NovelEngine.Context context)
@@ -151,9 +151,9 @@ namespace CalbeTia{
             // Scans only forward from the line after the current one; returns null when no later
             // text command exists.
             for (int i = context.currentLine + 1; i < context.totalLine; i++) {
-				var st = context.scriptData [i];
-				if (st [0] == "テキスト" || st [0] == "テキスト2") {
-					return st;
+				var command = context.scriptData [i];
+				if (command [0] == "テキスト" || command [0] == "テキスト2") {
+					return command;
                 }
 			}
 			return null;
