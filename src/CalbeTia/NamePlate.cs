@@ -67,7 +67,7 @@ namespace CalbeTia{
 		public static bool IsUesrName(string s)
 		{
             //character.jsonに集約したので仕方がなくtextidで指定
-			return s == "主人公" ? true : false;
+			return s == "主人公";
 		}
 		
 		private static void SetNameText(string text)

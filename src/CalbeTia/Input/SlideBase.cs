@@ -16,7 +16,7 @@ namespace CalbeTia.Input
             get
             {
                 // Counts as enabled only while at least one handler is attached.
-                return Handler != null ? true : false;
+                return Handler != null;
             }
         }
 
