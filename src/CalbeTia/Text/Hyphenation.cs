@@ -108,24 +108,24 @@ namespace CalbeTia.Text
                 for (var i = 1; i < lines.Count; i++)//一行目はしらべない
                 {
                     //分割文字に入っているかを調べる
-                    char tmp = str[lines[i].startCharIdx - 1];
-                    int tmpN = lines[i].startCharIdx - 1;
-                    bool nl = false;
+                    char lastChar = str[lines[i].startCharIdx - 1];
+                    int lastCharIndex = lines[i].startCharIdx - 1;
+                    bool atNewline = false;
 
-                    if (tmp == '\n')
+                    if (lastChar == '\n')
                     {
-                        nl = true;
-                        tmp = str[lines[i].startCharIdx - 2];
-                        tmpN--;
+                        atNewline = true;
+                        lastChar = str[lines[i].startCharIdx - 2];
+                        lastCharIndex--;
                     }
 
 
-                    if (hyphenation_separate.Contains(tmp))
+                    if (hyphenation_separate.Contains(lastChar))
                     {
-                        if (tmp == str[lines[i].startCharIdx])
+                        if (lastChar == str[lines[i].startCharIdx])
                         {
-                            str = nl ? str.Remove(lines[i].startCharIdx - 1, 1) : str;
-                            str = str.Insert(tmpN, "\n");
+                            str = atNewline ? str.Remove(lines[i].startCharIdx - 1, 1) : str;
+                            str = str.Insert(lastCharIndex, "\n");
                             changeCheck = true;
                             break;
                         }
@@ -144,9 +144,9 @@ namespace CalbeTia.Text
             {
                 // The last line takes the rest of the string; every other line runs up to the next
                 // line's start index.
-                string temp = (i + 1 >= linesList.Count) ? str.Substring(linesList[i].startCharIdx) : str.Substring(linesList[i].startCharIdx, linesList[i + 1].startCharIdx - linesList[i].startCharIdx);
-                temp = temp.TrimEnd('\n');
-                stringList.Add(temp);
+                string line = (i + 1 >= linesList.Count) ? str.Substring(linesList[i].startCharIdx) : str.Substring(linesList[i].startCharIdx, linesList[i + 1].startCharIdx - linesList[i].startCharIdx);
+                line = line.TrimEnd('\n');
+                stringList.Add(line);
             }
 
             // The result has explicit newlines at every visual break, so it no longer depends on
