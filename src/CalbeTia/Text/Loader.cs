@@ -79,18 +79,18 @@ namespace CalbeTia.Text
             for (int i = ignoreLine; i < data.Length; i++)
             {
                 // split lines.
-                string dat = data[i].Trim();
+                string line = data[i].Trim();
                 // Blank lines are skipped, so a trailing newline adds no entry.
-                if (dat.Length == 0)
+                if (line.Length == 0)
                 {
                     continue;
                 }
 
                 // restore \n.
-                string tmp = Regex.Unescape(dat);
+                string unescaped = Regex.Unescape(line);
 
                 // Add to hash, treating first field as key.
-                string[] columns = tmp.Split('\t');
+                string[] columns = unescaped.Split('\t');
                 // Duplicate keys throw instead of overwriting, so a table with a duplicate key
                 // fails to load.
                 if (dic.ContainsKey(columns[indexColumn]))
