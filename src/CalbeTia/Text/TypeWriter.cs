@@ -36,8 +36,8 @@ namespace CalbeTia.Text
 		{
 			// Uses real time, so typing carries on when Time.timeScale is 0.
 			int time = (int)(Time.realtimeSinceStartup * 1000);
-			int timeOut = time - curTime;
-			if (timeOut >= interval)
+			int elapsed = time - curTime;
+			if (elapsed >= interval)
 			{
 				curTime = time;
 				// Goes up to the full length and finishes only one step after the whole message is
