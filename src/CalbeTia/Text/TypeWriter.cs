@@ -44,8 +44,7 @@ namespace CalbeTia.Text
 				// shown.
 				if (textPos <= msg.Length)
 				{
-					string tmpMsg = msg.Substring(0, textPos);
-					text.text = tmpMsg;
+					text.text = msg.Substring(0, textPos);
 				}
 				else
 				{
