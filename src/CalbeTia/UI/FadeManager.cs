@@ -60,15 +60,15 @@ namespace CalbeTia.UI
             Instance.transform.localScale = new Vector3(Screen.width / texWidth, Screen.height / texHeight, 0);
 
             //スプライトを作成し色で塗りつぶす
-            Texture2D whiteTexture = new Texture2D(texWidth, texHeight);
+            Texture2D fadeTexture = new Texture2D(texWidth, texHeight);
             for (int y = 0; y < texWidth; y++)
             {
                 for (int x = 0; x < texHeight; x++)
                 {
-                    whiteTexture.SetPixel(x, y, color);
+                    fadeTexture.SetPixel(x, y, color);
                 }
             }
-            whiteTexture.Apply();
+            fadeTexture.Apply();
             Rect rect = new Rect(0, 0, texWidth, texHeight);
             if (Instance.gameRenderer == null)
             {
@@ -81,7 +81,7 @@ namespace CalbeTia.UI
                 Destroy(Instance.gameRenderer.sprite.texture);
                 Destroy(Instance.gameRenderer.sprite);
             }
-            Instance.gameRenderer.sprite = Sprite.Create(whiteTexture, rect, new Vector2(0, 0));
+            Instance.gameRenderer.sprite = Sprite.Create(fadeTexture, rect, new Vector2(0, 0));
             Instance.gameRenderer.color = Instance.screenColor;
             Instance.gameObject.name = "FadeManager";
 			Instance.gameRenderer.sortingOrder = 2000;//他の全てのスプライトより前面で表示するように指定
