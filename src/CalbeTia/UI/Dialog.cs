@@ -148,9 +148,9 @@ namespace CalbeTia.UI
             // window is sized from this notification rather than here.
             ContentSizeNotify contentSizeNotify = message.AddComponent<ContentSizeNotify>();//上手く文字列の高さが調整されないのでサイズ調整用のスクリプトをアタッチ（これは自作）
             contentSizeNotify.RectTransformDimensionsChange += OnRectTransformDimensionsChange;
-            ContentSizeFitter component = message.AddComponent<ContentSizeFitter>();
-            component.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
-            component.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+            ContentSizeFitter contentSizeFitter = message.AddComponent<ContentSizeFitter>();
+            contentSizeFitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+            contentSizeFitter.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
             rectTransform = GetRectTransform(message);
             rectTransform.localPosition = new Vector3(0, titleYPos, 0);
 
@@ -199,19 +199,19 @@ namespace CalbeTia.UI
         /// <returns></returns>
         protected RectTransform GetRectTransform(GameObject gameObject)
         {
-            RectTransform obj = gameObject.GetComponent<RectTransform>();
-            obj.localEulerAngles = Vector3.zero;
-            obj.localScale = Vector3.one;
+            RectTransform rectTransform = gameObject.GetComponent<RectTransform>();
+            rectTransform.localEulerAngles = Vector3.zero;
+            rectTransform.localScale = Vector3.one;
             // Both the world and the local position are cleared, so the result does not depend on
             // where the parent sits.
-            obj.position = Vector3.zero;
-            obj.localPosition = Vector3.zero;
-            obj.anchoredPosition = Vector2.zero;
-            obj.anchorMin = new Vector2(0.5f, 0.5f);
-            obj.anchorMax = new Vector2(0.5f, 0.5f);
-            obj.pivot = new Vector2(0.5f, 0.5f);
-            obj.sizeDelta = Vector2.zero;
-            return obj;
+            rectTransform.position = Vector3.zero;
+            rectTransform.localPosition = Vector3.zero;
+            rectTransform.anchoredPosition = Vector2.zero;
+            rectTransform.anchorMin = new Vector2(0.5f, 0.5f);
+            rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
+            rectTransform.pivot = new Vector2(0.5f, 0.5f);
+            rectTransform.sizeDelta = Vector2.zero;
+            return rectTransform;
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace CalbeTia.UI
             rectTransform.sizeDelta = new Vector2(setting.buttonWidth, setting.buttonHeight);
 
             //ボタン上に文字を設置
-            GameObject text = CreateText(gameObject.transform, "Text", defaultText, TextAnchor.MiddleCenter, setting.buttonFontSize, setting.buttonColor);
+            GameObject textObject = CreateText(gameObject.transform, "Text", defaultText, TextAnchor.MiddleCenter, setting.buttonFontSize, setting.buttonColor);
 
             //ボタン（Image）の設定
             Image buttonImage = gameObject.GetComponent<Image>();
@@ -267,7 +267,7 @@ namespace CalbeTia.UI
             buttonImage.sprite = setting.buttonImage;
 
             //文字はボタンの大きさに合うように修正
-            rectTransform = GetRectTransform(text);
+            rectTransform = GetRectTransform(textObject);
             rectTransform.anchorMin = new Vector2(0, 0);
             rectTransform.anchorMax = new Vector2(1, 1);
             return gameObject;
