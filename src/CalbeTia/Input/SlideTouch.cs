@@ -128,40 +128,40 @@ namespace CalbeTia.Input
             float xDiff = end.x - start.x;
             float yDiff = end.y - start.y;
             float rad = Mathf.Atan2(yDiff, xDiff);
-            float dig = rad * Mathf.Rad2Deg;
+            float degree = rad * Mathf.Rad2Deg;
 
             // Atan2 returns -180 to 180; this shifts the result into 0 to 360.
-            if (dig < 0.0f)
+            if (degree < 0.0f)
             {
-                dig += 360.0f;
+                degree += 360.0f;
             }
 
             SlideDirection direction;
-            if (dig <= 360.0f - 337.5f || 337.5f < dig)
+            if (degree <= 360.0f - 337.5f || 337.5f < degree)
             {
                 direction = SlideDirection.Right;
             }
-            else if (360.0f - 337.5f < dig && dig <= 360.0f - 292.5f)
+            else if (360.0f - 337.5f < degree && degree <= 360.0f - 292.5f)
             {
                 direction = SlideDirection.UpperRight;
             }
-            else if (360.0f - 292.5f < dig && dig <= 360.0f - 247.5f)
+            else if (360.0f - 292.5f < degree && degree <= 360.0f - 247.5f)
             {
                 direction = SlideDirection.Upper;
             }
-            else if (360.0f - 247.5f < dig && dig <= 360.0f - 202.5f)
+            else if (360.0f - 247.5f < degree && degree <= 360.0f - 202.5f)
             {
                 direction = SlideDirection.UpperLeft;
             }
-            else if (360.0f - 202.5f < dig && dig <= 360.0f - 157.5f)
+            else if (360.0f - 202.5f < degree && degree <= 360.0f - 157.5f)
             {
                 direction = SlideDirection.Left;
             }
-            else if (360.0f - 157.5f < dig && dig <= 360.0f - 112.5f)
+            else if (360.0f - 157.5f < degree && degree <= 360.0f - 112.5f)
             {
                 direction = SlideDirection.DownLeft;
             }
-            else if (360.0f - 112.5f < dig && dig <= 360.0f - 67.5f)
+            else if (360.0f - 112.5f < degree && degree <= 360.0f - 67.5f)
             {
                 direction = SlideDirection.Down;
             }
