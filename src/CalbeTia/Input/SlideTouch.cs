@@ -108,7 +108,7 @@ namespace CalbeTia.Input
             {
                 if (0 < yDiff)
                 {
-                    return SlideDirection.Upper; ;
+                    return SlideDirection.Upper;
                 }
                 else
                 {
