@@ -66,14 +66,14 @@ namespace CalbeTia.Net {
                                 Debug.logger.Log("download", string.Format("url={0},file={1},elapsed time={2}ms", url, file, (DateTime.Now - lastTime).TotalMilliseconds));
                                 if (onFileComplete != null)
                                 {
-                                    var d = new DownloadProgressEventArgs();
-                                    d.totalFileCount = downloadList.Count;
+                                    var progress = new DownloadProgressEventArgs();
+                                    progress.totalFileCount = downloadList.Count;
                                     // Counts are 1-based: after the first of 4 files,
                                     // doneFileCount is 1 and totalFileCount is 4.
-                                    d.doneFileCount = listIndex + 1;
-                                    d.url = url;
-                                    d.file = file;
-                                    onFileComplete(this, d);
+                                    progress.doneFileCount = listIndex + 1;
+                                    progress.url = url;
+                                    progress.file = file;
+                                    onFileComplete(this, progress);
                                 }
                                 yield return null;
                                 break;
