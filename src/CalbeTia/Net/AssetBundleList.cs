@@ -50,9 +50,9 @@ namespace CalbeTia.Net {
         }
 
         public string[] Keys() {
-            string[] array = new string[assetBundleList.Keys.Count];
-            assetBundleList.Keys.CopyTo(array, 0);
-            return array;
+            string[] keys = new string[assetBundleList.Keys.Count];
+            assetBundleList.Keys.CopyTo(keys, 0);
+            return keys;
         }
 
         public void OnBeforeSerialize()
