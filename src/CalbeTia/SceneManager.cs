@@ -38,12 +38,12 @@ namespace CalbeTia
         private static IEnumerator DoStartScene(Scene scene)
         {
             yield return new WaitForEndOfFrame();
-            GameObject[] objs = scene.GetRootGameObjects();
-            for (int i = 0; i < objs.Length; i++)
+            GameObject[] roots = scene.GetRootGameObjects();
+            for (int i = 0; i < roots.Length; i++)
             {
-                if (objs[i].name == "MainScript")
+                if (roots[i].name == "MainScript")
                 {
-                    SceneMain sceneMain = objs[i].GetComponent<SceneMain>();
+                    SceneMain sceneMain = roots[i].GetComponent<SceneMain>();
                     sceneMain.StartScene();
                     yield break;
                 }
@@ -120,10 +120,10 @@ namespace CalbeTia
                 return null;
             }
 
-            GameObject[] objs = scene.GetRootGameObjects();
-            foreach (GameObject obj in objs)
+            GameObject[] roots = scene.GetRootGameObjects();
+            foreach (GameObject root in roots)
             {
-                SceneMain sceneMain = obj.GetComponentInChildren<SceneMain>();
+                SceneMain sceneMain = root.GetComponentInChildren<SceneMain>();
                 if (sceneMain != null)
                     return sceneMain;
             }
