@@ -21,15 +21,15 @@ namespace CalbeTia
 
         public static AudioMultiSource BGM
         {
-            get { return I.sources[0]; }
+            get { return I.sources[(int)AudioSourceIndex.BGM]; }
         }
         public static AudioMultiSource SE
         {
-            get { return I.sources[1]; }
+            get { return I.sources[(int)AudioSourceIndex.SE]; }
         }
         public static AudioMultiSource VOICE
         {
-            get { return I.sources[2]; }
+            get { return I.sources[(int)AudioSourceIndex.VOICE]; }
         }
         public BGMAssetLoader bgmAssetLoader { get; protected set; }
         public SEAssetLoader seAssetLoader { get; protected set; }

@@ -58,11 +58,11 @@ namespace CalbeTia
 			{
 				// Index 0 is BGM, 1 is SE and 2 is voice; these must match the AudioSourceIndex
 				// order used for the mixer group names.
-				return items[ 0 ];
+				return items[ ( int )AudioSourceIndex.BGM ];
 			}
 			set
 			{
-				items[ 0 ] = value;
+				items[ ( int )AudioSourceIndex.BGM ] = value;
 			}
 		}
 
@@ -74,11 +74,11 @@ namespace CalbeTia
 		{
 			get
 			{
-				return items[ 1 ];
+				return items[ ( int )AudioSourceIndex.SE ];
 			}
 			set
 			{
-				items[ 1 ] = value;
+				items[ ( int )AudioSourceIndex.SE ] = value;
 			}
 		}
 
@@ -90,11 +90,11 @@ namespace CalbeTia
 		{
 			get
 			{
-				return items[ 2 ];
+				return items[ ( int )AudioSourceIndex.VOICE ];
 			}
 			set
 			{
-				items[ 2 ] = value;
+				items[ ( int )AudioSourceIndex.VOICE ] = value;
 			}
 		}
 	}
