@@ -92,7 +92,7 @@ namespace CalbeTia.Trasition
             {
                 fromValue = 1.0f;
                 toValue = 0.0f;
-                // For reverse the fade type flips: In becomes 1 and anything else becomes 0.
+                // For reverse the fade type flips: Transparent becomes 1 (Opaque) and Opaque becomes 0.
                 material.SetFloat("_FadeType", fadeType == SlitFadeType.Transparent ? 1 : 0);
             }
             else
