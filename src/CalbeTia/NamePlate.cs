@@ -31,7 +31,7 @@ namespace CalbeTia{
 					FadeIn(fadeTime, text, false);
 				}
 				else{
-					tweenId = default(int);
+					tweenId = 0;
 				}
 			}).id;
 		}
@@ -56,7 +56,7 @@ namespace CalbeTia{
 					FadeOut(fadeTime, text, false);
 				}
 				else{
-					tweenId = default(int);
+					tweenId = 0;
 				}
 			}).id;
 		}
