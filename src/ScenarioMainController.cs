@@ -139,7 +139,7 @@ public class ScenarioMainController : ControllerBase<ScenarioMainModel, Scenario
 
 		args.parentCanvas = new GameObject[] { Find("NovelEngine.Canvas"), Find("LayerCanvas2") };
 
-		args.nameBakground = Find("NameBackground");
+		args.nameBackground = Find("NameBackground");
 		args.scenarioMask = Find("ScenarioMask");
 		args.namePlate = Find("NovelEngine.NamePlate").GetComponentInChildren<Text>();
 		args.messageBox = Find("NovelEngine.TextBox").GetComponentInChildren<Text>();

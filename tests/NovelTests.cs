@@ -51,7 +51,7 @@ public class NovelTests : IDisposable
 			onStopAutoPlay = onStopAutoPlay,
 			showUIFrame = game.Get<ScenarioMainView>("MainScript").ShowUIFrame,
 			parentCanvas = new[] { game.Find("NovelEngine.Canvas"), game.Find("LayerCanvas2") },
-			nameBakground = game.Find("NameBackground"),
+			nameBackground = game.Find("NameBackground"),
 			scenarioMask = game.Find("ScenarioMask"),
 			namePlate = game.Get<Text>("NovelEngine.NamePlate"),
 			messageBox = game.Get<Text>("NovelEngine.TextBox"),

@@ -162,7 +162,7 @@ namespace CalbeTia.NovelEngine
 			NovelManager.I.ShowNameScreen    = args.showNameScreen;
 			NovelManager.I.HideNameScreen    = args.hideNameScreen;
 			NovelManager.I.CheckNameValidate = args.checkNameValidate;
-			NovelManager.I.nameBackground    = args.nameBakground;
+			NovelManager.I.nameBackground    = args.nameBackground;
 			NovelManager.I.namePlate         = args.namePlate;
 			NovelManager.I.messageBox        = args.messageBox;
 			// nameBackground must be set and carry an Image component, since nameImage is read

@@ -88,7 +88,7 @@ namespace CalbeTia.NovelEngine {
 		/// <summary>
 		/// 会話ボックス背景
 		/// </summary>
-		public GameObject			nameBakground;
+		public GameObject			nameBackground;
 
 		/// <summary>
 		/// メッセージテキスト用マスク
