@@ -133,8 +133,8 @@ public class CharacterShow : AbstractCommand
     /// 透明度をスタートを0、エンドを1として変化したときの値に変更
     /// </summary>
     /// <param name="value"></param>
-    /// <param name="raito"></param>
-    void UpdateValueSingle(float value, float raito)
+    /// <param name="ratio"></param>
+    void UpdateValueSingle(float value, float ratio)
 	{
 		float startValue = 0;
 		float endValue = 1;

@@ -211,7 +211,7 @@ public class CharacterUpdate : AbstractCommand
 	}
 	
 	///<summary>画像のアルファ変更</summary>
-	private void UpdateValue(float value, float raito)
+	private void UpdateValue(float value, float ratio)
 	{
 		Utility.SetImageAlpha(layerImages, value);
 	}

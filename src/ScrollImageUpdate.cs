@@ -101,7 +101,7 @@ public class ScrollImageUpdate : AbstractCommand
 	}
 	
 	///<summary>画像の位置変更</summary>
-	private void UpdateValue(float value, float raito)
+	private void UpdateValue(float value, float ratio)
 	{
 		Vector3 pos = baseTransform.localPosition;
 		pos.y = value;

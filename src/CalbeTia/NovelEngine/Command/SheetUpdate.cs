@@ -124,9 +124,9 @@ namespace CalbeTia.NovelEngine.Command
             InvokeCompleteEvent();
         }
 
-        void UpdateValue(float value, float raito)
+        void UpdateValue(float value, float ratio)
         {
-            image.color = Color.Lerp(fromColor, color, raito);
+            image.color = Color.Lerp(fromColor, color, ratio);
         }
     }
 }

@@ -152,7 +152,7 @@ namespace CalbeTia.NovelEngine.Command
             };
         }
 
-        void UpdateValue(float value, float raito)
+        void UpdateValue(float value, float ratio)
         {
             // topTransform and bottomTransform are assigned only on first creation. A new instance
             // reusing the layer leaves them null.

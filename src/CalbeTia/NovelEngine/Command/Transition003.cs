@@ -107,7 +107,7 @@ namespace CalbeTia.NovelEngine.Command
             return true;
         }
 
-        void UpdateValue(float value, float raito)
+        void UpdateValue(float value, float ratio)
         {
             // Accumulates wall-clock time until the interval passes, so the target jumps at most
             // once per interval rather than every frame.

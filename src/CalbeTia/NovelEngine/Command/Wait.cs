@@ -52,7 +52,7 @@ namespace CalbeTia.NovelEngine.Command
             InvokeCompleteEvent();
         }
 
-        void UpdateValue(float value, float raito)
+        void UpdateValue(float value, float ratio)
         {
         }
     }
