@@ -33,7 +33,7 @@ namespace CalbeTia.NovelEngine.Command
         /// 黒幕生成
         /// </summary>
         /// <returns></returns>
-        private void DoTransition(float raito = 1)
+        private void DoTransition(float speed = 1)
         {
             // Every 001 transition shares one layer id, so a later one reuses the existing bars.
             float id = Layer.TRANSITION + 1;
@@ -107,7 +107,7 @@ namespace CalbeTia.NovelEngine.Command
             LayerManager.UpdateSort();
             this.autoCompleteEvent = false;
             // Duration is divided by playSpeed when skipping, e.g. 1s at speed 2 takes 0.5s.
-            this.tweenId = LeanTween.value(layer, UpdateValue, 0, height, sec / raito).setOnComplete(OnCompleteTween).id;
+            this.tweenId = LeanTween.value(layer, UpdateValue, 0, height, sec / speed).setOnComplete(OnCompleteTween).id;
 
         }
 

@@ -44,7 +44,7 @@ namespace CalbeTia.NovelEngine.Command
         /// <summary>
         /// トランジションを実行する
         /// </summary>
-        void DoTransition(float raito = 1f)
+        void DoTransition(float speed = 1f)
         {
             Vector3 pos = new Vector3(0f, 0f, -100f);
             Vector2 size = new Vector2((float)Screen.width, (float)Screen.height);
@@ -58,7 +58,7 @@ namespace CalbeTia.NovelEngine.Command
 
             autoCompleteEvent = false;
             // Duration is divided by the play speed, so at speed 2 a 1.0 s fade runs 0.5 s.
-            slit.Start(fadeTime / raito, OnCompleteTween, false);
+            slit.Start(fadeTime / speed, OnCompleteTween, false);
         }
 
         public override void CommandExecute()

@@ -48,7 +48,7 @@ namespace CalbeTia.NovelEngine.Command
         /// <summary>
         /// トランジションを実行する
         /// </summary>
-        void DoTransition(float raito = 1f)
+        void DoTransition(float speed = 1f)
         {
             GameObject go;
             if(targetType == 1)
@@ -76,8 +76,8 @@ namespace CalbeTia.NovelEngine.Command
             latestTime = DateTime.Now;
             // Interval and duration are divided in place, so each call shortens them again for
             // this instance.
-            interval /= raito;
-            duration /= raito;
+            interval /= speed;
+            duration /= speed;
 
             autoCompleteEvent = false;
             // The tweened value itself is unused; the tween only drives UpdateValue per frame for
