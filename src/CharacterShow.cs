@@ -42,7 +42,7 @@ public class CharacterShow : AbstractCommand
 	/// <summary>
 	/// フェイドにかかる時間
 	/// </summary>
-	float fadeSpeed;
+	float fadeTime;
 
 	/// <summary>
 	/// 新たに作成したキャラクターを構成する画像
@@ -59,7 +59,7 @@ public class CharacterShow : AbstractCommand
 		this.positionCode = parameters[2];
 		this.faceCode = parameters[3];
 		// float.Parse uses the current culture and throws on malformed text.
-		this.fadeSpeed = float.Parse(parameters[4]);
+		this.fadeTime = float.Parse(parameters[4]);
 		this.animeSpeed = 1f;
 	}
 
@@ -84,9 +84,9 @@ public class CharacterShow : AbstractCommand
         autoCompleteEvent = false;
         // 入場アニメーションを行ったもののみを抽出（消えるキャラクターに対してアニメーションしないように）
         this.newImages = gameObject.transform.GetComponentsInChildren<Image>();
-	    // The duration is fadeSpeed divided by animeSpeed: 2 seconds at speed 1, 1 second at speed
+	    // The duration is fadeTime divided by animeSpeed: 2 seconds at speed 1, 1 second at speed
 	    // 2.
-	    this.tweenId = LeanTween.value(gameObject, this.UpdateValueSingle, 0, 1.0f, fadeSpeed / this.animeSpeed).
+	    this.tweenId = LeanTween.value(gameObject, this.UpdateValueSingle, 0, 1.0f, fadeTime / this.animeSpeed).
 					setOnComplete(this.OnCompleteTween).id;
 	}
 
