@@ -77,16 +77,16 @@ public class CharacterShow : AbstractCommand
 			return;
 		}
 
-		GameObject gameObject = CharacterEx.LoadLayer(this.layerId, imgCode, positionCode, faceCode, 0f);
+		GameObject character = CharacterEx.LoadLayer(this.layerId, imgCode, positionCode, faceCode, 0f);
 		LayerManager.SetData(this.layerId, state);
 		LayerManager.UpdateSort();
         // ロード完了イベントはアニメーションが終わった時に呼ぶ
         autoCompleteEvent = false;
         // 入場アニメーションを行ったもののみを抽出（消えるキャラクターに対してアニメーションしないように）
-        this.newImages = gameObject.transform.GetComponentsInChildren<Image>();
+        this.newImages = character.transform.GetComponentsInChildren<Image>();
 	    // The duration is fadeTime divided by animeSpeed: 2 seconds at speed 1, 1 second at speed
 	    // 2.
-	    this.tweenId = LeanTween.value(gameObject, this.UpdateValueSingle, 0, 1.0f, fadeTime / this.animeSpeed).
+	    this.tweenId = LeanTween.value(character, this.UpdateValueSingle, 0, 1.0f, fadeTime / this.animeSpeed).
 					setOnComplete(this.OnCompleteTween).id;
 	}
 
