@@ -61,19 +61,19 @@ public class CharacterUpdate : AbstractCommand
 	{
 		// MOVE carries X and Y before the time (time at index 3); MOVE2 carries fewer fields, so
 		// its time sits at index 2.
-		float speed;
+		float duration;
 		if(type == (int)CharacterUpdateType.MOVE)
 		{
-			speed = float.Parse(values[3]);
+			duration = float.Parse(values[3]);
 		}
 		else
 		{
-			speed = float.Parse(values[2]);
+			duration = float.Parse(values[2]);
 		}
 		// Durations are divided by playSpeed, so a 2-second move at playSpeed 2 runs for 1 second.
-		speed /= playSpeed;
+		duration /= playSpeed;
 		Vector3 pos = Character.GetUpdateToPos(transform.localPosition, type, values);
-		int id = LeanTween.moveLocal(obj, pos, speed).setOnComplete(OnCompleteTween).id;
+		int id = LeanTween.moveLocal(obj, pos, duration).setOnComplete(OnCompleteTween).id;
 		tweenIds.Add(id);
 	}
 
@@ -103,10 +103,10 @@ public class CharacterUpdate : AbstractCommand
 			{
 				case (int)CharacterUpdateType.FADE:
 					float alpha = float.Parse(values[1]);
-					float alphaspeed = float.Parse(values[2])/playSpeed;
+					float alphaDuration = float.Parse(values[2])/playSpeed;
 					// The fade starts from the first child image's current alpha and UpdateValue
 					// applies each step to every image in the layer.
-					int id = LeanTween.value(layerImages[0].color.a, alpha, alphaspeed).setOnComplete(OnCompleteTween).setOnUpdateRatio(UpdateValue).id;
+					int id = LeanTween.value(layerImages[0].color.a, alpha, alphaDuration).setOnComplete(OnCompleteTween).setOnUpdateRatio(UpdateValue).id;
 					tweenIds.Add(id);
 					break;
 				default:
