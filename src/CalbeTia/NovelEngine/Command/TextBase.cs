@@ -50,8 +50,8 @@ namespace CalbeTia.NovelEngine.Command
             // The language index is offset by the command-name field.
             var text = this.parameters[langNo + 1];
 
-            var text2 = TextUtil.ReplaceUserName(text);
-            return Hyphenation.TextChange(NovelManager.MessageBox, text2);
+            var namedText = TextUtil.ReplaceUserName(text);
+            return Hyphenation.TextChange(NovelManager.MessageBox, namedText);
         }
 
         /// <summary>
@@ -60,29 +60,29 @@ namespace CalbeTia.NovelEngine.Command
         /// <param name="text"></param>
         protected void DoTypeWriter(string text, int textSpeed)
         {
-            TypeWriter v = this.gameObject.GetComponent<TypeWriter>();
-            if (v == null)
+            TypeWriter typeWriter = this.gameObject.GetComponent<TypeWriter>();
+            if (typeWriter == null)
             {
-                v = this.gameObject.AddComponent<TypeWriter>();
+                typeWriter = this.gameObject.AddComponent<TypeWriter>();
             }
 
             var messageBox = NovelManager.MessageBox;
 
             // New text is appended under existing box text. Typing starts from the old length, so
             // earlier text is not retyped.
-            string text2;
+            string fullText;
             if (messageBox.text.Length == 0)
             {
-                text2 = text;
+                fullText = text;
             }
             else
             {
-                text2 = messageBox.text + "\n" + text;
+                fullText = messageBox.text + "\n" + text;
             }
 
-            v.Initialize(ref messageBox, text2, textSpeed, messageBox.text.Length, new EventHandler(this.OnTextComplete));
+            typeWriter.Initialize(ref messageBox, fullText, textSpeed, messageBox.text.Length, new EventHandler(this.OnTextComplete));
             this.textStatus = TextStatus.PLAY;
-            v.Play();
+            typeWriter.Play();
         }
 
         protected void UpdateText(bool typeWriter, int textSpeed)
