@@ -58,12 +58,12 @@ public class ScrollImageShow : AbstractCommand
 	{	
 		// The scroll image is instantiated from a prefab in the "ui/scenariomain" bundle and
 		// registered as a CUTIN layer before it is placed.
-		GameObject obj = AssetBundleManager.LoadAsset<GameObject>("ui/scenariomain", "ScrollImage");
-		GameObject obj2 = GameObject.Instantiate(obj);
-		LayerManager.Set(layerId, LayerItem.CUTIN, obj2);
+		GameObject prefab = AssetBundleManager.LoadAsset<GameObject>("ui/scenariomain", "ScrollImage");
+		GameObject scrollImage = GameObject.Instantiate(prefab);
+		LayerManager.Set(layerId, LayerItem.CUTIN, scrollImage);
 		LayerManager.SetData(layerId, string.Join("\t", parameters));
 
-		baseTransform = obj2.transform;
+		baseTransform = scrollImage.transform;
 		baseTransform.localScale = Vector3.one;
 		baseTransform.localPosition = new Vector3(0, fromPosY, 0);
 		baseTransform.Find("TopImage").GetComponent<Image>().sprite  = Cutin.LoadImage(topImage);
