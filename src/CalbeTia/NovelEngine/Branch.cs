@@ -59,9 +59,9 @@ namespace CalbeTia.NovelEngine {
 			}
 			
 			// Column 0 is the key, so the remaining columns are the points.
-			int num = masterData [branchId].Length - 1;
-			var ret = new int[num];
-			for(var i = 0; i < num; i++) {
+			int pointCount = masterData [branchId].Length - 1;
+			var ret = new int[pointCount];
+			for(var i = 0; i < pointCount; i++) {
 				ret [i] = int.Parse(masterData [branchId] [i + 1]);
 			}
 			return ret;

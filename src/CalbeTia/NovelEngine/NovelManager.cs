@@ -692,11 +692,11 @@ namespace CalbeTia.NovelEngine
 			// returns 3. If nothing matches, an exception is thrown.
 			string[] cond = this.conditions.Split('|');
 			foreach(string str in cond) {
-				string[] tmp = str.Split('/');
-				int f1 = int.Parse(tmp[0]);
-				int f2 = int.Parse(tmp[1]);
-				int nextId = int.Parse(tmp[2]);
-				if((f1 == 0 && f2 == 0) || (f1 <= friendly && friendly <= f2)) {
+				string[] range = str.Split('/');
+				int min = int.Parse(range[0]);
+				int max = int.Parse(range[1]);
+				int nextId = int.Parse(range[2]);
+				if((min == 0 && max == 0) || (min <= friendly && friendly <= max)) {
 					return nextId;
 				}
 			}

@@ -36,20 +36,20 @@ namespace CalbeTia.NovelEngine.Command
 
 			for (int i = 1; i < parameters.Length; i++)
             {
-				var array = parameters[i].Split(new char[] { '/' });
+				var range = parameters[i].Split(new char[] { '/' });
                 // A malformed entry is logged and skipped; the remaining entries are still tried.
-                if (array.Length != 3)
+                if (range.Length != 3)
                 {
 					Debug.logger.LogError("FriendlyJump.GetLine", string.Format("invalid parameter format. {0}", parameters[i]));
 					continue;
                 }
-                int min = int.Parse(array[0]);
-                int max = int.Parse(array[1]);
+                int min = int.Parse(range[0]);
+                int max = int.Parse(range[1]);
 
                 if (min <= friendly && max >= friendly)
                 {
                     // An unknown label throws KeyNotFoundException.
-                    return context.labelList[array[2]];
+                    return context.labelList[range[2]];
                 }
             }
             // If no range matches, this throws, so the ranges must cover every affection value.
