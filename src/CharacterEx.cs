@@ -93,9 +93,9 @@ public class CharacterEx
 		// 古いレイヤーをずらしつつ新規レイヤーにも余裕を持たせるためのループ。0 から詰めること。
 		foreach( var key in keys )
 		{
-			var list = layers[key].data.Split( new char[] { '\t' } );
+			var fields = layers[key].data.Split( new char[] { '\t' } );
 			// Two layers may share the same third tab field; the later one is kept.
-			chars[ list[2] ] = key; // file の key を登録しておく
+			chars[ fields[2] ] = key; // file の key を登録しておく
 
 			if( layers[key].data == parameter )
 			{

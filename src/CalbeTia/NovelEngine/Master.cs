@@ -48,7 +48,7 @@ namespace CalbeTia.NovelEngine
 				throw new UnityEngine.UnityException ("invalid novel master data. " + file);
 			} 
 			
-			List<string> str = new List<string> ();
+			List<string> rows = new List<string> ();
 			for (int i = 0; i < lines.Length; i++) {
 				// Lines that are blank or start with '#' are skipped; a line starting with
 				// whitespace before '#' is kept.
@@ -60,15 +60,15 @@ namespace CalbeTia.NovelEngine
 				if (lines [i].Length != 0) {
 					// Regex.Unescape turns escapes such as \t or \n written in the text into real
 					// characters, and throws on a malformed escape.
-					str.Add (Regex.Unescape(lines[i]));		// 中身を一個ずつ格納
+					rows.Add (Regex.Unescape(lines[i]));		// 中身を一個ずつ格納
 				}
 			}
 
-			if (str.Count == 0) {
+			if (rows.Count == 0) {
 				throw new UnityEngine.UnityException ("invalid novel master data. " + file);
 			}
 			
-			return str.ToArray ();
+			return rows.ToArray ();
 		}
 		/// <summary>
 		/// マスターデータ(TSVファイル)を読み込む

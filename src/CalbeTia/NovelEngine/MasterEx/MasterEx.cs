@@ -319,7 +319,7 @@ namespace CalbeTia.NovelEngine.MasterEx
 			var c = new char[]{ ' ', '\n', '\r' };
 			string[] lines = s.Split (new char[]{ '\n' });		// 改行で分ける
 			
-			List<string[]> str = new List<string[]> (lines.Length);
+			List<string[]> rows = new List<string[]> (lines.Length);
 			for (int i = 0; i < lines.Length; i++) {
 				lines[i] = lines[i].Trim(c);
 				if (lines [i].Length == 0 || lines [i] [0] == '#') {
@@ -327,10 +327,10 @@ namespace CalbeTia.NovelEngine.MasterEx
 				}
 				lines[i] = System.Text.RegularExpressions.Regex.Unescape(lines[i]);
 				string[] column = lines [i].Split (new char[]{'\t'});
-				str.Add (column);
+				rows.Add (column);
 			}
 
-			return str;
+			return rows;
 		}
 		
 		public static Dictionary<int, string[]> ParseTSVtoIntKeyDictionary (string s)
@@ -338,7 +338,7 @@ namespace CalbeTia.NovelEngine.MasterEx
 			var c = new char[]{ ' ', '\n', '\r' };
 			string[] lines = s.Split (new char[]{ '\n' });		// 改行で分ける
 			
-			Dictionary<int, string[]> str = new Dictionary<int, string[]> (lines.Length);
+			Dictionary<int, string[]> rows = new Dictionary<int, string[]> (lines.Length);
 			for (int i = 0; i < lines.Length; i++) {
 				lines[i] = lines[i].Trim(c);
 				if (lines [i].Length == 0 || lines [i] [0] == '#') {
@@ -347,10 +347,10 @@ namespace CalbeTia.NovelEngine.MasterEx
 				lines[i] = System.Text.RegularExpressions.Regex.Unescape(lines[i]);
 				string[] column = lines [i].Split (new char[]{'\t'});
 				// A duplicate first-column key throws ArgumentException from Dictionary.Add.
-				str.Add (int.Parse(column[0]), column);
+				rows.Add (int.Parse(column[0]), column);
 			}
 
-			return str;
+			return rows;
 		}
 	}
 }
