@@ -77,9 +77,8 @@ namespace CalbeTia.NovelEngine {
 
             if (File.Exists(file)) {
                 var data = LoadData(file);
-                var globalData = JsonUtility.FromJson<GlobalData>(data);
 
-                return globalData;
+                return JsonUtility.FromJson<GlobalData>(data);
             }
 
             var gd = new GlobalData();
@@ -108,8 +107,7 @@ namespace CalbeTia.NovelEngine {
 
             if (File.Exists(file)) {
                 var data = LoadData(file);
-                var gameData = JsonUtility.FromJson<GameData>(data);
-                return gameData;
+                return JsonUtility.FromJson<GameData>(data);
             }
 
             var gd = new GameData(slot);

@@ -58,8 +58,7 @@ namespace CalbeTia.NovelEngine.Command
 
         public override void CommandExecute()
         {
-            int line = GetLine(this.context, this.parameters);
-            this.context.currentLine = line;
+            this.context.currentLine = GetLine(this.context, this.parameters);
         }
 
         public override void CommandForward(bool screenUpdate)
