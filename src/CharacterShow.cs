@@ -101,7 +101,7 @@ public class CharacterShow : AbstractCommand
 			if (layerId == -1) {
 				return;
 			}
-			GameObject image = LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
+			LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
 			LayerManager.SetData(this.layerId, string.Join("\t", parameters));
 		}
 	}

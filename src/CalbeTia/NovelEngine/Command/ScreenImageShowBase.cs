@@ -87,7 +87,7 @@ namespace CalbeTia.NovelEngine.Command
                 LayerManager.UpdateSort();
             }
 
-            var i = LayerManager.Get<Image>(GetLayerItem(), this.layerId);
+            LayerManager.Get<Image>(GetLayerItem(), this.layerId);
             // The data is refreshed even without a screen update, so rewind commands stay correct.
             LayerManager.SetData(this.layerId, string.Join("\t", this.parameters));
         }

@@ -96,7 +96,6 @@ namespace CalbeTia.NovelEngine.Command
             var layer = LayerManager.Get<Image>(LayerItem.SHEET, this.layerId);
             var image = layer.GetComponent<Image>();
             string color = string.Format("{0}/{1}/{2}/{3}", image.color.r, image.color.g, image.color.b, image.color.a);
-            var param = LayerManager.GetData(layerId).Split(new char[] { '\t' });
             string[] command;
             // Restores the current colour with the original fade and no delete.
             command = new string[] { "シート更新", this.parameters[1], color, this.parameters[3], "0" };
