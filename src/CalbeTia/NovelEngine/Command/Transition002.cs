@@ -47,7 +47,7 @@ namespace CalbeTia.NovelEngine.Command
         void DoTransition(float speed = 1f)
         {
             Vector3 pos = new Vector3(0f, 0f, -100f);
-            Vector2 size = new Vector2((float)Screen.width, (float)Screen.height);
+            Vector2 size = new Vector2(Screen.width, Screen.height);
             Color color = new Color(1, 0, 0, 1);
 
             slit = new Trasition.Slit("transition", "SlitMaterial001");
