@@ -54,20 +54,20 @@ namespace CalbeTia.NovelEngine.Command
             else
             {
                 layer = new GameObject(string.Empty, typeof(RectTransform));
-                var transform = layer.GetComponent<RectTransform>();
-                transform.SetParent(LayerManager.GetCanvas(id).transform);
-                transform.anchorMin = new Vector2(0.5f, 0.5f);
-                transform.anchorMax = new Vector2(0.5f, 0.5f);
-                transform.sizeDelta = new Vector2(Screen.width, Screen.height);
-                transform.localPosition = Vector3.zero;
-                transform.localScale = Vector3.one;
+                var layerTransform = layer.GetComponent<RectTransform>();
+                layerTransform.SetParent(LayerManager.GetCanvas(id).transform);
+                layerTransform.anchorMin = new Vector2(0.5f, 0.5f);
+                layerTransform.anchorMax = new Vector2(0.5f, 0.5f);
+                layerTransform.sizeDelta = new Vector2(Screen.width, Screen.height);
+                layerTransform.localPosition = Vector3.zero;
+                layerTransform.localScale = Vector3.one;
 
                 var topLayer = new GameObject("top", typeof(RectTransform), typeof(Image));
                 topTransform = topLayer.GetComponent<RectTransform>();
                 var top = topLayer.GetComponent<Image>();
                 var sprite = AssetBundleManager.LoadAsset<Sprite>("transition", "transition_001");
                 top.color = Color.black;
-                topTransform.SetParent(transform);
+                topTransform.SetParent(layerTransform);
                 topTransform.anchorMin = new Vector2(0.5f, 0.5f);
                 topTransform.anchorMax = new Vector2(0.5f, 0.5f);
                 topTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
@@ -77,7 +77,7 @@ namespace CalbeTia.NovelEngine.Command
                 topTransform.localScale = Vector3.one;
                 top.sprite = sprite;
 
-                var bottomLayer = UnityEngine.Object.Instantiate<GameObject>(topLayer, transform);
+                var bottomLayer = UnityEngine.Object.Instantiate<GameObject>(topLayer, layerTransform);
                 bottomLayer.name = "bottom";
                 bottomTransform = bottomLayer.GetComponent<RectTransform>();
                 bottomTransform.localPosition = new Vector3(0, sprite.rect.height * -1.5f);
