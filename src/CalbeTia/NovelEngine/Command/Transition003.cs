@@ -114,8 +114,8 @@ namespace CalbeTia.NovelEngine.Command
             if(deltaTime < interval)
             {
                 var current = DateTime.Now;
-                var sub = current - latestTime;
-                deltaTime += sub.TotalSeconds;
+                var elapsed = current - latestTime;
+                deltaTime += elapsed.TotalSeconds;
                 latestTime = DateTime.Now;
                 return;
             }
