@@ -248,9 +248,9 @@ namespace CalbeTia.NovelEngine
 
 			// 早送りの場合は、既読でないか、選択可能文章に達したら止める
 			if(novelManager.playMode == PlayMode.FORWARD) {
-				// GetNextTextCommand returns -2 when there is nothing to check, -1 for a line that
-				// can be chosen, or otherwise the index of the next text line. Fast-forward stops
-				// at a choosable line or at a line that has not been read yet.
+				// GetNextTextCommand returns -2 at a branch menu, which is not checked here, -1 at
+				// the end of the script, or otherwise the index of the next text line. Fast-forward
+				// stops at the end or at a line that has not been read yet.
 				int nextText = TextUtil.GetNextTextCommand(novelManager.context);
 				if(nextText != -2) {
 					if(nextText == -1 || !novelManager.context.IsReadLine(nextText)) {

@@ -6,9 +6,9 @@ namespace CalbeTia.NovelEngine.Command
     using System;
 
     /// <summary>
-    /// ラベルジャンプ
+    /// 親密度ジャンプ
     /// 
-    /// 0:ラベルジャンプ
+    /// 0:親密度ジャンプ
     /// 1:"n/n/label"
     /// 2:"n/n/label"
     /// 3:"n/n/label"
