@@ -51,8 +51,8 @@ namespace CalbeTia.NovelEngine.Command
 
 			this.layerCode = int.Parse(this.parameters[1]);
 			// Colour is "r/g/b/a", such as "1/0/0/0.5". Fewer than four parts throws.
-			var datas = this.parameters[2].Split('/');
-			this.color = new Color(float.Parse(datas[0]), float.Parse(datas[1]), float.Parse(datas[2]), float.Parse(datas[3]));
+			var rgba = this.parameters[2].Split('/');
+			this.color = new Color(float.Parse(rgba[0]), float.Parse(rgba[1]), float.Parse(rgba[2]), float.Parse(rgba[3]));
             // Both ends equal the colour alpha, so the tween does not change visibility.
             this.fromAlpha = this.color.a;
             this.toAlpha = this.color.a;

@@ -36,8 +36,8 @@ namespace CalbeTia.NovelEngine.Command
             }
 
             this.layerId = Layer.CHARACTER + int.Parse(this.parameters[1]);
-            var datas = this.parameters[2].Split('/');
-            this.color = new Color(float.Parse(datas[0]), float.Parse(datas[1]), float.Parse(datas[2]), float.Parse(datas[3]));
+            var rgba = this.parameters[2].Split('/');
+            this.color = new Color(float.Parse(rgba[0]), float.Parse(rgba[1]), float.Parse(rgba[2]), float.Parse(rgba[3]));
             this.fadeTime = float.Parse(this.parameters[3]);
             // With no fifth field the flag is 0, so the sheet is kept.
             this.deleteFlag = this.parameters.Length >= 5 ? int.Parse(this.parameters[4]) : 0;
