@@ -249,9 +249,9 @@ namespace CalbeTia.NovelEngine
 		/// <summary>
 		/// 登録してあるオブジェクトを削除する
 		/// </summary>
-		void RemoveLayers (float[] indexs, bool deleteObject = true)
+		void RemoveLayers (float[] indexes, bool deleteObject = true)
 		{
-			foreach (float index in indexs) {
+			foreach (float index in indexes) {
 				RemoveLayer (index, deleteObject);
 			}
 		}
