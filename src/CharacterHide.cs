@@ -50,10 +50,10 @@ public class CharacterHide : AbstractCommand
 			Dictionary<float, LayerInfo> layers = LayerManager.Fetch(LayerItem.CHARACTER);
 			foreach (KeyValuePair<float, LayerInfo> item in layers)
 			{
-				string[] args = item.Value.data.Split(new char[] { '\t' });
+				string[] fields = item.Value.data.Split(new char[] { '\t' });
 				// Matches on stored layer data written by CharacterShow; all three fields must
 				// match exactly.
-				if (args[1] == parameters[1] && args[2] == parameters[2] && args[3] == parameters[3])
+				if (fields[1] == parameters[1] && fields[2] == parameters[2] && fields[3] == parameters[3])
 				{
 					this.layerId = item.Key;
 					break;
