@@ -10,7 +10,7 @@ namespace CalbeTia.NovelEngine
 	/// </summary>
 	public class CommandHistory
 	{
-		protected Stack<string[]> command = new Stack<string[]>();
+		protected Stack<string[]> entries = new Stack<string[]>();
 
 		public CommandHistory()
 		{
@@ -20,35 +20,35 @@ namespace CalbeTia.NovelEngine
 		{
 			// Each entry stores the script line first, then the command fields, so tag and
 			// parameters shift by one index.
-			string[] param = new string[command.Length + 1];
+			string[] entry = new string[command.Length + 1];
 
-			param[0] = line.ToString();
-			Array.Copy(command, 0, param, 1, command.Length);
+			entry[0] = line.ToString();
+			Array.Copy(command, 0, entry, 1, command.Length);
 
-			this.command.Push(param);
+			entries.Push(entry);
 		}
 
 		public string[] Pop()
 		{
 			// Throws InvalidOperationException when the history is empty.
-			return command.Pop();
+			return entries.Pop();
 		}
 
 		public string[] Peek()
 		{
-			return command.Peek();
+			return entries.Peek();
 		}
 
 		public Array ToArray()
 		{
-			return command.ToArray();
+			return entries.ToArray();
 		}
 
 		public void Dump()
 		{
 			// Rebuilding from ToArray reverses the order, so the dump prints the oldest entry
 			// first.
-			Stack<string[]> stack = new Stack<string[]>(command.ToArray());
+			Stack<string[]> stack = new Stack<string[]>(entries.ToArray());
 
 			Debug.Log("dump command history stack");
 
