@@ -640,13 +640,13 @@ namespace CalbeTia.NovelEngine
 			this.header = new string[len];
 			this.title = new string[len];
 			for(int i = 0; i < len; ++i) {
-				string[] str = data[5+i].Split('|');
-				if(str.Length == 1) {
+				string[] parts = data[5+i].Split('|');
+				if(parts.Length == 1) {
 					header[i] = string.Empty;
-					title[i] = str[0];
+					title[i] = parts[0];
 				} else {
-					header[i] = str[0];
-					title[i] = str[1];
+					header[i] = parts[0];
+					title[i] = parts[1];
 				}
 			}
 		}
