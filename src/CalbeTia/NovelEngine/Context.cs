@@ -79,7 +79,7 @@ namespace CalbeTia.NovelEngine
         {
             get
             {
-                return (currentLine >= totalLine) ? true : false;
+                return currentLine >= totalLine;
             }
         }
 

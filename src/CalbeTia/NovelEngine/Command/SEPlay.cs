@@ -19,7 +19,7 @@ namespace CalbeTia.NovelEngine.Command
 
             this.seId = this.parameters[1];
             // Only "1" loops; any other value plays once.
-            this.repeat = this.parameters[2] == "1" ? true : false;
+            this.repeat = this.parameters[2] == "1";
         }
 
         public override void CommandExecute()

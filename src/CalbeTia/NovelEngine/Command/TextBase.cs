@@ -116,7 +116,7 @@ namespace CalbeTia.NovelEngine.Command
         {
             get
             {
-                return (this.textStatus == TextStatus.PLAY) ? true : false;
+                return this.textStatus == TextStatus.PLAY;
             }
         }
 
