@@ -40,8 +40,8 @@ namespace CalbeTia.NovelEngine
 		/// <param name="file"></param>
         private static string[] LoadMaster (string file)
 		{
-            var csv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
-			string[] lines = csv.text.Split (new char[]{ '\n' });		// 改行で分ける
+            var tsv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
+			string[] lines = tsv.text.Split (new char[]{ '\n' });		// 改行で分ける
 			
 			// A file with no newline at all is rejected even if its single line holds data.
 			if (lines.Length <= 1) {
@@ -77,8 +77,8 @@ namespace CalbeTia.NovelEngine
 		/// <param name="file"></param>
         private static string[] LoadFile (string file)
 		{
-            var csv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
-            string[] lines = csv.text.Split (new char[]{ '\n' });		// 改行で分ける
+            var tsv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
+            string[] lines = tsv.text.Split (new char[]{ '\n' });		// 改行で分ける
 			
 			if (lines.Length <= 1) {
 				throw new UnityEngine.UnityException ("invalid novel master data. " + file);
@@ -110,8 +110,8 @@ namespace CalbeTia.NovelEngine
 			List<string> res = new List<string>();
 			foreach(var d in data)
 			{
-				string cols = d.Replace('\t', repChar);
-				res.Add(cols);
+				string line = d.Replace('\t', repChar);
+				res.Add(line);
 			}
 			return res.ToArray();
 		}
