@@ -42,7 +42,7 @@ public class CharacterShow : AbstractCommand
 	/// <summary>
 	/// フェイドにかかる時間
 	/// </summary>
-	float fadeSpeed;
+	float fadeTime;
 
 	/// <summary>
 	/// 新たに作成したキャラクターを構成する画像
@@ -59,7 +59,7 @@ public class CharacterShow : AbstractCommand
 		this.positionCode = parameters[2];
 		this.faceCode = parameters[3];
 		// float.Parse uses the current culture and throws on malformed text.
-		this.fadeSpeed = float.Parse(parameters[4]);
+		this.fadeTime = float.Parse(parameters[4]);
 		this.animeSpeed = 1f;
 	}
 
@@ -77,16 +77,16 @@ public class CharacterShow : AbstractCommand
 			return;
 		}
 
-		GameObject gameObject = CharacterEx.LoadLayer(this.layerId, imgCode, positionCode, faceCode, 0f);
+		GameObject character = CharacterEx.LoadLayer(this.layerId, imgCode, positionCode, faceCode, 0f);
 		LayerManager.SetData(this.layerId, state);
 		LayerManager.UpdateSort();
         // ロード完了イベントはアニメーションが終わった時に呼ぶ
         autoCompleteEvent = false;
         // 入場アニメーションを行ったもののみを抽出（消えるキャラクターに対してアニメーションしないように）
-        this.newImages = gameObject.transform.GetComponentsInChildren<Image>();
-	    // The duration is fadeSpeed divided by animeSpeed: 2 seconds at speed 1, 1 second at speed
+        this.newImages = character.transform.GetComponentsInChildren<Image>();
+	    // The duration is fadeTime divided by animeSpeed: 2 seconds at speed 1, 1 second at speed
 	    // 2.
-	    this.tweenId = LeanTween.value(gameObject, this.UpdateValueSingle, 0, 1.0f, fadeSpeed / this.animeSpeed).
+	    this.tweenId = LeanTween.value(character, this.UpdateValueSingle, 0, 1.0f, fadeTime / this.animeSpeed).
 					setOnComplete(this.OnCompleteTween).id;
 	}
 
@@ -101,7 +101,7 @@ public class CharacterShow : AbstractCommand
 			if (layerId == -1) {
 				return;
 			}
-			GameObject image = LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
+			LayerManager.Get<Image>(LayerItem.CHARACTER, this.layerId);
 			LayerManager.SetData(this.layerId, string.Join("\t", parameters));
 		}
 	}
@@ -133,8 +133,8 @@ public class CharacterShow : AbstractCommand
     /// 透明度をスタートを0、エンドを1として変化したときの値に変更
     /// </summary>
     /// <param name="value"></param>
-    /// <param name="raito"></param>
-    void UpdateValueSingle(float value, float raito)
+    /// <param name="ratio"></param>
+    void UpdateValueSingle(float value, float ratio)
 	{
 		float startValue = 0;
 		float endValue = 1;

@@ -40,15 +40,15 @@ namespace CalbeTia.NovelEngine
 		/// <param name="file"></param>
         private static string[] LoadMaster (string file)
 		{
-            var csv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
-			string[] lines = csv.text.Split (new char[]{ '\n' });		// 改行で分ける
+            var tsv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
+			string[] lines = tsv.text.Split (new char[]{ '\n' });		// 改行で分ける
 			
 			// A file with no newline at all is rejected even if its single line holds data.
 			if (lines.Length <= 1) {
 				throw new UnityEngine.UnityException ("invalid novel master data. " + file);
 			} 
 			
-			List<string> str = new List<string> ();
+			List<string> rows = new List<string> ();
 			for (int i = 0; i < lines.Length; i++) {
 				// Lines that are blank or start with '#' are skipped; a line starting with
 				// whitespace before '#' is kept.
@@ -60,15 +60,15 @@ namespace CalbeTia.NovelEngine
 				if (lines [i].Length != 0) {
 					// Regex.Unescape turns escapes such as \t or \n written in the text into real
 					// characters, and throws on a malformed escape.
-					str.Add (Regex.Unescape(lines[i]));		// 中身を一個ずつ格納
+					rows.Add (Regex.Unescape(lines[i]));		// 中身を一個ずつ格納
 				}
 			}
 
-			if (str.Count == 0) {
+			if (rows.Count == 0) {
 				throw new UnityEngine.UnityException ("invalid novel master data. " + file);
 			}
 			
-			return str.ToArray ();
+			return rows.ToArray ();
 		}
 		/// <summary>
 		/// マスターデータ(TSVファイル)を読み込む
@@ -77,8 +77,8 @@ namespace CalbeTia.NovelEngine
 		/// <param name="file"></param>
         private static string[] LoadFile (string file)
 		{
-            var csv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
-            string[] lines = csv.text.Split (new char[]{ '\n' });		// 改行で分ける
+            var tsv = AssetBundleManager.LoadAsset<TextAsset>("data", file);
+            string[] lines = tsv.text.Split (new char[]{ '\n' });		// 改行で分ける
 			
 			if (lines.Length <= 1) {
 				throw new UnityEngine.UnityException ("invalid novel master data. " + file);
@@ -110,8 +110,8 @@ namespace CalbeTia.NovelEngine
 			List<string> res = new List<string>();
 			foreach(var d in data)
 			{
-				string cols = d.Replace('\t', repChar);
-				res.Add(cols);
+				string line = d.Replace('\t', repChar);
+				res.Add(line);
 			}
 			return res.ToArray();
 		}

@@ -162,7 +162,7 @@ namespace CalbeTia.NovelEngine
 			NovelManager.I.ShowNameScreen    = args.showNameScreen;
 			NovelManager.I.HideNameScreen    = args.hideNameScreen;
 			NovelManager.I.CheckNameValidate = args.checkNameValidate;
-			NovelManager.I.nameBackground    = args.nameBakground;
+			NovelManager.I.nameBackground    = args.nameBackground;
 			NovelManager.I.namePlate         = args.namePlate;
 			NovelManager.I.messageBox        = args.messageBox;
 			// nameBackground must be set and carry an Image component, since nameImage is read
@@ -248,9 +248,9 @@ namespace CalbeTia.NovelEngine
 
 			// 早送りの場合は、既読でないか、選択可能文章に達したら止める
 			if(novelManager.playMode == PlayMode.FORWARD) {
-				// GetNextTextCommand returns -2 when there is nothing to check, -1 for a line that
-				// can be chosen, or otherwise the index of the next text line. Fast-forward stops
-				// at a choosable line or at a line that has not been read yet.
+				// GetNextTextCommand returns -2 at a branch menu, which is not checked here, -1 at
+				// the end of the script, or otherwise the index of the next text line. Fast-forward
+				// stops at the end or at a line that has not been read yet.
 				int nextText = TextUtil.GetNextTextCommand(novelManager.context);
 				if(nextText != -2) {
 					if(nextText == -1 || !novelManager.context.IsReadLine(nextText)) {
@@ -640,13 +640,13 @@ namespace CalbeTia.NovelEngine
 			this.header = new string[len];
 			this.title = new string[len];
 			for(int i = 0; i < len; ++i) {
-				string[] str = data[5+i].Split('|');
-				if(str.Length == 1) {
+				string[] parts = data[5+i].Split('|');
+				if(parts.Length == 1) {
 					header[i] = string.Empty;
-					title[i] = str[0];
+					title[i] = parts[0];
 				} else {
-					header[i] = str[0];
-					title[i] = str[1];
+					header[i] = parts[0];
+					title[i] = parts[1];
 				}
 			}
 		}
@@ -692,11 +692,11 @@ namespace CalbeTia.NovelEngine
 			// returns 3. If nothing matches, an exception is thrown.
 			string[] cond = this.conditions.Split('|');
 			foreach(string str in cond) {
-				string[] tmp = str.Split('/');
-				int f1 = int.Parse(tmp[0]);
-				int f2 = int.Parse(tmp[1]);
-				int nextId = int.Parse(tmp[2]);
-				if((f1 == 0 && f2 == 0) || (f1 <= friendly && friendly <= f2)) {
+				string[] range = str.Split('/');
+				int min = int.Parse(range[0]);
+				int max = int.Parse(range[1]);
+				int nextId = int.Parse(range[2]);
+				if((min == 0 && max == 0) || (min <= friendly && friendly <= max)) {
 					return nextId;
 				}
 			}

@@ -6,9 +6,9 @@ namespace CalbeTia.NovelEngine.Command
     using System;
 
     /// <summary>
-    /// ラベルジャンプ
+    /// 親密度ジャンプ
     /// 
-    /// 0:ラベルジャンプ
+    /// 0:親密度ジャンプ
     /// 1:"n/n/label"
     /// 2:"n/n/label"
     /// 3:"n/n/label"
@@ -36,20 +36,20 @@ namespace CalbeTia.NovelEngine.Command
 
 			for (int i = 1; i < parameters.Length; i++)
             {
-				var array = parameters[i].Split(new char[] { '/' });
+				var range = parameters[i].Split(new char[] { '/' });
                 // A malformed entry is logged and skipped; the remaining entries are still tried.
-                if (array.Length != 3)
+                if (range.Length != 3)
                 {
 					Debug.logger.LogError("FriendlyJump.GetLine", string.Format("invalid parameter format. {0}", parameters[i]));
 					continue;
                 }
-                int min = int.Parse(array[0]);
-                int max = int.Parse(array[1]);
+                int min = int.Parse(range[0]);
+                int max = int.Parse(range[1]);
 
                 if (min <= friendly && max >= friendly)
                 {
                     // An unknown label throws KeyNotFoundException.
-                    return context.labelList[array[2]];
+                    return context.labelList[range[2]];
                 }
             }
             // If no range matches, this throws, so the ranges must cover every affection value.
@@ -58,8 +58,7 @@ namespace CalbeTia.NovelEngine.Command
 
         public override void CommandExecute()
         {
-            int line = GetLine(this.context, this.parameters);
-            this.context.currentLine = line;
+            this.context.currentLine = GetLine(this.context, this.parameters);
         }
 
         public override void CommandForward(bool screenUpdate)

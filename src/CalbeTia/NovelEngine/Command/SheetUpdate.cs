@@ -36,8 +36,8 @@ namespace CalbeTia.NovelEngine.Command
             }
 
             this.layerId = Layer.CHARACTER + int.Parse(this.parameters[1]);
-            var datas = this.parameters[2].Split('/');
-            this.color = new Color(float.Parse(datas[0]), float.Parse(datas[1]), float.Parse(datas[2]), float.Parse(datas[3]));
+            var rgba = this.parameters[2].Split('/');
+            this.color = new Color(float.Parse(rgba[0]), float.Parse(rgba[1]), float.Parse(rgba[2]), float.Parse(rgba[3]));
             this.fadeTime = float.Parse(this.parameters[3]);
             // With no fifth field the flag is 0, so the sheet is kept.
             this.deleteFlag = this.parameters.Length >= 5 ? int.Parse(this.parameters[4]) : 0;
@@ -96,7 +96,6 @@ namespace CalbeTia.NovelEngine.Command
             var layer = LayerManager.Get<Image>(LayerItem.SHEET, this.layerId);
             var image = layer.GetComponent<Image>();
             string color = string.Format("{0}/{1}/{2}/{3}", image.color.r, image.color.g, image.color.b, image.color.a);
-            var param = LayerManager.GetData(layerId).Split(new char[] { '\t' });
             string[] command;
             // Restores the current colour with the original fade and no delete.
             command = new string[] { "シート更新", this.parameters[1], color, this.parameters[3], "0" };
@@ -124,9 +123,9 @@ namespace CalbeTia.NovelEngine.Command
             InvokeCompleteEvent();
         }
 
-        void UpdateValue(float value, float raito)
+        void UpdateValue(float value, float ratio)
         {
-            image.color = Color.Lerp(fromColor, color, raito);
+            image.color = Color.Lerp(fromColor, color, ratio);
         }
     }
 }
