@@ -141,7 +141,7 @@ namespace CalbeTia
                 // Cross-fade: the new source rises from 0 to the BGM volume while the old one
                 // falls by the same amount. For example, with volume 0.8, at 0.3 the new source is
                 // 0.3 and the old is 0.5.
-                LeanTween.value(I.gameObject, (float value, float raito) =>
+                LeanTween.value(I.gameObject, (float value, float ratio) =>
                 {
                     // 再生中は徐々に音量を上げ、終了中は徐々に音量を下げる
                     freeSource.volume = value;
@@ -188,7 +188,7 @@ namespace CalbeTia
             if (fadeTime != 0.0f)
             {
                 var currentVolume = usedSource.volume;
-                LeanTween.value(I.gameObject, (float value, float raito) =>
+                LeanTween.value(I.gameObject, (float value, float ratio) =>
                 {
                     // 再生中は徐々に音量を上げ、終了中は徐々に音量を下げる
                     usedSource.volume = value;

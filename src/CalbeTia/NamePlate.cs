@@ -16,7 +16,7 @@ namespace CalbeTia{
 
 		public static void FadeOut(float fadeTime,  string text, bool fadeIn)
 		{
-			tweenId = LeanTween.value (1f, 0f, fadeTime).setOnUpdateRatio ((value, raito)=>{
+			tweenId = LeanTween.value (1f, 0f, fadeTime).setOnUpdateRatio ((value, ratio)=>{
 				var color = new Color (1f, 1f, 1f, value);
                 NovelEngine.NovelManager.NamePlate.color = color;
                 NovelEngine.NovelManager.NameImage.color = color;
@@ -46,7 +46,7 @@ namespace CalbeTia{
 			
 			// 文字を代入しておく
 			SetNameText(text);
-			tweenId = LeanTween.value (0f, 1f, fadeTime).setOnUpdateRatio ((value, raito) => {
+			tweenId = LeanTween.value (0f, 1f, fadeTime).setOnUpdateRatio ((value, ratio) => {
 				var color = new Color (1f, 1f, 1f, value);
                 NovelEngine.NovelManager.NamePlate.color = color;
                 NovelEngine.NovelManager.NameImage.color = color;

@@ -124,7 +124,7 @@ namespace CalbeTia.Trasition
         }
         #endregion
         #region LeanTween Action
-        private void UpdateValue(float value, float raito)
+        private void UpdateValue(float value, float ratio)
         {
             material.SetFloat("_AnimTime", value);
         }
