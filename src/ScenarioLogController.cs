@@ -77,7 +77,7 @@ public class ScenarioLogController : ControllerBase<ScenarioLogModel, ScenarioLo
 			float namePlateHeight = namePlate.GetComponent<RectTransform>().sizeDelta.y;
 			Text namePlateText = namePlate.GetComponent<Text>();
 			if(data[IDX_NAME] != string.Empty) {
-				if(NamePlate.IsUesrName(data[IDX_NAME])) {
+				if(NamePlate.IsUserName(data[IDX_NAME])) {
 					namePlateText.text = UserData.global.userName;
 				} else {
 					namePlateText.text = Name.GetText(data[IDX_NAME], UserData.global.currentLanguage);

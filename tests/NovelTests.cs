@@ -390,7 +390,7 @@ public class NovelTests : IDisposable
 	{
 		game.Start();
 		Assert.Equal(new[] { new[] { "テキスト", "", "One\nTwo" } }, MasterEx.Util.ParseTSV("# note\r\n\r\nテキスト\t\tOne\\nTwo \r\n"));
-		Assert.Throws<Exception>(() => Loader.TSVToDictonary(new[] { "b01\t1", "b01\t2" }));
+		Assert.Throws<Exception>(() => Loader.TSVToDictionary(new[] { "b01\t1", "b01\t2" }));
 		Assert.Empty(Loader.IndexedTab("data", "missing"));
 		Assert.Equal("Alice", Name.GetText("chara01", SystemLanguage.English));
 		Assert.Equal("nobody", Name.GetText("nobody", SystemLanguage.English));

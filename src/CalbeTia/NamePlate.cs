@@ -64,7 +64,7 @@ namespace CalbeTia{
 		/// <summary>
 		/// ユーザー名かどうかを判別する
 		/// </summary>
-		public static bool IsUesrName(string s)
+		public static bool IsUserName(string s)
 		{
             //character.jsonに集約したので仕方がなくtextidで指定
 			return s == "主人公";
@@ -74,7 +74,7 @@ namespace CalbeTia{
 		{			
 			if (text == string.Empty) {
                 NovelManager.NamePlate.text = text;
-			} else if (IsUesrName(text)) {
+			} else if (IsUserName(text)) {
                 NovelManager.NamePlate.text = UserData.global.userName;
             } else {
                 NovelManager.NamePlate.text = NovelEngine.Name.GetText(text, UserData.global.currentLanguage);

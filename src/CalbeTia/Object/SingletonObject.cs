@@ -2,7 +2,7 @@ using System;
 
 namespace CalbeTia.Object {
     /// <summary>
-    /// Lazily created singleton; the instance is listed in SingletonManager until Destory.
+    /// Lazily created singleton; the instance is listed in SingletonManager until Destroy.
     /// </summary>
     public class SingletonObject<T> where T : class, new() {
 
@@ -33,7 +33,7 @@ namespace CalbeTia.Object {
         /// <summary>
         /// Reading Instance here creates an instance if none exists before clearing it.
         /// </summary>
-        public static void Destory() {
+        public static void Destroy() {
             if (Instance != null) {
                 if (SingletonManager.objects.Contains(instance)) {
                     SingletonManager.objects.Remove(instance);

@@ -29,7 +29,7 @@ namespace CalbeTia.Text
             }
 
             TextAsset textFile = AssetBundleManager.LoadAsset<TextAsset>(assetBundle, assetName);
-            // Splitting on '\n' leaves any '\r' at line ends, which the Trim in TSVToDictonary
+            // Splitting on '\n' leaves any '\r' at line ends, which the Trim in TSVToDictionary
             // removes.
             string[] data = textFile.text.Split('\n');
             // String.Split always returns at least one element, so this branch never runs.
@@ -37,7 +37,7 @@ namespace CalbeTia.Text
             {
                 return new Dictionary<string, string[]>(); // return empty result when header does not exist
             }
-            return TSVToDictonary(data, 0, ignoreLine);
+            return TSVToDictionary(data, 0, ignoreLine);
         }
 
         /**
@@ -61,7 +61,7 @@ namespace CalbeTia.Text
             {
                 return new Dictionary<string, string[]>(); // return empty result when header does not exist
             }
-            return TSVToDictonary(data, 0, ignoreLine);
+            return TSVToDictionary(data, 0, ignoreLine);
         }
 
         /**
@@ -71,7 +71,7 @@ namespace CalbeTia.Text
          * @param int index is Dictionary Index. default is first field.
          * @return Dictionary-format
          **/
-        public static Dictionary<string, string[]> TSVToDictonary(string[] data, int indexColumn = 0, int ignoreLine = 0)
+        public static Dictionary<string, string[]> TSVToDictionary(string[] data, int indexColumn = 0, int ignoreLine = 0)
         {
             Dictionary<string, string[]> dic = new Dictionary<string, string[]>();
 
